@@ -1,0 +1,6 @@
+namespace DevExpress.Xpf.Scheduling.Reporting {
+	/// <summary>
+	/// Handler for report validation of resource items.
+	/// </summary>
+	public delegate void ResourceItemsValidationEventHandler(object sender, ResourceItemsValidationEventArgs e);
+}
