@@ -1,0 +1,9 @@
+using System;
+
+namespace DevExpress.Xpf.Scheduling.Reporting {
+	/// <summary>
+	/// Data of the event raised when a report validates its resources.
+	/// </summary>
+	public class ResourceItemsValidationEventArgs : EventArgs {
+	}
+}

@@ -1,0 +1,60 @@
+// Stand-in for an outside library (the Mvvm.UI.Native namespace) that can't be had here:
+// only the members that the scheduler's files call, written from those calls.
+using System;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Windows;
+
+namespace DevExpress.Mvvm.UI.Native {
+	/// <summary>
+	/// Registers the dependency properties of T by a fluent chain of calls.
+	/// </summary>
+	public class DependencyPropertyRegistrator<T> where T : DependencyObject {
+		public static DependencyPropertyRegistrator<T> New() {
+			return new DependencyPropertyRegistrator<T>();
+		}
+		DependencyPropertyRegistrator() {
+		}
+		static string GetName<TProperty>(Expression<Func<T, TProperty>> property) {
+			System.Linq.Expressions.Expression body = property.Body;
+			if(body is UnaryExpression)
+				body = ((UnaryExpression)body).Operand;
+			return ((MemberExpression)body).Member.Name;
+		}
+		static PropertyChangedCallback ToCallback<TProperty>(Action<T, TProperty, TProperty> changed) {
+			if(changed == null)
+				return null;
+			return (d, e) => changed((T)d, (TProperty)e.OldValue, (TProperty)e.NewValue);
+		}
+		static FrameworkPropertyMetadata CreateMetadata<TProperty>(TProperty defaultValue, Action<T, TProperty, TProperty> changed, FrameworkPropertyMetadataOptions options) {
+			return new FrameworkPropertyMetadata(defaultValue, options, ToCallback(changed));
+		}
+		public DependencyPropertyRegistrator<T> Register<TProperty>(Expression<Func<T, TProperty>> property, out DependencyProperty propertyField, TProperty defaultValue, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
+			return Register(property, out propertyField, defaultValue, (Action<T, TProperty, TProperty>)null, options);
+		}
+		public DependencyPropertyRegistrator<T> Register<TProperty>(Expression<Func<T, TProperty>> property, out DependencyProperty propertyField, TProperty defaultValue, Action<T> changed, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
+			return Register(property, out propertyField, defaultValue, (d, oldValue, newValue) => changed(d), options);
+		}
+		public DependencyPropertyRegistrator<T> Register<TProperty>(Expression<Func<T, TProperty>> property, out DependencyProperty propertyField, TProperty defaultValue, Action<T, TProperty, TProperty> changed, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
+			propertyField = DependencyProperty.Register(GetName(property), typeof(TProperty), typeof(T), CreateMetadata(defaultValue, changed, options));
+			return this;
+		}
+		public DependencyPropertyRegistrator<T> RegisterReadOnly<TProperty>(Expression<Func<T, TProperty>> property, out DependencyPropertyKey propertyKey, out DependencyProperty propertyField, TProperty defaultValue, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
+			return RegisterReadOnly(property, out propertyKey, out propertyField, defaultValue, (Action<T, TProperty, TProperty>)null, options);
+		}
+		public DependencyPropertyRegistrator<T> RegisterReadOnly<TProperty>(Expression<Func<T, TProperty>> property, out DependencyPropertyKey propertyKey, out DependencyProperty propertyField, TProperty defaultValue, Action<T, TProperty, TProperty> changed, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
+			propertyKey = DependencyProperty.RegisterReadOnly(GetName(property), typeof(TProperty), typeof(T), CreateMetadata(defaultValue, changed, options));
+			propertyField = propertyKey.DependencyProperty;
+			return this;
+		}
+		public DependencyPropertyRegistrator<T> OverrideMetadata<TProperty>(DependencyProperty propertyField, TProperty defaultValue, Action<T, TProperty, TProperty> changed = null, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
+			propertyField.OverrideMetadata(typeof(T), CreateMetadata(defaultValue, changed, options));
+			return this;
+		}
+		public DependencyPropertyRegistrator<T> OverrideDefaultStyleKey() {
+			// The key property is protected on FrameworkElement, so it is read by reflection.
+			var styleKeyProperty = (DependencyProperty)typeof(FrameworkElement).GetField("DefaultStyleKeyProperty", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			return OverrideMetadata(styleKeyProperty, (object)typeof(T));
+		}
+	}
+}

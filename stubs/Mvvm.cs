@@ -1,0 +1,60 @@
+// Stand-in for an outside library (the Mvvm core namespace) that can't be had here:
+// only the members that the scheduler's files call, written from those calls.
+using System;
+using System.Globalization;
+
+namespace DevExpress.Mvvm {
+	/// <summary>
+	/// An interval of time from Start to End. Empty is the default value.
+	/// </summary>
+	public struct DateTimeRange : IEquatable<DateTimeRange> {
+		public static readonly DateTimeRange Empty = new DateTimeRange();
+		readonly DateTime start;
+		readonly DateTime end;
+		public DateTimeRange(DateTime start, DateTime end) {
+			this.start = start;
+			this.end = end < start ? start : end;
+		}
+		public DateTimeRange(DateTime start, TimeSpan duration) : this(start, start + duration) { }
+		public DateTime Start { get { return start; } }
+		public DateTime End { get { return end; } }
+		public TimeSpan Duration { get { return end - start; } }
+		public bool IsEmpty { get { return Equals(Empty); } }
+		public bool IsValidRange { get { return start <= end; } }
+		public bool Contains(DateTime value) {
+			return value >= start && value <= end;
+		}
+		public bool Contains(DateTimeRange range) {
+			return range.start >= start && range.end <= end;
+		}
+		public bool IntersectsWith(DateTimeRange range) {
+			return range.start <= end && range.end >= start;
+		}
+		public DateTimeRange Intersect(DateTimeRange range) {
+			if(!IntersectsWith(range))
+				return Empty;
+			return new DateTimeRange(start > range.start ? start : range.start, end < range.end ? end : range.end);
+		}
+		public DateTimeRange Union(DateTimeRange range) {
+			if(IsEmpty)
+				return range;
+			if(range.IsEmpty)
+				return this;
+			return new DateTimeRange(start < range.start ? start : range.start, end > range.end ? end : range.end);
+		}
+		public bool Equals(DateTimeRange other) {
+			return start == other.start && end == other.end;
+		}
+		public override bool Equals(object obj) {
+			return obj is DateTimeRange && Equals((DateTimeRange)obj);
+		}
+		public override int GetHashCode() {
+			return start.GetHashCode() ^ end.GetHashCode();
+		}
+		public static bool operator ==(DateTimeRange x, DateTimeRange y) { return x.Equals(y); }
+		public static bool operator !=(DateTimeRange x, DateTimeRange y) { return !x.Equals(y); }
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "{0} - {1}", start, end);
+		}
+	}
+}
