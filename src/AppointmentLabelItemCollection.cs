@@ -15,17 +15,17 @@ namespace DevExpress.Xpf.Scheduling {
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public static Tuple21[] CreateDefaultItemInfos() {
 			return new[] {
-				Tuple21.Create(0, SchedulerStringId.AppointmentLabel_None),
-				Tuple21.Create(1, SchedulerStringId.AppointmentLabel_Important),
-				Tuple21.Create(2, SchedulerStringId.AppointmentLabel_Business),
-				Tuple21.Create(3, SchedulerStringId.AppointmentLabel_Personal),
-				Tuple21.Create(4, SchedulerStringId.AppointmentLabel_Vacation),
-				Tuple21.Create(5, SchedulerStringId.AppointmentLabel_MustAttend),
-				Tuple21.Create(6, SchedulerStringId.AppointmentLabel_TravelRequired),
-				Tuple21.Create(7, SchedulerStringId.AppointmentLabel_NeedsPreparation),
-				Tuple21.Create(8, SchedulerStringId.AppointmentLabel_Birthday),
-				Tuple21.Create(9, SchedulerStringId.AppointmentLabel_Anniversary),
-				Tuple21.Create(10, SchedulerStringId.AppointmentLabel_PhoneCall)
+				new Tuple21(0, SchedulerStringId.AppointmentLabel_None),
+				new Tuple21(1, SchedulerStringId.AppointmentLabel_Important),
+				new Tuple21(2, SchedulerStringId.AppointmentLabel_Business),
+				new Tuple21(3, SchedulerStringId.AppointmentLabel_Personal),
+				new Tuple21(4, SchedulerStringId.AppointmentLabel_Vacation),
+				new Tuple21(5, SchedulerStringId.AppointmentLabel_MustAttend),
+				new Tuple21(6, SchedulerStringId.AppointmentLabel_TravelRequired),
+				new Tuple21(7, SchedulerStringId.AppointmentLabel_NeedsPreparation),
+				new Tuple21(8, SchedulerStringId.AppointmentLabel_Birthday),
+				new Tuple21(9, SchedulerStringId.AppointmentLabel_Anniversary),
+				new Tuple21(10, SchedulerStringId.AppointmentLabel_PhoneCall)
 			};
 		}
 		public AppointmentLabelItemCollection(SchedulerControl scheduler)

@@ -14,11 +14,11 @@ namespace DevExpress.Xpf.Scheduling {
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public static Tuple31[] CreateDefaultItemInfos() {
 			return new[] {
-				Tuple31.Create(typeof(FreeAppointmentStatusItem), 0, SchedulerStringId.Caption_Free),
-				Tuple31.Create(typeof(TentativeAppointmentStatusItem), 1, SchedulerStringId.Caption_Tentative),
-				Tuple31.Create(typeof(BusyAppointmentStatusItem), 2, SchedulerStringId.Caption_Busy),
-				Tuple31.Create(typeof(OutOfOfficeAppointmentStatusItem), 3, SchedulerStringId.Caption_OutOfOffice),
-				Tuple31.Create(typeof(WorkingElsewhereAppointmentStatusItem), 4, SchedulerStringId.Caption_WorkingElsewhere)
+				new Tuple31(typeof(FreeAppointmentStatusItem), 0, SchedulerStringId.Caption_Free),
+				new Tuple31(typeof(TentativeAppointmentStatusItem), 1, SchedulerStringId.Caption_Tentative),
+				new Tuple31(typeof(BusyAppointmentStatusItem), 2, SchedulerStringId.Caption_Busy),
+				new Tuple31(typeof(OutOfOfficeAppointmentStatusItem), 3, SchedulerStringId.Caption_OutOfOffice),
+				new Tuple31(typeof(WorkingElsewhereAppointmentStatusItem), 4, SchedulerStringId.Caption_WorkingElsewhere)
 			};
 		}
 		/// <summary>

@@ -128,13 +128,14 @@ namespace DevExpress.Xpf.Scheduling {
 					else if(!oldValue.Visible && newValue.Visible)
 						AddVisibleResource(newValue);
 					break;
-				case NotifyCollectionChangedAction.Move:
+				case NotifyCollectionChangedAction.Move: {
 					// After a move the item sits at NewStartingIndex, so it is read back from
 					// there and repositioned by its index.
 					var item = this[e.NewStartingIndex];
 					if(item.Visible)
 						MoveVisibleResource(item);
 					break;
+				}
 				case NotifyCollectionChangedAction.Reset:
 					ClearVisibleResources();
 					break;

@@ -126,7 +126,7 @@ namespace DevExpress.Xpf.Scheduling {
 		public Brush Brush {
 			get { return brush; }
 			set {
-				SetProperty(ref brush, value, "Color");
+				SetProperty(ref brush, value, "Brush");
 			}
 		}
 	}

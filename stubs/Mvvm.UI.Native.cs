@@ -39,6 +39,12 @@ namespace DevExpress.Mvvm.UI.Native {
 			propertyField = DependencyProperty.Register(GetName(property), typeof(TProperty), typeof(T), CreateMetadata(defaultValue, changed, options));
 			return this;
 		}
+		public DependencyPropertyRegistrator<T> Register<TProperty>(Expression<Func<T, TProperty>> property, out DependencyProperty propertyField, TProperty defaultValue, Func<T, TProperty, TProperty> coerce, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
+			FrameworkPropertyMetadata metadata = CreateMetadata(defaultValue, null, options);
+			metadata.CoerceValueCallback = (d, value) => coerce((T)d, (TProperty)value);
+			propertyField = DependencyProperty.Register(GetName(property), typeof(TProperty), typeof(T), metadata);
+			return this;
+		}
 		public DependencyPropertyRegistrator<T> RegisterReadOnly<TProperty>(Expression<Func<T, TProperty>> property, out DependencyPropertyKey propertyKey, out DependencyProperty propertyField, TProperty defaultValue, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
 			return RegisterReadOnly(property, out propertyKey, out propertyField, defaultValue, (Action<T, TProperty, TProperty>)null, options);
 		}

@@ -2,6 +2,7 @@
 // only the members that the scheduler's files call, written from those calls.
 using System;
 using System.Globalization;
+using System.Linq.Expressions;
 
 namespace DevExpress.Mvvm {
 	/// <summary>
@@ -55,6 +56,14 @@ namespace DevExpress.Mvvm {
 		public static bool operator !=(DateTimeRange x, DateTimeRange y) { return !x.Equals(y); }
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "{0} - {1}", start, end);
+		}
+	}
+	/// <summary>
+	/// The base of view models that raise property changes.
+	/// </summary>
+	public abstract class BindableBase {
+		public static string GetPropertyName<T>(Expression<Func<T>> expression) {
+			return ((MemberExpression)expression.Body).Member.Name;
 		}
 	}
 }

@@ -21,4 +21,9 @@ namespace DevExpress.Xpf.Core {
 	/// </summary>
 	public class ThemedWindow : Window {
 	}
+	/// <summary>
+	/// A content element of the library's controls: here a plain WPF one.
+	/// </summary>
+	public class DXFrameworkContentElement : FrameworkContentElement {
+	}
 }

@@ -1,6 +1,8 @@
 // Stand-in for an outside library (the XtraScheduler core namespace) that can't be had here:
 // only the members that the scheduler's files call, written from those calls.
 using System;
+using System.ComponentModel;
+using DevExpress.XtraScheduler.Native;
 
 namespace DevExpress.XtraScheduler {
 	/// <summary>
@@ -18,5 +20,126 @@ namespace DevExpress.XtraScheduler {
 		WorkDays = Monday | Tuesday | Wednesday | Thursday | Friday,
 		WeekendDays = Sunday | Saturday,
 		EveryDay = WorkDays | WeekendDays
+	}
+	/// <summary>
+	/// The kinds of appointment: a plain one, a series pattern, and the occurrences of a series.
+	/// </summary>
+	public enum AppointmentType {
+		Normal,
+		Pattern,
+		Occurrence,
+		ChangedOccurrence,
+		DeletedOccurrence
+	}
+	public enum AppointmentStatusType {
+		Free,
+		Tentative,
+		Busy,
+		OutOfOffice,
+		WorkingElsewhere,
+		Custom
+	}
+	public enum RecurrenceType {
+		Daily,
+		Weekly,
+		Monthly,
+		Yearly,
+		Minutely,
+		Hourly
+	}
+	public enum RecurrenceRange {
+		NoEndDate,
+		OccurrenceCount,
+		EndByDate
+	}
+	public enum WeekOfMonth {
+		None,
+		First,
+		Second,
+		Third,
+		Fourth,
+		Last
+	}
+	/// <summary>
+	/// The rule of a recurring series: how often, on which days, and until when.
+	/// </summary>
+	public interface IRecurrenceInfo : INotifyPropertyChanged {
+		object Id { get; set; }
+		RecurrenceType Type { get; set; }
+		DateTime Start { get; set; }
+		DateTime End { get; set; }
+		TimeSpan Duration { get; set; }
+		bool AllDay { get; set; }
+		RecurrenceRange Range { get; set; }
+		int OccurrenceCount { get; set; }
+		int Periodicity { get; set; }
+		WeekDays WeekDays { get; set; }
+		int DayNumber { get; set; }
+		WeekOfMonth WeekOfMonth { get; set; }
+		int Month { get; set; }
+		DayOfWeek FirstDayOfWeek { get; set; }
+		string TimeZoneId { get; set; }
+	}
+	public class RecurrenceInfo : IRecurrenceInfo {
+		object id;
+		RecurrenceType type;
+		DateTime start;
+		DateTime end;
+		TimeSpan duration;
+		bool allDay;
+		RecurrenceRange range;
+		int occurrenceCount = 1;
+		int periodicity = 1;
+		WeekDays weekDays = WeekDays.Monday;
+		int dayNumber = 1;
+		WeekOfMonth weekOfMonth = WeekOfMonth.None;
+		int month = 1;
+		DayOfWeek firstDayOfWeek = DayOfWeek.Sunday;
+		string timeZoneId;
+		public RecurrenceInfo() {
+			id = Guid.NewGuid();
+			start = DateTime.Today;
+			end = start;
+		}
+		public RecurrenceInfo(DateTime start) : this() {
+			this.start = start;
+			this.end = start;
+		}
+		public event PropertyChangedEventHandler PropertyChanged;
+		void Set<T>(ref T field, T value, string name) {
+			if(Equals(field, value))
+				return;
+			field = value;
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+		}
+		public object Id { get { return id; } set { Set(ref id, value, "Id"); } }
+		public RecurrenceType Type { get { return type; } set { Set(ref type, value, "Type"); } }
+		public DateTime Start { get { return start; } set { Set(ref start, value, "Start"); } }
+		public DateTime End { get { return end; } set { Set(ref end, value, "End"); } }
+		public TimeSpan Duration { get { return duration; } set { Set(ref duration, value, "Duration"); } }
+		public bool AllDay { get { return allDay; } set { Set(ref allDay, value, "AllDay"); } }
+		public RecurrenceRange Range { get { return range; } set { Set(ref range, value, "Range"); } }
+		public int OccurrenceCount { get { return occurrenceCount; } set { Set(ref occurrenceCount, value, "OccurrenceCount"); } }
+		public int Periodicity { get { return periodicity; } set { Set(ref periodicity, value, "Periodicity"); } }
+		public WeekDays WeekDays { get { return weekDays; } set { Set(ref weekDays, value, "WeekDays"); } }
+		public int DayNumber { get { return dayNumber; } set { Set(ref dayNumber, value, "DayNumber"); } }
+		public WeekOfMonth WeekOfMonth { get { return weekOfMonth; } set { Set(ref weekOfMonth, value, "WeekOfMonth"); } }
+		public int Month { get { return month; } set { Set(ref month, value, "Month"); } }
+		public DayOfWeek FirstDayOfWeek { get { return firstDayOfWeek; } set { Set(ref firstDayOfWeek, value, "FirstDayOfWeek"); } }
+		public string TimeZoneId { get { return timeZoneId; } set { Set(ref timeZoneId, value, "TimeZoneId"); } }
+	}
+	public class ResourceBase {
+		public static bool IsEmptyResourceId(object id) {
+			return id == null || Equals(id, EmptyResourceId.Id);
+		}
+	}
+	/// <summary>
+	/// How the times of appointments are kept in their source: as they are, in each
+	/// appointment's time zone, or in UTC.
+	/// </summary>
+	public enum DateTimeSavingMode {
+		Storage,
+		Appointment,
+		Utc
 	}
 }

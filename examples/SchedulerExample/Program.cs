@@ -1,15 +1,37 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Windows;
 using DevExpress.Xpf.Scheduling;
 
 namespace SchedulerExample {
 	/// <summary>
-	/// Shows a scheduler in a window.
+	/// An appointment as the application keeps it.
+	/// </summary>
+	public class Meeting {
+		public int Id { get; set; }
+		public DateTime Start { get; set; }
+		public DateTime End { get; set; }
+		public string Subject { get; set; }
+		public string Room { get; set; }
+	}
+	/// <summary>
+	/// Shows a scheduler bound to a few meetings in a window.
 	/// </summary>
 	static class Program {
 		[STAThread]
 		static void Main() {
-			var scheduler = new SchedulerControl();
+			DateTime today = DateTime.Today;
+			var meetings = new ObservableCollection<Meeting> {
+				new Meeting { Id = 1, Start = today.AddHours(9), End = today.AddHours(10), Subject = "Stand-up", Room = "Blue" },
+				new Meeting { Id = 2, Start = today.AddHours(11), End = today.AddHours(12.5), Subject = "Design review", Room = "Red" },
+				new Meeting { Id = 3, Start = today.AddDays(1).AddHours(14), End = today.AddDays(1).AddHours(15), Subject = "Planning", Room = "Blue" }
+			};
+			var scheduler = new SchedulerControl {
+				DataSource = new DataSource {
+					AppointmentsSource = meetings,
+					AppointmentMappings = new AppointmentMappings { Id = "Id", Start = "Start", End = "End", Subject = "Subject", Location = "Room" }
+				}
+			};
 			var window = new Window {
 				Title = "Scheduler example",
 				Width = 1000,

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using DevExpress.Utils;
+
+namespace DevExpress.Xpf.Scheduling {
+	/// <summary>
+	/// The fields of a label's source object.
+	/// </summary>
+	public class AppointmentLabelMappings : MappingsBase {
+		Mapping id, caption, color;
+		DXColorSavingType colorSavingType;
+		public Mapping Id { get { return id; } set { SetProperty(ref id, value, "Id"); } }
+		public Mapping Caption { get { return caption; } set { SetProperty(ref caption, value, "Caption"); } }
+		public Mapping Color { get { return color; } set { SetProperty(ref color, value, "Color"); } }
+		public DXColorSavingType ColorSavingType { get { return colorSavingType; } set { SetProperty(ref colorSavingType, value, "ColorSavingType"); } }
+		protected override IEnumerable<Mapping> Mappings { get { return new[] { Id, Caption, Color }; } }
+		internal override bool CheckRequiredMappings() {
+			return Id != null;
+		}
+	}
+}

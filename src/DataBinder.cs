@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace DevExpress.Xpf.Scheduling {
+	/// <summary>
+	/// Binds properties of a target to fields of a source object, both ways: a field is read into
+	/// the target when bound and whenever the source reports its change; a target property is
+	/// written to its field whenever the target reports its change.
+	/// </summary>
+	public interface IDataBinder<T> {
+		/// <summary>
+		/// Binds property to field. toSource gives the value to write to the field (of the type
+		/// that it gets); toTarget takes the field's value into the target. With
+		/// followSourceChanges false the field is read only when bound.
+		/// </summary>
+		IDataBinder<T> BindTwoWay(string property, string field, Func<T, Type, object> toSource, Action<T, object> toTarget, bool followSourceChanges = true);
+	}
+	public static class DataBinder {
+		[ThreadStatic]
+		static bool updatingSource;
+		/// <summary>
+		/// Creates a binder of target to source. A field that the source doesn't have is left
+		/// unbound, or throws when throwOnMissingField is set.
+		/// </summary>
+		public static IDataBinder<T> New<T>(T target, object source, bool throwOnMissingField) {
+			return new DataBinder<T>(target, source, throwOnMissingField);
+		}
+		/// <summary>
+		/// Runs an action whose new bindings write the target's values to the source instead of
+		/// reading the source: an item that gets a new source object fills it.
+		/// </summary>
+		internal static void UpdatingSource(Action action) {
+			bool oldValue = updatingSource;
+			updatingSource = true;
+			try {
+				action();
+			} finally {
+				updatingSource = oldValue;
+			}
+		}
+		internal static bool IsUpdatingSource { get { return updatingSource; } }
+	}
+	class DataBinder<T> : IDataBinder<T>, IDisposable {
+		class Binding {
+			public string Property;
+			public PropertyDescriptor Field;
+			public Func<T, Type, object> ToSource;
+			public Action<T, object> ToTarget;
+			public bool FollowSourceChanges;
+			public bool IsBusy;
+		}
+		readonly T target;
+		readonly object source;
+		readonly bool throwOnMissingField;
+		readonly PropertyDescriptorCollection fields;
+		readonly List<Binding> bindings = new List<Binding>();
+		public DataBinder(T target, object source, bool throwOnMissingField) {
+			this.target = target;
+			this.source = source;
+			this.throwOnMissingField = throwOnMissingField;
+			this.fields = TypeDescriptor.GetProperties(source);
+			INotifyPropertyChanged notifyingTarget = target as INotifyPropertyChanged;
+			if(notifyingTarget != null)
+				notifyingTarget.PropertyChanged += OnTargetPropertyChanged;
+			INotifyPropertyChanged notifyingSource = source as INotifyPropertyChanged;
+			if(notifyingSource != null)
+				notifyingSource.PropertyChanged += OnSourcePropertyChanged;
+		}
+		public IDataBinder<T> BindTwoWay(string property, string field, Func<T, Type, object> toSource, Action<T, object> toTarget, bool followSourceChanges = true) {
+			PropertyDescriptor descriptor = string.IsNullOrEmpty(field) ? null : fields.Find(field, false);
+			if(descriptor == null) {
+				if(throwOnMissingField)
+					throw new ArgumentException(string.Format("The source object has no field '{0}'.", field), "field");
+				return this;
+			}
+			Binding binding = new Binding { Property = property, Field = descriptor, ToSource = toSource, ToTarget = toTarget, FollowSourceChanges = followSourceChanges };
+			bindings.Add(binding);
+			if(DataBinder.IsUpdatingSource)
+				WriteToSource(binding);
+			else
+				ReadFromSource(binding);
+			return this;
+		}
+		void OnTargetPropertyChanged(object sender, PropertyChangedEventArgs e) {
+			foreach(Binding binding in bindings.ToArray()) {
+				if(!binding.IsBusy && binding.Property == e.PropertyName)
+					WriteToSource(binding);
+			}
+		}
+		void OnSourcePropertyChanged(object sender, PropertyChangedEventArgs e) {
+			foreach(Binding binding in bindings.ToArray()) {
+				if(!binding.IsBusy && binding.FollowSourceChanges && (string.IsNullOrEmpty(e.PropertyName) || binding.Field.Name == e.PropertyName))
+					ReadFromSource(binding);
+			}
+		}
+		void ReadFromSource(Binding binding) {
+			binding.IsBusy = true;
+			try {
+				binding.ToTarget(target, binding.Field.GetValue(source));
+			} finally {
+				binding.IsBusy = false;
+			}
+		}
+		void WriteToSource(Binding binding) {
+			if(binding.Field.IsReadOnly)
+				return;
+			binding.IsBusy = true;
+			try {
+				Type fieldType = binding.Field.PropertyType;
+				binding.Field.SetValue(source, ToFieldType(binding.ToSource(target, fieldType), fieldType));
+			} finally {
+				binding.IsBusy = false;
+			}
+		}
+		/// <summary>
+		/// Fits a value to the field's type: null becomes a value type's default, an enum and a
+		/// number convert into each other.
+		/// </summary>
+		static object ToFieldType(object value, Type fieldType) {
+			Type type = Nullable.GetUnderlyingType(fieldType) ?? fieldType;
+			if(value == null)
+				return fieldType.IsValueType && type == fieldType ? Activator.CreateInstance(fieldType) : null;
+			if(fieldType.IsInstanceOfType(value))
+				return value;
+			if(type.IsEnum)
+				return Enum.ToObject(type, value);
+			if(value is IConvertible && typeof(IConvertible).IsAssignableFrom(type))
+				return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+			return value;
+		}
+		public void Dispose() {
+			INotifyPropertyChanged notifyingTarget = target as INotifyPropertyChanged;
+			if(notifyingTarget != null)
+				notifyingTarget.PropertyChanged -= OnTargetPropertyChanged;
+			INotifyPropertyChanged notifyingSource = source as INotifyPropertyChanged;
+			if(notifyingSource != null)
+				notifyingSource.PropertyChanged -= OnSourcePropertyChanged;
+			bindings.Clear();
+		}
+	}
+}

@@ -1,0 +1,89 @@
+// Stand-in for an outside library (the XtraScheduler.Native namespace) that can't be had here:
+// only the members that the scheduler's files call, written from those calls.
+using System;
+using System.Globalization;
+
+namespace DevExpress.XtraScheduler.Native {
+	/// <summary>
+	/// The id of the empty resource: the one instance stands for "no resource".
+	/// </summary>
+	public sealed class EmptyResourceId {
+		public static readonly EmptyResourceId Id = new EmptyResourceId();
+		EmptyResourceId() {
+		}
+		public override string ToString() {
+			return "EmptyResourceId";
+		}
+	}
+	public static class DateTimeHelper {
+		public static readonly TimeSpan MinuteSpan = TimeSpan.FromMinutes(1);
+		public static readonly TimeSpan FifteenMinutesSpan = TimeSpan.FromMinutes(15);
+		public static readonly TimeSpan HourSpan = TimeSpan.FromHours(1);
+		public static readonly TimeSpan DaySpan = TimeSpan.FromDays(1);
+		public static readonly TimeSpan WeekSpan = TimeSpan.FromDays(7);
+		public static DateTime Max(DateTime x, DateTime y) {
+			return x > y ? x : y;
+		}
+		public static DateTime Min(DateTime x, DateTime y) {
+			return x < y ? x : y;
+		}
+		/// <summary>
+		/// Adds a span, stopping at the ends of the DateTime range instead of throwing.
+		/// </summary>
+		public static DateTime AddTimeSpanWithoutOverfull(DateTime value, TimeSpan span) {
+			if(span.Ticks > 0 && DateTime.MaxValue.Ticks - value.Ticks < span.Ticks)
+				return DateTime.MaxValue;
+			if(span.Ticks < 0 && value.Ticks + span.Ticks < DateTime.MinValue.Ticks)
+				return DateTime.MinValue;
+			return value + span;
+		}
+	}
+	/// <summary>
+	/// Writes a span as text a person reads: "15 minutes", "2 hours", "1 day", "3 weeks".
+	/// </summary>
+	public static class HumanReadableTimeSpanHelper {
+		public static string ToString(TimeSpan span) {
+			if(span.Ticks != 0 && span.Ticks % DateTimeHelper.WeekSpan.Ticks == 0)
+				return Format(span.Ticks / DateTimeHelper.WeekSpan.Ticks, "week");
+			if(span.Ticks != 0 && span.Ticks % DateTimeHelper.DaySpan.Ticks == 0)
+				return Format(span.Ticks / DateTimeHelper.DaySpan.Ticks, "day");
+			if(span.Ticks != 0 && span.Ticks % DateTimeHelper.HourSpan.Ticks == 0)
+				return Format(span.Ticks / DateTimeHelper.HourSpan.Ticks, "hour");
+			return Format((long)span.TotalMinutes, "minute");
+		}
+		static string Format(long count, string unit) {
+			return string.Format(CultureInfo.InvariantCulture, "{0} {1}{2}", count, unit, count == 1 ? string.Empty : "s");
+		}
+	}
+	/// <summary>
+	/// Converts times between the scheduler's operation time zone, the zone of an appointment and
+	/// the default appointment time zone.
+	/// </summary>
+	public class TimeZoneEngine {
+		public TimeZoneEngine() : this(TimeZoneInfo.Local) {
+		}
+		public TimeZoneEngine(TimeZoneInfo operationTimeZone) {
+			OperationTimeZone = operationTimeZone;
+		}
+		public TimeZoneInfo OperationTimeZone { get; set; }
+		public TimeZoneInfo DefaultAppointmentTimeZone { get; set; }
+		public bool UseDefaultAppointmentTimeZone { get { return DefaultAppointmentTimeZone != null; } }
+		static DateTime Convert(DateTime value, TimeZoneInfo from, TimeZoneInfo to) {
+			if(value == DateTime.MinValue || value == DateTime.MaxValue || from.Id == to.Id)
+				return value;
+			return TimeZoneInfo.ConvertTime(DateTime.SpecifyKind(value, DateTimeKind.Unspecified), from, to);
+		}
+		public DateTime ToOperationTime(DateTime value, string timeZoneId) {
+			return Convert(value, TimeZoneInfo.FindSystemTimeZoneById(timeZoneId), OperationTimeZone);
+		}
+		public DateTime FromOperationTime(DateTime value, string timeZoneId) {
+			return Convert(value, OperationTimeZone, TimeZoneInfo.FindSystemTimeZoneById(timeZoneId));
+		}
+		public DateTime ToOperationTimeFromDefaultAppointmentTimeZone(DateTime value) {
+			return Convert(value, DefaultAppointmentTimeZone ?? OperationTimeZone, OperationTimeZone);
+		}
+		public DateTime FromOperationTimeToDefaultAppointmentTimeZone(DateTime value) {
+			return Convert(value, OperationTimeZone, DefaultAppointmentTimeZone ?? OperationTimeZone);
+		}
+	}
+}
