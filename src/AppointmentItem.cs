@@ -195,6 +195,14 @@ namespace DevExpress.Xpf.Scheduling {
 			}
 			RecurrenceInfo = info as IRecurrenceInfo;
 		}
+		/// <summary>
+		/// Makes the item's recurrence info a copy of info, its id included.
+		/// </summary>
+		internal void SetRecurrenceInfo(IRecurrenceInfo info) {
+			RecurrenceInfo copy = new RecurrenceInfo();
+			copy.Assign(info, true);
+			RecurrenceInfo = copy;
+		}
 		void OnRecurrenceInfoPropertyChanged(object sender, PropertyChangedEventArgs e) {
 			RaisePropertyChanged("RecurrenceInfo", recurrenceInfo);
 		}

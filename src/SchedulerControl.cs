@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using DevExpress.Mvvm.UI.Native;
 using DevExpress.Xpf.Core.Native;
+using DevExpress.Xpf.Scheduling.Internal;
+using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
 
 namespace DevExpress.Xpf.Scheduling {
@@ -86,6 +90,24 @@ namespace DevExpress.Xpf.Scheduling {
 			AppointmentItem result = new AppointmentItem();
 			result.Init(this, TimeZoneEngine, AppointmentItems.DateTimeSavingMode, AppointmentItems.ResourceSharing);
 			return result;
+		}
+		/// <summary>
+		/// The changed and deleted occurrences of a pattern's series.
+		/// </summary>
+		internal IEnumerable<AppointmentItem> GetExceptions(AppointmentItem pattern) {
+			return AppointmentItems.Where(x => (x.Type == AppointmentType.ChangedOccurrence || x.Type == AppointmentType.DeletedOccurrence) && Equals(x.RecurrenceInfoId, pattern.RecurrenceInfoId)).ToList();
+		}
+		/// <summary>
+		/// Writes the appointments to stream as an iCalendar.
+		/// </summary>
+		public void ExportToICalendar(Stream stream) {
+			new InnerICalendarExporter(this).Export(stream);
+		}
+		/// <summary>
+		/// Adds the appointments of the iCalendar in stream.
+		/// </summary>
+		public void ImportFromICalendar(Stream stream) {
+			new InnerICalendarImporter(this).Import(stream);
 		}
 		public event EventHandler<ItemsCollectionChangedEventArgs> ItemsCollectionChanged;
 		public event EventHandler<ItemPropertyChangedEventArgs> ItemPropertyChanged;

@@ -127,10 +127,26 @@ namespace DevExpress.XtraScheduler {
 		public int Month { get { return month; } set { Set(ref month, value, "Month"); } }
 		public DayOfWeek FirstDayOfWeek { get { return firstDayOfWeek; } set { Set(ref firstDayOfWeek, value, "FirstDayOfWeek"); } }
 		public string TimeZoneId { get { return timeZoneId; } set { Set(ref timeZoneId, value, "TimeZoneId"); } }
-	}
-	public class ResourceBase {
-		public static bool IsEmptyResourceId(object id) {
-			return id == null || Equals(id, EmptyResourceId.Id);
+		/// <summary>
+		/// Takes the rule of source; its id too when assignId is set.
+		/// </summary>
+		public void Assign(IRecurrenceInfo source, bool assignId) {
+			if(assignId)
+				Id = source.Id;
+			Type = source.Type;
+			Start = source.Start;
+			End = source.End;
+			Duration = source.Duration;
+			AllDay = source.AllDay;
+			Range = source.Range;
+			OccurrenceCount = source.OccurrenceCount;
+			Periodicity = source.Periodicity;
+			WeekDays = source.WeekDays;
+			DayNumber = source.DayNumber;
+			WeekOfMonth = source.WeekOfMonth;
+			Month = source.Month;
+			FirstDayOfWeek = source.FirstDayOfWeek;
+			TimeZoneId = source.TimeZoneId;
 		}
 	}
 	/// <summary>
