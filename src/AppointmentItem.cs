@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
+using DevExpress.Mvvm;
 using DevExpress.Xpf.Scheduling.Internal;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Internal.Implementations;
@@ -21,7 +22,7 @@ namespace DevExpress.Xpf.Scheduling {
 		IDataBinder<AppointmentItem> binder;
 		IDataBinder<ExpandoDictionaryObject> customFieldsBinder;
 		internal TimeZoneEngine timeZoneEngine;
-		SchedulerControl scheduler;
+		AppointmentItemCollection owner;
 		DateTimeSavingMode dateTimeSavingMode;
 		bool resourceSharing;
 		AppointmentType type;
@@ -31,6 +32,8 @@ namespace DevExpress.Xpf.Scheduling {
 		object labelId, statusId, recurrenceInfoId;
 		int recurrenceIndex = -1;
 		IRecurrenceInfo recurrenceInfo;
+		AppointmentItem pattern;
+		DateTimeRange queryInterval;
 		readonly ObservableCollection<object> resourceIds = new ObservableCollection<object>();
 		readonly ObservableCollection<ReminderItem> reminders = new ObservableCollection<ReminderItem>();
 		public AppointmentItem() {
@@ -44,12 +47,21 @@ namespace DevExpress.Xpf.Scheduling {
 		/// it may have several resources.
 		/// </summary>
 		internal void Init(SchedulerControl scheduler, TimeZoneEngine timeZoneEngine, DateTimeSavingMode dateTimeSavingMode, bool resourceSharing) {
-			this.scheduler = scheduler;
+			Init(scheduler.AppointmentItems, timeZoneEngine, dateTimeSavingMode, resourceSharing);
+		}
+		internal void Init(AppointmentItemCollection owner, TimeZoneEngine timeZoneEngine, DateTimeSavingMode dateTimeSavingMode, bool resourceSharing) {
+			this.owner = owner;
 			this.timeZoneEngine = timeZoneEngine;
 			this.dateTimeSavingMode = dateTimeSavingMode;
 			this.resourceSharing = resourceSharing;
 			foreach(ReminderItem reminder in reminders)
-				reminder.Init(scheduler, this);
+				InitReminder(reminder);
+		}
+		/// <summary>
+		/// A reminder of the item dismisses and snoozes through the item's scheduler.
+		/// </summary>
+		void InitReminder(ReminderItem reminder) {
+			reminder.Init(owner == null ? null : owner.Scheduler, this);
 		}
 		protected override void UnBind() {
 			if(customFieldsBinder != null) {
@@ -101,6 +113,19 @@ namespace DevExpress.Xpf.Scheduling {
 		public DateTime Start { get { return start; } set { SetProperty(ref start, value, "Start", () => RaisePropertyChanged("Duration", null)); } }
 		public DateTime End { get { return end; } set { SetProperty(ref end, value, "End", () => RaisePropertyChanged("Duration", null)); } }
 		public TimeSpan Duration { get { return end - start; } }
+		public DateTimeRange Interval { get { return new DateTimeRange(start, end); } }
+		/// <summary>
+		/// For a pattern, the span of its series with its changed occurrences: where the series
+		/// can be met.
+		/// </summary>
+		internal DateTimeRange QueryInterval { get { return queryInterval; } }
+		internal void SetQueryTime(DateTimeRange interval) {
+			DateTimeRange oldValue = queryInterval;
+			if(oldValue == interval)
+				return;
+			queryInterval = interval;
+			RaisePropertyChanged("QueryInterval", oldValue);
+		}
 		public bool AllDay { get { return allDay; } set { SetProperty(ref allDay, value, "AllDay"); } }
 		public string Subject { get { return subject; } set { SetProperty(ref subject, value, "Subject"); } }
 		public string Location { get { return location; } set { SetProperty(ref location, value, "Location"); } }
@@ -128,6 +153,22 @@ namespace DevExpress.Xpf.Scheduling {
 			return resourceIds.All(ResourceBase.IsEmptyResourceId);
 		}
 		/// <summary>
+		/// Whether the appointment has the resource; the empty resource's id asks whether it has
+		/// none.
+		/// </summary>
+		public bool HasResource(object resourceId) {
+			return ResourceBase.IsEmptyResourceId(resourceId) ? HasEmptyResource() : resourceIds.Contains(resourceId);
+		}
+		/// <summary>
+		/// Whether the appointment has one of the resources: any, for no list; with
+		/// emptyResourceMatchesAll, an appointment without a resource has them all.
+		/// </summary>
+		public bool HasAtLeastOneResource(IEnumerable<object> resourceIds, bool emptyResourceMatchesAll) {
+			if(resourceIds == null || (emptyResourceMatchesAll && HasEmptyResource()))
+				return true;
+			return resourceIds.Any(HasResource);
+		}
+		/// <summary>
 		/// Replaces the resources with ids; the empty resource's id is no resource.
 		/// </summary>
 		public void SetResourceIds(IEnumerable<object> ids) {
@@ -145,10 +186,11 @@ namespace DevExpress.Xpf.Scheduling {
 		#endregion
 		#region Recurrence
 		/// <summary>
-		/// The rule of the series, for a pattern.
+		/// The rule of the series: a pattern's own, or that of the pattern an occurrence is
+		/// joined to.
 		/// </summary>
 		public IRecurrenceInfo RecurrenceInfo {
-			get { return recurrenceInfo; }
+			get { return type != AppointmentType.Pattern && pattern != null ? pattern.RecurrenceInfo : recurrenceInfo; }
 			set {
 				IRecurrenceInfo oldValue = recurrenceInfo;
 				if(oldValue == value)
@@ -173,6 +215,38 @@ namespace DevExpress.Xpf.Scheduling {
 		/// The index of an occurrence in its series; -1 for a normal appointment or a pattern.
 		/// </summary>
 		public int RecurrenceIndex { get { return recurrenceIndex; } }
+		/// <summary>
+		/// A new occurrence of this pattern's series: at index, starting at start, with the
+		/// pattern's duration and values.
+		/// </summary>
+		internal AppointmentItem CreateOccurrence(int index, DateTime start) {
+			AppointmentItem result = new AppointmentItem();
+			result.owner = owner;
+			result.timeZoneEngine = timeZoneEngine;
+			result.dateTimeSavingMode = dateTimeSavingMode;
+			result.resourceSharing = resourceSharing;
+			result.type = AppointmentType.Occurrence;
+			result.start = start;
+			result.end = start + Duration;
+			result.allDay = allDay;
+			result.subject = subject;
+			result.location = location;
+			result.description = description;
+			result.labelId = labelId;
+			result.statusId = statusId;
+			result.timeZoneId = timeZoneId;
+			result.SetResourceIds(resourceIds);
+			CustomFields.CopyTo(result.CustomFields);
+			result.SetPatternReference(RecurrenceInfoId, index);
+			result.AssignRecurrenceInfoFromPattern(this);
+			return result;
+		}
+		/// <summary>
+		/// Joins an occurrence to the pattern of its series, or parts it from it (null).
+		/// </summary>
+		internal void AssignRecurrenceInfoFromPattern(AppointmentItem pattern) {
+			this.pattern = pattern;
+		}
 		/// <summary>
 		/// Makes the item an occurrence of the series of recurrenceInfoId, at recurrenceIndex.
 		/// </summary>
@@ -229,7 +303,7 @@ namespace DevExpress.Xpf.Scheduling {
 			}
 			if(e.NewItems != null) {
 				foreach(ReminderItem reminder in e.NewItems) {
-					reminder.Init(scheduler, this);
+					InitReminder(reminder);
 					reminder.PropertyChanged += OnReminderPropertyChanged;
 				}
 			}

@@ -7,7 +7,7 @@ namespace DevExpress.Xpf.Scheduling {
 		protected SchedulerBoundCollectionBase(SchedulerControl scheduler) {
 			Scheduler = scheduler;
 		}
-		protected SchedulerControl Scheduler { get; private set; }
+		protected internal SchedulerControl Scheduler { get; private set; }
 		/// <summary>
 		/// A change while bound makes the items anew with the new mappings.
 		/// </summary>

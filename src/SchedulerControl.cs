@@ -95,7 +95,7 @@ namespace DevExpress.Xpf.Scheduling {
 		/// The changed and deleted occurrences of a pattern's series.
 		/// </summary>
 		internal IEnumerable<AppointmentItem> GetExceptions(AppointmentItem pattern) {
-			return AppointmentItems.Where(x => (x.Type == AppointmentType.ChangedOccurrence || x.Type == AppointmentType.DeletedOccurrence) && Equals(x.RecurrenceInfoId, pattern.RecurrenceInfoId)).ToList();
+			return AppointmentItems.PatternController.GetExceptions(pattern.RecurrenceInfoId) ?? Enumerable.Empty<AppointmentItem>();
 		}
 		/// <summary>
 		/// Writes the appointments to stream as an iCalendar.

@@ -66,4 +66,45 @@ namespace DevExpress.Mvvm {
 			return ((MemberExpression)expression.Body).Member.Name;
 		}
 	}
+	/// <summary>
+	/// A span of the day, from Start to End. Zero is the empty one.
+	/// </summary>
+	public struct TimeSpanRange : IEquatable<TimeSpanRange> {
+		public static readonly TimeSpanRange Zero = new TimeSpanRange();
+		public static readonly TimeSpanRange Day = new TimeSpanRange(TimeSpan.Zero, TimeSpan.FromDays(1));
+		readonly TimeSpan start;
+		readonly TimeSpan end;
+		public TimeSpanRange(TimeSpan start, TimeSpan end) {
+			this.start = start;
+			this.end = end;
+		}
+		public TimeSpan Start { get { return start; } }
+		public TimeSpan End { get { return end; } }
+		public TimeSpan Duration { get { return end - start; } }
+		public bool IsValid { get { return start <= end; } }
+		public bool IsZero { get { return Equals(Zero); } }
+		/// <summary>
+		/// The common part, or Zero where the two don't meet.
+		/// </summary>
+		public TimeSpanRange Intersect(TimeSpanRange range) {
+			TimeSpan newStart = start > range.start ? start : range.start;
+			TimeSpan newEnd = end < range.end ? end : range.end;
+			return newStart <= newEnd ? new TimeSpanRange(newStart, newEnd) : Zero;
+		}
+		public TimeSpanRange Union(TimeSpanRange range) {
+			return new TimeSpanRange(start < range.start ? start : range.start, end > range.end ? end : range.end);
+		}
+		public bool Equals(TimeSpanRange other) {
+			return start == other.start && end == other.end;
+		}
+		public override bool Equals(object obj) {
+			return obj is TimeSpanRange && Equals((TimeSpanRange)obj);
+		}
+		public override int GetHashCode() {
+			return start.GetHashCode() ^ end.GetHashCode();
+		}
+		public override string ToString() {
+			return string.Format(CultureInfo.InvariantCulture, "{0} - {1}", start, end);
+		}
+	}
 }

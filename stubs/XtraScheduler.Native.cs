@@ -30,7 +30,7 @@ namespace DevExpress.XtraScheduler.Native {
 		/// <summary>
 		/// Adds a span, stopping at the ends of the DateTime range instead of throwing.
 		/// </summary>
-		public static DateTime AddTimeSpanWithoutOverfull(DateTime value, TimeSpan span) {
+		public static DateTime AddTimeSpanWithoutOverfull(this DateTime value, TimeSpan span) {
 			if(span.Ticks > 0 && DateTime.MaxValue.Ticks - value.Ticks < span.Ticks)
 				return DateTime.MaxValue;
 			if(span.Ticks < 0 && value.Ticks + span.Ticks < DateTime.MinValue.Ticks)

@@ -106,11 +106,42 @@ namespace DevExpress.XtraScheduler {
 			this.end = start;
 		}
 		public event PropertyChangedEventHandler PropertyChanged;
+		int updateCount;
+		bool changedInUpdate;
 		void Set<T>(ref T field, T value, string name) {
 			if(Equals(field, value))
 				return;
 			field = value;
-			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+			if(updateCount > 0)
+				changedInUpdate = true;
+			else
+				PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+		}
+		/// <summary>
+		/// Changes between BeginUpdate and EndUpdate are reported once, at the end.
+		/// </summary>
+		public void BeginUpdate() {
+			updateCount++;
+		}
+		public void EndUpdate() {
+			if(--updateCount > 0 || !changedInUpdate)
+				return;
+			changedInUpdate = false;
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(string.Empty));
+		}
+		/// <summary>
+		/// A copy whose values a calculation can rely on: a periodicity, a count and a month of
+		/// at least one, and an end not before the start.
+		/// </summary>
+		public RecurrenceInfo CreateValidRecurrenceInfoCopyCore() {
+			RecurrenceInfo result = new RecurrenceInfo();
+			result.Assign(this, true);
+			result.Periodicity = Math.Max(1, Periodicity);
+			result.OccurrenceCount = Math.Max(1, OccurrenceCount);
+			result.Month = Math.Min(Math.Max(1, Month), 12);
+			if(result.End < result.Start)
+				result.End = result.Start;
+			return result;
 		}
 		public object Id { get { return id; } set { Set(ref id, value, "Id"); } }
 		public RecurrenceType Type { get { return type; } set { Set(ref type, value, "Type"); } }
@@ -157,5 +188,37 @@ namespace DevExpress.XtraScheduler {
 		Storage,
 		Appointment,
 		Utc
+	}
+	/// <summary>
+	/// An interval of time whose ends can be moved.
+	/// </summary>
+	public class TimeInterval {
+		public static TimeInterval Empty { get { return new TimeInterval(DateTime.MinValue, DateTime.MinValue); } }
+		public TimeInterval(DateTime start, DateTime end) {
+			Start = start;
+			End = end < start ? start : end;
+		}
+		public TimeInterval(DateTime start, TimeSpan duration) : this(start, start + duration) {
+		}
+		public DateTime Start { get; set; }
+		public DateTime End { get; set; }
+		public TimeSpan Duration { get { return End - Start; } }
+		public bool AllDay { get; set; }
+		/// <summary>
+		/// Whether the two meet in more than a bound; an interval of no length meets one that
+		/// holds it, without its end.
+		/// </summary>
+		public bool IntersectsWithExcludingBoundsEx(TimeInterval interval) {
+			return IntersectsWithExcludingBoundsEx(Start, End, interval.Start, interval.End);
+		}
+		public static bool IntersectsWithExcludingBoundsEx(DateTime start1, DateTime end1, DateTime start2, DateTime end2) {
+			if(start1 == end1 && start2 == end2)
+				return start1 == start2;
+			if(start1 == end1)
+				return start2 <= start1 && start1 < end2;
+			if(start2 == end2)
+				return start1 <= start2 && start2 < end1;
+			return start1 < end2 && start2 < end1;
+		}
 	}
 }

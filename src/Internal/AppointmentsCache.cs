@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DevExpress.Xpf.Scheduling.Internal.Core;
 using DevExpress.XtraScheduler;
 using DevExpress.Mvvm;
 namespace DevExpress.Xpf.Scheduling.Internal {
