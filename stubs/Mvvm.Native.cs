@@ -105,6 +105,14 @@ namespace DevExpress.Mvvm.Native {
 				action(value);
 		}
 	}
+	public static class LinqExtensions {
+		/// <summary>
+		/// A sequence of the one item.
+		/// </summary>
+		public static IEnumerable<T> Yield<T>(this T item) {
+			yield return item;
+		}
+	}
 	public static class ReflectionUtils {
 		public static object CreateInstance(Type type) {
 			return type.GetConstructor(Type.EmptyTypes) == null ? null : Activator.CreateInstance(type);
