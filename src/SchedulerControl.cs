@@ -77,6 +77,12 @@ namespace DevExpress.Xpf.Scheduling {
 		/// Converts times between the scheduler's time zone and those of the appointments.
 		/// </summary>
 		internal TimeZoneEngine TimeZoneEngine { get; private set; }
+		/// <summary>
+		/// The time now in the scheduler's time zone.
+		/// </summary>
+		internal DateTime GetClientTime() {
+			return TimeZoneInfo.ConvertTime(DateTime.UtcNow, TimeZoneEngine.OperationTimeZone);
+		}
 		public AppointmentLabelItem GetLabelItemById(object id) {
 			return LabelItems.FirstOrDefault(x => Equals(x.Id, id));
 		}

@@ -3,6 +3,7 @@
 using System;
 using System.Globalization;
 using System.Linq.Expressions;
+using System.Windows.Input;
 
 namespace DevExpress.Mvvm {
 	/// <summary>
@@ -105,6 +106,63 @@ namespace DevExpress.Mvvm {
 		}
 		public override string ToString() {
 			return string.Format(CultureInfo.InvariantCulture, "{0} - {1}", start, end);
+		}
+	}
+	/// <summary>
+	/// A command that runs an action when it may; with the command manager it is asked again
+	/// whenever WPF asks all commands.
+	/// </summary>
+	public class DelegateCommand<T> : ICommand {
+		readonly Action<T> execute;
+		readonly Func<T, bool> canExecute;
+		readonly bool useCommandManager;
+		EventHandler canExecuteChanged;
+		public DelegateCommand(Action<T> execute, Func<T, bool> canExecute = null, bool? useCommandManager = null) {
+			this.execute = execute;
+			this.canExecute = canExecute;
+			this.useCommandManager = useCommandManager ?? true;
+		}
+		public event EventHandler CanExecuteChanged {
+			add {
+				if(useCommandManager)
+					CommandManager.RequerySuggested += value;
+				canExecuteChanged += value;
+			}
+			remove {
+				if(useCommandManager)
+					CommandManager.RequerySuggested -= value;
+				canExecuteChanged -= value;
+			}
+		}
+		public void RaiseCanExecuteChanged() {
+			canExecuteChanged?.Invoke(this, EventArgs.Empty);
+		}
+		static T ToParameter(object parameter) {
+			return parameter is T ? (T)parameter : default(T);
+		}
+		public bool CanExecute(T parameter) {
+			return canExecute == null || canExecute(parameter);
+		}
+		public void Execute(T parameter) {
+			if(CanExecute(parameter))
+				execute(parameter);
+		}
+		bool ICommand.CanExecute(object parameter) {
+			return CanExecute(ToParameter(parameter));
+		}
+		void ICommand.Execute(object parameter) {
+			Execute(ToParameter(parameter));
+		}
+	}
+	public class DelegateCommand : DelegateCommand<object> {
+		public DelegateCommand(Action execute, Func<bool> canExecute = null, bool? useCommandManager = null)
+			: base(x => execute(), canExecute == null ? (Func<object, bool>)null : x => canExecute(), useCommandManager) {
+		}
+		public bool CanExecute() {
+			return CanExecute(null);
+		}
+		public void Execute() {
+			Execute(null);
 		}
 	}
 }

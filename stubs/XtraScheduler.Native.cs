@@ -27,6 +27,18 @@ namespace DevExpress.XtraScheduler.Native {
 		public static DateTime Min(DateTime x, DateTime y) {
 			return x < y ? x : y;
 		}
+		static bool IsHourBoundary(DateTime value) {
+			return value.TimeOfDay.Ticks % HourSpan.Ticks == 0;
+		}
+		/// <summary>
+		/// Whether an interval starts, or ends, at a whole hour.
+		/// </summary>
+		public static bool IsHourStartBoundary(TimeInterval interval) {
+			return IsHourBoundary(interval.Start);
+		}
+		public static bool IsHourEndBoundary(TimeInterval interval) {
+			return IsHourBoundary(interval.End);
+		}
 		/// <summary>
 		/// Adds a span, stopping at the ends of the DateTime range instead of throwing.
 		/// </summary>

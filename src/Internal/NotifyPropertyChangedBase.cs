@@ -1,5 +1,7 @@
 using System;
 using System.ComponentModel;
+using System.Linq.Expressions;
+using DevExpress.Mvvm;
 namespace DevExpress.Xpf.Scheduling.Internal {
 	public abstract class NotifyPropertyChangedBase : INotifyPropertyChanged, INotifyPropertyChanging {
 		#region Event: PropertyChanged
@@ -24,6 +26,12 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				onChanged();
 			this.RaisePropertyChanged(propName, item);
 			return true;
+		}
+		/// <summary>
+		/// The same, with the property named by an expression: () =&gt; Name.
+		/// </summary>
+		protected bool SetProperty<T>(ref T storage, T value, Expression<Func<T>> property, Action onChanged = null) {
+			return SetProperty(ref storage, value, BindableBase.GetPropertyName(property), onChanged);
 		}
 		/// <summary>
 		/// onChanging runs before the PropertyChanging event, and onChanged runs before
