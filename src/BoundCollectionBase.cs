@@ -112,6 +112,13 @@ namespace DevExpress.Xpf.Scheduling {
 				}
 			});
 		}
+		/// <summary>
+		/// The item made from sourceObject, or null.
+		/// </summary>
+		public T GetBySourceObject(object sourceObject) {
+			int index = IndexOfSourceObject(sourceObject);
+			return index < 0 ? null : this[index];
+		}
 		int IndexOfSourceObject(object sourceObject) {
 			return FindIndex(x => ReferenceEquals(GetSourceObject(x), sourceObject));
 		}

@@ -72,6 +72,10 @@ namespace DevExpress.Xpf.Scheduling {
 		public AppointmentItemCollection AppointmentItems { get; private set; }
 		public ResourceItemCollection ResourceItems { get; private set; }
 		public AppointmentLabelItemCollection LabelItems { get; private set; }
+		/// <summary>
+		/// The resources that the views show, in their order.
+		/// </summary>
+		internal IList<ResourceItem> VisibleResources { get { return ResourceItems.VisibleResources; } }
 		public AppointmentStatusItemCollection StatusItems { get; private set; }
 		/// <summary>
 		/// Converts times between the scheduler's time zone and those of the appointments.
