@@ -119,6 +119,34 @@ namespace DevExpress.Xpf.Scheduling {
 		public void ImportFromICalendar(Stream stream) {
 			new InnerICalendarImporter(this).Import(stream);
 		}
+		/// <summary>
+		/// The pattern of an appointment's series: the pattern itself for a pattern, null for a
+		/// normal appointment.
+		/// </summary>
+		public AppointmentItem GetPattern(AppointmentItem appointment) {
+			return appointment.Type == AppointmentType.Normal ? null : AppointmentItems.PatternController.GetPattern(appointment.RecurrenceInfoId);
+		}
+		/// <summary>
+		/// Removes an appointment: a pattern with its changed and deleted occurrences; an
+		/// occurrence of a series stays deleted at its index.
+		/// </summary>
+		public void RemoveAppointment(AppointmentItem appointment) {
+			if(appointment.Type == AppointmentType.Pattern) {
+				foreach(AppointmentItem exception in GetExceptions(appointment).ToList())
+					AppointmentItems.Remove(exception);
+				AppointmentItems.Remove(appointment);
+			} else if(appointment.Type == AppointmentType.ChangedOccurrence)
+				appointment.Type = AppointmentType.DeletedOccurrence;
+			else if(appointment.Type == AppointmentType.Occurrence) {
+				AppointmentItem deleted = CreateAppointmentItem();
+				deleted.Type = AppointmentType.DeletedOccurrence;
+				deleted.Start = appointment.Start;
+				deleted.End = appointment.End;
+				deleted.SetPatternReference(appointment.RecurrenceInfoId, appointment.RecurrenceIndex);
+				AppointmentItems.Add(deleted);
+			} else
+				AppointmentItems.Remove(appointment);
+		}
 		public event EventHandler<ItemsCollectionChangedEventArgs> ItemsCollectionChanged;
 		public event EventHandler<ItemPropertyChangedEventArgs> ItemPropertyChanged;
 		internal void RaiseItemsCollectionChanged(ItemsCollectionChangedEventArgs e) {

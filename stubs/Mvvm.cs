@@ -1,6 +1,8 @@
 // Stand-in for an outside library (the Mvvm core namespace) that can't be had here:
 // only the members that the scheduler's files call, written from those calls.
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.Linq.Expressions;
 using System.Windows.Input;
@@ -60,11 +62,37 @@ namespace DevExpress.Mvvm {
 		}
 	}
 	/// <summary>
-	/// The base of view models that raise property changes.
+	/// The base of view models: their properties are kept by name and raise their changes.
 	/// </summary>
-	public abstract class BindableBase {
+	public abstract class BindableBase : INotifyPropertyChanged {
 		public static string GetPropertyName<T>(Expression<Func<T>> expression) {
 			return ((MemberExpression)expression.Body).Member.Name;
+		}
+		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+		public event PropertyChangedEventHandler PropertyChanged;
+		protected T GetProperty<T>(Expression<Func<T>> expression) {
+			object value;
+			return properties.TryGetValue(GetPropertyName(expression), out value) ? (T)value : default(T);
+		}
+		/// <summary>
+		/// Keeps the value and raises its change, then runs changedCallback; an equal value does
+		/// nothing.
+		/// </summary>
+		protected bool SetProperty<T>(Expression<Func<T>> expression, T value, Action changedCallback = null) {
+			string name = GetPropertyName(expression);
+			object oldValue;
+			if(properties.TryGetValue(name, out oldValue) ? Equals(oldValue, value) : Equals(default(T), value))
+				return false;
+			properties[name] = value;
+			RaisePropertyChanged(name);
+			changedCallback?.Invoke();
+			return true;
+		}
+		protected void RaisePropertyChanged(string propertyName) {
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+		}
+		protected void RaisePropertyChanged<T>(Expression<Func<T>> expression) {
+			RaisePropertyChanged(GetPropertyName(expression));
 		}
 	}
 	/// <summary>

@@ -14,4 +14,11 @@ namespace DevExpress.Xpf.Editors {
 	}
 	public class ListBoxEdit : ListBox {
 	}
+	/// <summary>
+	/// What opens an editor.
+	/// </summary>
+	public enum ActivationAction {
+		MouseLeftButtonDown,
+		KeyDown
+	}
 }
