@@ -8,7 +8,7 @@ namespace DevExpress.Xpf.Scheduling {
 	/// the target when bound and whenever the source reports its change; a target property is
 	/// written to its field whenever the target reports its change.
 	/// </summary>
-	public interface IDataBinder<T> {
+	public interface IDataBinder<T> : IDisposable {
 		/// <summary>
 		/// Binds property to field. toSource gives the value to write to the field (of the type
 		/// that it gets); toTarget takes the field's value into the target. With
@@ -20,10 +20,10 @@ namespace DevExpress.Xpf.Scheduling {
 		[ThreadStatic]
 		static bool updatingSource;
 		/// <summary>
-		/// Creates a binder of target to source. A field that the source doesn't have is left
-		/// unbound, or throws when throwOnMissingField is set.
+		/// Creates a binder of target to source. A field that the source doesn't have throws, or
+		/// is left unbound when throwOnMissingField is cleared.
 		/// </summary>
-		public static IDataBinder<T> New<T>(T target, object source, bool throwOnMissingField) {
+		public static IDataBinder<T> New<T>(T target, object source, bool throwOnMissingField = true) {
 			return new DataBinder<T>(target, source, throwOnMissingField);
 		}
 		/// <summary>
@@ -41,7 +41,7 @@ namespace DevExpress.Xpf.Scheduling {
 		}
 		internal static bool IsUpdatingSource { get { return updatingSource; } }
 	}
-	class DataBinder<T> : IDataBinder<T>, IDisposable {
+	class DataBinder<T> : IDataBinder<T> {
 		class Binding {
 			public string Property;
 			public PropertyDescriptor Field;
