@@ -16,7 +16,7 @@ namespace DevExpress.Xpf.Scheduling.Common {
 			{ SchedulerStringId.Format_TimeBeforeStart, "{0} before start" },
 			{ SchedulerStringId.Msg_InvalidDayNumber, "The day number must be between 1 and {0}." },
 			{ SchedulerStringId.Msg_WarningDayNumber, "Some months have fewer than {0} days. For these months, the occurrences fall on the last day of the month." },
-			{ SchedulerStringId.DisplayFormat_TimeScaleQuarter, "Q{0} yyyy" },
+			{ SchedulerStringId.DisplayFormat_TimeScaleQuarter, "Q{0} {1:yyyy}" },
 			{ SchedulerStringId.AppointmentLabel_None, "None" }
 		};
 		public static string GetString(SchedulerStringId id) {
