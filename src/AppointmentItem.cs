@@ -153,6 +153,13 @@ namespace DevExpress.Xpf.Scheduling {
 			return resourceIds.All(ResourceBase.IsEmptyResourceId);
 		}
 		/// <summary>
+		/// Whether the appointment's resources are ids, in their order; the empty resource's id
+		/// is no resource.
+		/// </summary>
+		public bool ResourcesEqual(IEnumerable<object> ids) {
+			return ids.Where(x => !ResourceBase.IsEmptyResourceId(x)).SequenceEqual(resourceIds);
+		}
+		/// <summary>
 		/// Whether the appointment has the resource; the empty resource's id asks whether it has
 		/// none.
 		/// </summary>

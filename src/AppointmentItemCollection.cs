@@ -29,6 +29,12 @@ namespace DevExpress.Xpf.Scheduling {
 			PatternController = new PatternController((pattern, index, start) => pattern.CreateOccurrence(index, start), occurrence => occurrence.AssignRecurrenceInfoFromPattern(null));
 			TreeController = new AppointmentTreeController(PatternController);
 		}
+		/// <summary>
+		/// Whether an appointment is new: not one of the scheduler's yet.
+		/// </summary>
+		public bool IsNew(AppointmentItem appointment) {
+			return !Contains(appointment);
+		}
 		internal PatternController PatternController { get; private set; }
 		internal AppointmentTreeController TreeController { get; private set; }
 		/// <summary>

@@ -87,6 +87,9 @@ namespace DevExpress.Xpf.Scheduling {
 		internal DateTime GetClientTime() {
 			return TimeZoneInfo.ConvertTime(DateTime.UtcNow, TimeZoneEngine.OperationTimeZone);
 		}
+		public ResourceItem GetResourceItemById(object id) {
+			return ResourceItems.FirstOrDefault(x => Equals(x.Id, id));
+		}
 		public AppointmentLabelItem GetLabelItemById(object id) {
 			return LabelItems.FirstOrDefault(x => Equals(x.Id, id));
 		}

@@ -96,6 +96,11 @@ namespace DevExpress.Mvvm {
 		}
 	}
 	/// <summary>
+	/// The base of the view models of windows.
+	/// </summary>
+	public abstract class ViewModelBase : BindableBase {
+	}
+	/// <summary>
 	/// A span of the day, from Start to End. Zero is the empty one.
 	/// </summary>
 	public struct TimeSpanRange : IEquatable<TimeSpanRange> {

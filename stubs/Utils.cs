@@ -1,5 +1,6 @@
 // Stand-in for an outside library (the Utils namespace) that can't be had here:
 // only the members that the scheduler's files call, written from those calls.
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -28,6 +29,12 @@ namespace DevExpress.Utils {
 		public void AddRange(ICollection items) {
 			foreach(T item in items)
 				Add(item);
+		}
+	}
+	public static class Guard {
+		public static void ArgumentNotNull(object value, string name) {
+			if(value == null)
+				throw new ArgumentNullException(name);
 		}
 	}
 }

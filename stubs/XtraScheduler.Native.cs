@@ -98,4 +98,13 @@ namespace DevExpress.XtraScheduler.Native {
 			return Convert(value, OperationTimeZone, DefaultAppointmentTimeZone ?? OperationTimeZone);
 		}
 	}
+	public static class SchedulerUtils {
+		/// <summary>
+		/// Whether an appointment of the type is an occurrence of a series: plain, changed or
+		/// deleted.
+		/// </summary>
+		public static bool IsOccurrenceType(AppointmentType type) {
+			return type == AppointmentType.Occurrence || type == AppointmentType.ChangedOccurrence || type == AppointmentType.DeletedOccurrence;
+		}
+	}
 }
