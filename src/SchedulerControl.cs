@@ -17,6 +17,14 @@ namespace DevExpress.Xpf.Scheduling {
 	/// labels and statuses) come from DataSource, or are added to the item collections directly.
 	/// </summary>
 	public class SchedulerControl : Control {
+		/// <summary>
+		/// The scheduler that an element belongs to: set on the scheduler and inherited by the
+		/// elements within it.
+		/// </summary>
+		public static readonly DependencyProperty SchedulerProperty = DependencyProperty.RegisterAttached("Scheduler", typeof(SchedulerControl), typeof(SchedulerControl), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
+		public static SchedulerControl GetScheduler(DependencyObject obj) {
+			return (SchedulerControl)obj.GetValue(SchedulerProperty);
+		}
 		public static readonly DependencyProperty DataSourceProperty;
 		public static readonly DependencyProperty LabelColorsProperty;
 		public static readonly DependencyProperty DefaultLabelColorsProperty;
@@ -41,6 +49,7 @@ namespace DevExpress.Xpf.Scheduling {
 			return result;
 		}
 		public SchedulerControl() {
+			SetValue(SchedulerProperty, this);
 			TimeZoneEngine = new TimeZoneEngine();
 			AppointmentItems = new AppointmentItemCollection(this);
 			ResourceItems = new ResourceItemCollection(this);
