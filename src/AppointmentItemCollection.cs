@@ -116,9 +116,9 @@ namespace DevExpress.Xpf.Scheduling {
 			item.Bind(sourceObject, Mappings);
 			return item;
 		}
-		protected override void SetSourceObject(AppointmentItem item, object sourceObject) {
+		protected override void SetItem(int index, AppointmentItem item) {
 			InitItem(item);
-			base.SetSourceObject(item, sourceObject);
+			base.SetItem(index, item);
 		}
 		protected override void InsertItem(int index, AppointmentItem item) {
 			InitItem(item);
