@@ -13,7 +13,6 @@ using DevExpress.XtraScheduler;
 using DevExpress.Xpf.Scheduling.Internal;
 using DevExpress.Xpf.Scheduling.Visual;
 using DevExpress.Xpf.Scheduling.VisualData;
-using DevExpress.Xpf.Scheduling.Native;
 using DevExpress.Xpf.Scheduling.Common;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;

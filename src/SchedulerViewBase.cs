@@ -1,12 +1,9 @@
-using DevExpress.Data;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.UI;
 using DevExpress.Mvvm.UI.Native;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Core.HitTest;
-using DevExpress.Xpf.Core.Localization;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Scheduling.Input;
 using DevExpress.Xpf.Scheduling.Internal;

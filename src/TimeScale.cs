@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Dependency = DevExpress.Mvvm.UI.Native;
-using DevExpress.Xpf.Localization;
 using DevExpress.Xpf.Scheduling.Internal;
 using DevExpress.Xpf.Scheduling.Common;
 namespace DevExpress.Xpf.Scheduling {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using DevExpress.Data.Utils;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.UI;
 using DevExpress.Mvvm.UI.Native;
@@ -18,7 +17,6 @@ using DevExpress.Xpf.Scheduling.Internal;
 using DevExpress.Xpf.Scheduling.Visual;
 using DevExpress.Xpf.Scheduling.VisualData;
 using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.Commands;
 using DevExpress.Utils;
 using DevExpress.XtraScheduler.Native;
 namespace DevExpress.Xpf.Scheduling

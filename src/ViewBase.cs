@@ -2,13 +2,8 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.UI.Native;
 using DevExpress.Utils;
-using DevExpress.Xpf.Scheduling.Dialogs;
-using DevExpress.Xpf.Scheduling.Editors;
-using DevExpress.Xpf.Scheduling.Form;
 using DevExpress.Xpf.Scheduling.Input;
 using DevExpress.Xpf.Scheduling.Internal;
-using DevExpress.Xpf.Scheduling.Native;
-using DevExpress.Xpf.Scheduling.Printing;
 using DevExpress.Xpf.Scheduling.VisualData;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Internal;
@@ -20,7 +15,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 namespace DevExpress.Xpf.Scheduling {
-	using Res = SchedulerLocalizer;
+	using Res = Common.SchedulerLocalizer;
 	/// <summary>
 	/// Base for scheduler views. A view gets its Scheduler when attached to its owner and loses it
 	/// when detached; activation publishes its visible intervals to that scheduler.

@@ -124,4 +124,27 @@ namespace DevExpress.Mvvm.Native {
 	public interface INotifyDependencyPropertyChanged {
 		event DependencyPropertyChangedEventHandler DependencyPropertyChanged;
 	}
+	/// <summary>
+	/// An event handler that holds its owner weakly: once the owner is collected, the next event
+	/// detaches the handler instead of calling it.
+	/// </summary>
+	public class WeakEventHandler<TOwner, TEventArgs, THandler> where TOwner : class {
+		readonly WeakReference<TOwner> owner;
+		readonly Action<TOwner, object, TEventArgs> onEvent;
+		readonly Action<WeakEventHandler<TOwner, TEventArgs, THandler>, object> detach;
+		public WeakEventHandler(TOwner owner, Action<TOwner, object, TEventArgs> onEvent, Action<WeakEventHandler<TOwner, TEventArgs, THandler>, object> detach, Func<WeakEventHandler<TOwner, TEventArgs, THandler>, THandler> createHandler) {
+			this.owner = new WeakReference<TOwner>(owner);
+			this.onEvent = onEvent;
+			this.detach = detach;
+			Handler = createHandler(this);
+		}
+		public THandler Handler { get; private set; }
+		public void OnEvent(object sender, TEventArgs e) {
+			TOwner target;
+			if(owner.TryGetTarget(out target))
+				onEvent(target, sender, e);
+			else
+				detach(this, sender);
+		}
+	}
 }

@@ -1,9 +1,12 @@
 // Stand-in for an outside library (the Mvvm core namespace) that can't be had here:
 // only the members that the scheduler's files call, written from those calls.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Globalization;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Input;
 
@@ -196,6 +199,91 @@ namespace DevExpress.Mvvm {
 		}
 		public void Execute() {
 			Execute(null);
+		}
+	}
+	/// <summary>
+	/// Keeps a list in step with another through a conversion of each item: one way from the
+	/// source, or both ways. Disposing the binding ends it. This stand-in holds both lists
+	/// strongly and fills the target from the source at once; the two flags are taken for the
+	/// callers' sake only.
+	/// </summary>
+	public static class CollectionBindingHelper {
+		public static IDisposable BindOneWay<TTarget, TSource>(IList<TTarget> target, Func<TSource, TTarget> convert, IList source, bool useStrongReferences, bool reset) {
+			return new CollectionBinding<TTarget, TSource>(target, convert, null, source);
+		}
+		public static IDisposable Bind<TTarget, TSource>(IList<TTarget> target, Func<TSource, TTarget> convert, Func<TTarget, TSource> convertBack, IList source, bool useStrongReferences, bool reset) {
+			return new CollectionBinding<TTarget, TSource>(target, convert, convertBack, source);
+		}
+		sealed class CollectionBinding<TTarget, TSource> : IDisposable {
+			readonly IList<TTarget> target;
+			readonly IList source;
+			readonly Func<TSource, TTarget> convert;
+			readonly Func<TTarget, TSource> convertBack;
+			bool updating;
+			public CollectionBinding(IList<TTarget> target, Func<TSource, TTarget> convert, Func<TTarget, TSource> convertBack, IList source) {
+				this.target = target;
+				this.source = source;
+				this.convert = convert;
+				this.convertBack = convertBack;
+				Update(ResetTarget);
+				if(source is INotifyCollectionChanged)
+					((INotifyCollectionChanged)source).CollectionChanged += OnSourceChanged;
+				if(convertBack != null && target is INotifyCollectionChanged)
+					((INotifyCollectionChanged)target).CollectionChanged += OnTargetChanged;
+			}
+			void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e) {
+				Update(() => Apply(e, (i, x) => target.Insert(i, convert((TSource)x)), i => target.RemoveAt(i), (i, x) => target[i] = convert((TSource)x), ResetTarget));
+			}
+			void OnTargetChanged(object sender, NotifyCollectionChangedEventArgs e) {
+				Update(() => Apply(e, (i, x) => source.Insert(i, convertBack((TTarget)x)), i => source.RemoveAt(i), (i, x) => source[i] = convertBack((TTarget)x), ResetSource));
+			}
+			void ResetTarget() {
+				List<TTarget> items = source.Cast<TSource>().Select(convert).ToList();
+				target.Clear();
+				foreach(TTarget item in items)
+					target.Add(item);
+			}
+			void ResetSource() {
+				List<TSource> items = target.Select(convertBack).ToList();
+				source.Clear();
+				foreach(TSource item in items)
+					source.Add(item);
+			}
+			void Update(Action action) {
+				if(updating)
+					return;
+				updating = true;
+				try {
+					action();
+				} finally {
+					updating = false;
+				}
+			}
+			static void Apply(NotifyCollectionChangedEventArgs e, Action<int, object> insert, Action<int> removeAt, Action<int, object> set, Action reset) {
+				switch(e.Action) {
+					case NotifyCollectionChangedAction.Add:
+						for(int i = 0; i < e.NewItems.Count; i++)
+							insert(e.NewStartingIndex + i, e.NewItems[i]);
+						break;
+					case NotifyCollectionChangedAction.Remove:
+						for(int i = 0; i < e.OldItems.Count; i++)
+							removeAt(e.OldStartingIndex);
+						break;
+					case NotifyCollectionChangedAction.Replace:
+						for(int i = 0; i < e.NewItems.Count; i++)
+							set(e.NewStartingIndex + i, e.NewItems[i]);
+						break;
+					default:
+						reset();
+						break;
+				}
+			}
+			public void Dispose() {
+				if(source is INotifyCollectionChanged)
+					((INotifyCollectionChanged)source).CollectionChanged -= OnSourceChanged;
+				if(convertBack != null && target is INotifyCollectionChanged)
+					((INotifyCollectionChanged)target).CollectionChanged -= OnTargetChanged;
+			}
 		}
 	}
 }

@@ -26,4 +26,39 @@ namespace DevExpress.Xpf.Core {
 	/// </summary>
 	public class DXFrameworkContentElement : FrameworkContentElement {
 	}
+	/// <summary>
+	/// A nesting lock: an action run under it sees IsLocked, and one that is asked to run only
+	/// when unlocked is skipped meanwhile.
+	/// </summary>
+	public class Locker {
+		int lockCount;
+		public bool IsLocked { get { return lockCount > 0; } }
+		public IDisposable Lock() {
+			lockCount++;
+			return new Unlocker(this);
+		}
+		public void Unlock() {
+			if(lockCount > 0)
+				lockCount--;
+		}
+		public void DoLockedAction(Action action) {
+			using(Lock())
+				action();
+		}
+		public void DoLockedActionIfNotLocked(Action action) {
+			if(!IsLocked)
+				DoLockedAction(action);
+		}
+		sealed class Unlocker : IDisposable {
+			Locker owner;
+			public Unlocker(Locker owner) {
+				this.owner = owner;
+			}
+			public void Dispose() {
+				if(owner != null)
+					owner.Unlock();
+				owner = null;
+			}
+		}
+	}
 }

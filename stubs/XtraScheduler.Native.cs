@@ -107,4 +107,23 @@ namespace DevExpress.XtraScheduler.Native {
 			return type == AppointmentType.Occurrence || type == AppointmentType.ChangedOccurrence || type == AppointmentType.DeletedOccurrence;
 		}
 	}
+	/// <summary>
+	/// A lock that skips the actions asked to run only while nothing holds it.
+	/// </summary>
+	public class SchedulerLocker {
+		int lockCount;
+		public bool IsLocked { get { return lockCount > 0; } }
+		public void DoLockedAction(Action action) {
+			lockCount++;
+			try {
+				action();
+			} finally {
+				lockCount--;
+			}
+		}
+		public void DoLockedActionIfNotLocked(Action action) {
+			if(!IsLocked)
+				DoLockedAction(action);
+		}
+	}
 }

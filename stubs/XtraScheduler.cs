@@ -1,7 +1,10 @@
 // Stand-in for an outside library (the XtraScheduler core namespace) that can't be had here:
 // only the members that the scheduler's files call, written from those calls.
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using DevExpress.XtraScheduler.Native;
 
 namespace DevExpress.XtraScheduler {
@@ -220,5 +223,67 @@ namespace DevExpress.XtraScheduler {
 				return start1 <= start2 && start2 < end1;
 			return start1 < end2 && start2 < end1;
 		}
+	}
+	/// <summary>
+	/// How a view lays its resources out: not at all, dates inside resources, or resources
+	/// inside dates.
+	/// </summary>
+	public enum SchedulerGroupType {
+		None,
+		Date,
+		Resource
+	}
+	/// <summary>
+	/// The side of an appointment that a resize moves.
+	/// </summary>
+	public enum ResizedSide {
+		LeftTop,
+		RightBottom,
+		AtStartTime = LeftTop,
+		AtEndTime = RightBottom
+	}
+	/// <summary>
+	/// An ordered list of intervals that tells its changes; Interval spans all of them.
+	/// </summary>
+	public class TimeIntervalCollection : ObservableCollection<TimeInterval> {
+		public DateTime Start { get { return Count == 0 ? DateTime.MinValue : this.Min(x => x.Start); } }
+		public DateTime End { get { return Count == 0 ? DateTime.MinValue : this.Max(x => x.End); } }
+		public TimeSpan Duration { get { return End - Start; } }
+		public TimeInterval Interval { get { return new TimeInterval(Start, End); } }
+		public void AddRange(IEnumerable<TimeInterval> intervals) {
+			foreach(TimeInterval interval in intervals)
+				Add(interval);
+		}
+		/// <summary>
+		/// Moves every interval by the offset.
+		/// </summary>
+		public void Shift(TimeSpan offset) {
+			for(int i = 0; i < Count; i++)
+				this[i] = new TimeInterval(this[i].Start + offset, this[i].End + offset);
+		}
+		/// <summary>
+		/// Makes this collection hold the intervals of the target, changing only what differs.
+		/// </summary>
+		public void TransformTo(IList<TimeInterval> target) {
+			for(int i = 0; i < target.Count; i++) {
+				if(i < Count) {
+					if(this[i].Start != target[i].Start || this[i].End != target[i].End)
+						this[i] = target[i];
+				} else
+					Add(target[i]);
+			}
+			while(Count > target.Count)
+				RemoveAt(Count - 1);
+		}
+	}
+	/// <summary>
+	/// Intervals of whole days.
+	/// </summary>
+	public class DayIntervalCollection : TimeIntervalCollection {
+	}
+	/// <summary>
+	/// Intervals of whole weeks.
+	/// </summary>
+	public class WeekIntervalCollection : TimeIntervalCollection {
 	}
 }

@@ -5,12 +5,9 @@ namespace DevExpress.Xpf.Scheduling.Input {
 	using DevExpress.Xpf.Scheduling.Internal;
 	using DevExpress.XtraScheduler;
 	using DevExpress.Xpf.Scheduling;
-	using DevExpress.Xpf.Scheduling.Diagnostics;
-	using DevExpress.Xpf.Scheduling.Accessibility;
 	using System.Windows.Automation.Peers;
 	using DevExpress.XtraScheduler.Native;
 	using System.Windows.Threading;
-	using DevExpress.Xpf.Scheduling.Native;
 	using System.Linq;
 	abstract class AppointmentSelectionMouseInputStateBase : SchedulerMouseInputState {
 		Point pressedHitPoint;

@@ -7,8 +7,6 @@ using System.Windows;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Scheduling.VisualData;
-using DevExpress.Xpf.Scheduling.Drawing;
-using DevExpress.Xpf.Scheduling.VisualData.Internal;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
 using DevExpress.Xpf.Core;

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using DevExpress.Xpf.Scheduling.CalculationStrategy;
 using DevExpress.Xpf.Scheduling.VisualData;
-using DevExpress.Xpf.Scheduling.ViewModels;
 using DevExpress.Mvvm;
 using System.Windows;
 using DevExpress.Mvvm.Native;
 using DevExpress.XtraScheduler;
-using DevExpress.XtraScheduler.VisualData;
 
 namespace DevExpress.Xpf.Scheduling.Internal
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using DevExpress.Mvvm;
-using DevExpress.Xpf.Scheduling.Internal.Core;
-using DevExpress.Xpf.Scheduling.Internal.Presenters.Layout;
 using DevExpress.XtraScheduler;
 namespace DevExpress.Xpf.Scheduling.Internal {
 	class AppointmentTimelineViewResizeController : AppointmentResizeController {

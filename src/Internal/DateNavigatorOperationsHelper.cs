@@ -1,4 +1,3 @@
-using DevExpress.Data;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.UI.Native;
 using DevExpress.XtraScheduler;

@@ -5,16 +5,12 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Scheduling.Commands;
 using DevExpress.Xpf.Scheduling.Input;
 using DevExpress.XtraScheduler;
 using System.Linq;
 using SchedulerUtils = DevExpress.XtraScheduler.Internal.SchedulerUtils;
-using DevExpress.Xpf.Scheduling.Internal.AppointmentDragResize;
 using System.Collections.ObjectModel;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Scheduling.Utils;
-using DevExpress.Xpf.Scheduling.VisualData.Native;
 
 namespace DevExpress.Xpf.Scheduling.Internal {
 	class LegacyAppointmentDragController {

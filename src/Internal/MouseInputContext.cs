@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Scheduling.Input;
-using DevExpress.Xpf.Scheduling.UI;
 using DevExpress.Xpf.Scheduling.VisualData;
 namespace DevExpress.Xpf.Scheduling.Internal {
     /// <summary>

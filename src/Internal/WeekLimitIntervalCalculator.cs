@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using DevExpress.Xpf.Scheduling.Internal.Core;
 using DevExpress.XtraScheduler;
 using DevExpress.Mvvm;
 namespace DevExpress.Xpf.Scheduling.Internal {

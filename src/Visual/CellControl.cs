@@ -9,9 +9,7 @@ using DevExpress.Mvvm.UI.Native;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Scheduling.Common;
-using DevExpress.Xpf.Scheduling.Editors;
 using DevExpress.Xpf.Scheduling.VisualData;
-using DevExpress.Xpf.Scheduling.VisualHelpers;
 using DevExpress.XtraScheduler;
 
 namespace DevExpress.Xpf.Scheduling.Visual {

@@ -4,7 +4,6 @@ using DevExpress.Xpf.Scheduling.Common;
 using DevExpress.Xpf.Scheduling.VisualData;
 using System.Windows;
 using System.Windows.Media;
-using DevExpress.Xpf.Scheduling.VisualHelpers;
 
 namespace DevExpress.Xpf.Scheduling.Visual {
 	/// <summary>

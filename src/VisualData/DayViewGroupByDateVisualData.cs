@@ -1,10 +1,6 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.UI;
-using DevExpress.Xpf.Printing;
 using DevExpress.Xpf.Scheduling.Internal;
-using DevExpress.Xpf.Scheduling.Localization;
-using DevExpress.Xpf.Utils;
-using DevExpress.XtraPrinting;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Internal;
 using System;

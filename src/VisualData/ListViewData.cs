@@ -4,7 +4,6 @@ using DevExpress.Mvvm.UI.Native;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Scheduling.Internal;
-using DevExpress.Xpf.Scheduling.Localization;
 using DevExpress.XtraScheduler;
 using System;
 using System.Collections;

@@ -1,8 +1,6 @@
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
-using DevExpress.Xpf.Scheduling.Filtering;
 using DevExpress.Xpf.Scheduling.Internal;
-using DevExpress.Xpf.Scheduling.Localization;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Internal;
 using System;
