@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using DevExpress.Mvvm;
 using DevExpress.Mvvm.UI.Native;
+using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Scheduling.Internal;
 using DevExpress.XtraScheduler;
@@ -32,6 +35,32 @@ namespace DevExpress.Xpf.Scheduling {
 		public static readonly DependencyProperty DefaultResourceColorsProperty;
 		public static readonly DependencyProperty ResourceBrushSchemasProperty;
 		public static readonly DependencyProperty DefaultResourceBrushSchemasProperty;
+		public static readonly DependencyProperty StartProperty;
+		public static readonly DependencyProperty LimitIntervalProperty;
+		public static readonly DependencyProperty FirstDayOfWeekProperty;
+		public static readonly DependencyProperty WorkDaysProperty;
+		public static readonly DependencyProperty WorkTimeProperty;
+		public static readonly DependencyProperty GroupTypeProperty;
+		public static readonly DependencyProperty ActualGroupTypeProperty;
+		static readonly DependencyPropertyKey ActualGroupTypePropertyKey;
+		public static readonly DependencyProperty SelectedIntervalProperty;
+		public static readonly DependencyProperty SelectedResourceProperty;
+		public static readonly DependencyProperty SelectedResourceSourceProperty;
+		public static readonly DependencyProperty AllowAppointmentCreateProperty;
+		public static readonly DependencyProperty AllowAppointmentEditProperty;
+		public static readonly DependencyProperty AllowAppointmentDeleteProperty;
+		public static readonly DependencyProperty AllowAppointmentCopyProperty;
+		public static readonly DependencyProperty AllowAppointmentDragProperty;
+		public static readonly DependencyProperty AllowAppointmentDragBetweenResourcesProperty;
+		public static readonly DependencyProperty AllowAppointmentResizeProperty;
+		public static readonly DependencyProperty AllowAppointmentConflictsProperty;
+		public static readonly DependencyProperty AllowInplaceEditorProperty;
+		public static readonly DependencyProperty AllowCellMultiSelectProperty;
+		public static readonly DependencyProperty AllowRemindersProperty;
+		public static readonly DependencyProperty ShowOnlyResourceAppointmentsProperty;
+		public static readonly DependencyProperty KeepResourceDistanceOnAppointmentDragProperty;
+		public static readonly DependencyProperty AppointmentDragModeProperty;
+		public static readonly DependencyProperty AppointmentResizeModeProperty;
 		static SchedulerControl() {
 			DependencyPropertyRegistrator<SchedulerControl>.New()
 				.Register(x => x.DataSource, out DataSourceProperty, null, (x, oldValue, newValue) => x.OnDataSourceChanged(oldValue, newValue))
@@ -40,8 +69,34 @@ namespace DevExpress.Xpf.Scheduling {
 				.Register(x => x.ResourceColors, out ResourceColorsProperty, null)
 				.Register(x => x.DefaultResourceColors, out DefaultResourceColorsProperty, null)
 				.Register(x => x.ResourceBrushSchemas, out ResourceBrushSchemasProperty, null)
-				.Register(x => x.DefaultResourceBrushSchemas, out DefaultResourceBrushSchemasProperty, null);
+				.Register(x => x.DefaultResourceBrushSchemas, out DefaultResourceBrushSchemasProperty, null)
+				.Register(x => x.Start, out StartProperty, DateTime.Today)
+				.Register(x => x.LimitInterval, out LimitIntervalProperty, DefaultLimitInterval)
+				.Register(x => x.FirstDayOfWeek, out FirstDayOfWeekProperty, CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek)
+				.Register(x => x.WorkDays, out WorkDaysProperty, WeekDays.WorkDays, x => x.WorkDaysChanged?.Invoke(x, EventArgs.Empty))
+				.Register(x => x.WorkTime, out WorkTimeProperty, new TimeSpanRange(TimeSpan.FromHours(8), TimeSpan.FromHours(17)), x => x.WorkTimeChanged?.Invoke(x, EventArgs.Empty))
+				.Register(x => x.GroupType, out GroupTypeProperty, SchedulerGroupType.None, x => x.UpdateActualGroupTypeAndVisibleResources())
+				.RegisterReadOnly(x => x.ActualGroupType, out ActualGroupTypePropertyKey, out ActualGroupTypeProperty, SchedulerGroupType.None)
+				.Register(x => x.SelectedInterval, out SelectedIntervalProperty, DateTimeRange.Empty)
+				.Register(x => x.SelectedResource, out SelectedResourceProperty, (ResourceItem)null)
+				.Register(x => x.SelectedResourceSource, out SelectedResourceSourceProperty, null)
+				.Register(x => x.AllowAppointmentCreate, out AllowAppointmentCreateProperty, true)
+				.Register(x => x.AllowAppointmentEdit, out AllowAppointmentEditProperty, true)
+				.Register(x => x.AllowAppointmentDelete, out AllowAppointmentDeleteProperty, true)
+				.Register(x => x.AllowAppointmentCopy, out AllowAppointmentCopyProperty, true)
+				.Register(x => x.AllowAppointmentDrag, out AllowAppointmentDragProperty, true)
+				.Register(x => x.AllowAppointmentDragBetweenResources, out AllowAppointmentDragBetweenResourcesProperty, true)
+				.Register(x => x.AllowAppointmentResize, out AllowAppointmentResizeProperty, true)
+				.Register(x => x.AllowAppointmentConflicts, out AllowAppointmentConflictsProperty, true)
+				.Register(x => x.AllowInplaceEditor, out AllowInplaceEditorProperty, true)
+				.Register(x => x.AllowCellMultiSelect, out AllowCellMultiSelectProperty, true)
+				.Register(x => x.AllowReminders, out AllowRemindersProperty, true)
+				.Register(x => x.ShowOnlyResourceAppointments, out ShowOnlyResourceAppointmentsProperty, false)
+				.Register(x => x.KeepResourceDistanceOnAppointmentDrag, out KeepResourceDistanceOnAppointmentDragProperty, true)
+				.Register(x => x.AppointmentDragMode, out AppointmentDragModeProperty, AppointmentDragResizeMode.SnapToCell)
+				.Register(x => x.AppointmentResizeMode, out AppointmentResizeModeProperty, AppointmentDragResizeMode.SnapToCell);
 		}
+		static readonly DateTimeRange DefaultLimitInterval = new DateTimeRange(DateTime.MinValue, DateTime.MaxValue);
 		static ColorCollection CreateColors(params uint[] argbs) {
 			ColorCollection result = new ColorCollection();
 			foreach(uint argb in argbs)
@@ -166,6 +221,207 @@ namespace DevExpress.Xpf.Scheduling {
 		}
 		internal void RaiseItemPropertyChanged(ItemPropertyChangedEventArgs e) {
 			ItemPropertyChanged?.Invoke(this, e);
+		}
+		#endregion
+		#region Dates, work time and selection
+		/// <summary>
+		/// The first date that the active view shows.
+		/// </summary>
+		public DateTime Start {
+			get { return (DateTime)GetValue(StartProperty); }
+			set { SetValue(StartProperty, value); }
+		}
+		/// <summary>
+		/// Held while a view sets Start itself, so that the change is not handled again.
+		/// </summary>
+		internal Locker StartChangedLocker { get; } = new Locker();
+		/// <summary>
+		/// The dates that the views may show and that appointments may take; all dates unless set.
+		/// </summary>
+		public DateTimeRange LimitInterval {
+			get { return (DateTimeRange)GetValue(LimitIntervalProperty); }
+			set { SetValue(LimitIntervalProperty, value); }
+		}
+		internal bool IsCustomLimitInterval { get { return !Equals(LimitInterval, DefaultLimitInterval); } }
+		/// <summary>
+		/// Whether the interval lies within LimitInterval.
+		/// </summary>
+		internal bool CheckValidRange(DateTimeRange interval) {
+			DateTimeRange limit = LimitInterval;
+			return interval.Start >= limit.Start && interval.End <= limit.End;
+		}
+		public DayOfWeek FirstDayOfWeek {
+			get { return (DayOfWeek)GetValue(FirstDayOfWeekProperty); }
+			set { SetValue(FirstDayOfWeekProperty, value); }
+		}
+		public WeekDays WorkDays {
+			get { return (WeekDays)GetValue(WorkDaysProperty); }
+			set { SetValue(WorkDaysProperty, value); }
+		}
+		public event EventHandler WorkDaysChanged;
+		/// <summary>
+		/// The hours of a work day; CustomWorkTime may give other hours for a day and resource.
+		/// </summary>
+		public TimeSpanRange WorkTime {
+			get { return (TimeSpanRange)GetValue(WorkTimeProperty); }
+			set { SetValue(WorkTimeProperty, value); }
+		}
+		public event EventHandler WorkTimeChanged;
+		public event EventHandler<CustomWorkTimeEventArgs> CustomWorkTime;
+		internal bool IsCustomWorkTime { get { return CustomWorkTime != null; } }
+		internal void RaiseCustomWorkTime(CustomWorkTimeEventArgs e) {
+			CustomWorkTime?.Invoke(this, e);
+		}
+		public SchedulerGroupType GroupType {
+			get { return (SchedulerGroupType)GetValue(GroupTypeProperty); }
+			set { SetValue(GroupTypeProperty, value); }
+		}
+		/// <summary>
+		/// The grouping that the views use: GroupType while there are resources to group by.
+		/// </summary>
+		public SchedulerGroupType ActualGroupType {
+			get { return (SchedulerGroupType)GetValue(ActualGroupTypeProperty); }
+			private set { SetValue(ActualGroupTypePropertyKey, value); }
+		}
+		internal void UpdateActualGroupTypeAndVisibleResources() {
+			ActualGroupType = VisibleResources.Count > 0 ? GroupType : SchedulerGroupType.None;
+		}
+		public DateTimeRange SelectedInterval {
+			get { return (DateTimeRange)GetValue(SelectedIntervalProperty); }
+			set { SetValue(SelectedIntervalProperty, value); }
+		}
+		public ResourceItem SelectedResource {
+			get { return (ResourceItem)GetValue(SelectedResourceProperty); }
+			set { SetValue(SelectedResourceProperty, value); }
+		}
+		/// <summary>
+		/// The source object of SelectedResource.
+		/// </summary>
+		public object SelectedResourceSource {
+			get { return GetValue(SelectedResourceSourceProperty); }
+			set { SetValue(SelectedResourceSourceProperty, value); }
+		}
+		public ResourceItem GetResourceItemBySourceObject(object sourceObject) {
+			return ResourceItems.GetBySourceObject(sourceObject);
+		}
+		public AppointmentItem GetAppointmentItemBySourceObject(object sourceObject) {
+			return AppointmentItems.GetBySourceObject(sourceObject);
+		}
+		#endregion
+		#region Operations allowed
+		public bool AllowAppointmentCreate {
+			get { return (bool)GetValue(AllowAppointmentCreateProperty); }
+			set { SetValue(AllowAppointmentCreateProperty, value); }
+		}
+		public bool AllowAppointmentEdit {
+			get { return (bool)GetValue(AllowAppointmentEditProperty); }
+			set { SetValue(AllowAppointmentEditProperty, value); }
+		}
+		public bool AllowAppointmentDelete {
+			get { return (bool)GetValue(AllowAppointmentDeleteProperty); }
+			set { SetValue(AllowAppointmentDeleteProperty, value); }
+		}
+		public bool AllowAppointmentCopy {
+			get { return (bool)GetValue(AllowAppointmentCopyProperty); }
+			set { SetValue(AllowAppointmentCopyProperty, value); }
+		}
+		public bool AllowAppointmentDrag {
+			get { return (bool)GetValue(AllowAppointmentDragProperty); }
+			set { SetValue(AllowAppointmentDragProperty, value); }
+		}
+		public bool AllowAppointmentDragBetweenResources {
+			get { return (bool)GetValue(AllowAppointmentDragBetweenResourcesProperty); }
+			set { SetValue(AllowAppointmentDragBetweenResourcesProperty, value); }
+		}
+		public bool AllowAppointmentResize {
+			get { return (bool)GetValue(AllowAppointmentResizeProperty); }
+			set { SetValue(AllowAppointmentResizeProperty, value); }
+		}
+		/// <summary>
+		/// Whether appointments may overlap others of a resource.
+		/// </summary>
+		public bool AllowAppointmentConflicts {
+			get { return (bool)GetValue(AllowAppointmentConflictsProperty); }
+			set { SetValue(AllowAppointmentConflictsProperty, value); }
+		}
+		public bool AllowInplaceEditor {
+			get { return (bool)GetValue(AllowInplaceEditorProperty); }
+			set { SetValue(AllowInplaceEditorProperty, value); }
+		}
+		public bool AllowCellMultiSelect {
+			get { return (bool)GetValue(AllowCellMultiSelectProperty); }
+			set { SetValue(AllowCellMultiSelectProperty, value); }
+		}
+		public bool AllowReminders {
+			get { return (bool)GetValue(AllowRemindersProperty); }
+			set { SetValue(AllowRemindersProperty, value); }
+		}
+		/// <summary>
+		/// Whether an appointment meets only those of its own resources.
+		/// </summary>
+		public bool ShowOnlyResourceAppointments {
+			get { return (bool)GetValue(ShowOnlyResourceAppointmentsProperty); }
+			set { SetValue(ShowOnlyResourceAppointmentsProperty, value); }
+		}
+		public bool KeepResourceDistanceOnAppointmentDrag {
+			get { return (bool)GetValue(KeepResourceDistanceOnAppointmentDragProperty); }
+			set { SetValue(KeepResourceDistanceOnAppointmentDragProperty, value); }
+		}
+		public AppointmentDragResizeMode AppointmentDragMode {
+			get { return (AppointmentDragResizeMode)GetValue(AppointmentDragModeProperty); }
+			set { SetValue(AppointmentDragModeProperty, value); }
+		}
+		public AppointmentDragResizeMode AppointmentResizeMode {
+			get { return (AppointmentDragResizeMode)GetValue(AppointmentResizeModeProperty); }
+			set { SetValue(AppointmentResizeModeProperty, value); }
+		}
+		/// <summary>
+		/// Each Custom event, when handled, gets the last word on its operation.
+		/// </summary>
+		public event EventHandler<NewAppointmentItemOperationEventArgs> CustomAllowAppointmentCreate;
+		public event EventHandler<AppointmentItemOperationEventArgs> CustomAllowAppointmentEdit;
+		public event EventHandler<AppointmentItemOperationEventArgs> CustomAllowAppointmentDelete;
+		public event EventHandler<AppointmentItemOperationEventArgs> CustomAllowAppointmentCopy;
+		public event EventHandler<AppointmentItemOperationEventArgs> CustomAllowAppointmentDrag;
+		public event EventHandler<AppointmentItemOperationEventArgs> CustomAllowAppointmentDragBetweenResources;
+		public event EventHandler<AppointmentItemOperationEventArgs> CustomAllowAppointmentResize;
+		public event EventHandler<AppointmentItemOperationEventArgs> CustomAllowInplaceEditor;
+		public event EventHandler<AppointmentItemConflictEventArgs> CustomAllowAppointmentConflicts;
+		internal bool HasCustomAllowAppointmentCreateEvent { get { return CustomAllowAppointmentCreate != null; } }
+		internal bool HasCustomAllowAppointmentEditEvent { get { return CustomAllowAppointmentEdit != null; } }
+		internal bool HasCustomAllowAppointmentDeleteEvent { get { return CustomAllowAppointmentDelete != null; } }
+		internal bool HasCustomAllowAppointmentCopyEvent { get { return CustomAllowAppointmentCopy != null; } }
+		internal bool HasCustomAllowAppointmentDragEvent { get { return CustomAllowAppointmentDrag != null; } }
+		internal bool HasCustomAllowAppointmentDragBetweenResourcesEvent { get { return CustomAllowAppointmentDragBetweenResources != null; } }
+		internal bool HasCustomAllowAppointmentResizeEvent { get { return CustomAllowAppointmentResize != null; } }
+		internal bool HasCustomAllowInplaceEditorEvent { get { return CustomAllowInplaceEditor != null; } }
+		internal bool HasCustomAllowAppointmentConflictsEvent { get { return CustomAllowAppointmentConflicts != null; } }
+		internal void RaiseCustomAllowAppointmentCreate(NewAppointmentItemOperationEventArgs e) {
+			CustomAllowAppointmentCreate?.Invoke(this, e);
+		}
+		internal void RaiseCustomAllowAppointmentEdit(AppointmentItemOperationEventArgs e) {
+			CustomAllowAppointmentEdit?.Invoke(this, e);
+		}
+		internal void RaiseCustomAllowAppointmentDelete(AppointmentItemOperationEventArgs e) {
+			CustomAllowAppointmentDelete?.Invoke(this, e);
+		}
+		internal void RaiseCustomAllowAppointmentCopy(AppointmentItemOperationEventArgs e) {
+			CustomAllowAppointmentCopy?.Invoke(this, e);
+		}
+		internal void RaiseCustomAllowAppointmentDrag(AppointmentItemOperationEventArgs e) {
+			CustomAllowAppointmentDrag?.Invoke(this, e);
+		}
+		internal void RaiseCustomAllowAppointmentDragBetweenResources(AppointmentItemOperationEventArgs e) {
+			CustomAllowAppointmentDragBetweenResources?.Invoke(this, e);
+		}
+		internal void RaiseCustomAllowAppointmentResize(AppointmentItemOperationEventArgs e) {
+			CustomAllowAppointmentResize?.Invoke(this, e);
+		}
+		internal void RaiseCustomAllowInplaceEditor(AppointmentItemOperationEventArgs e) {
+			CustomAllowInplaceEditor?.Invoke(this, e);
+		}
+		internal void RaiseAppointmentItemConflictsEvent(AppointmentItemConflictEventArgs e) {
+			CustomAllowAppointmentConflicts?.Invoke(this, e);
 		}
 		#endregion
 		#region Colors
