@@ -16,6 +16,12 @@ namespace DevExpress.XtraScheduler.Native {
 		}
 	}
 	public static class DateTimeHelper {
+		/// <summary>
+		/// The day as its bit of a day set.
+		/// </summary>
+		public static WeekDays ToWeekDays(DayOfWeek day) {
+			return (WeekDays)(1 << (int)day);
+		}
 		public static readonly TimeSpan MinuteSpan = TimeSpan.FromMinutes(1);
 		public static readonly TimeSpan FifteenMinutesSpan = TimeSpan.FromMinutes(15);
 		public static readonly TimeSpan HourSpan = TimeSpan.FromHours(1);
