@@ -106,6 +106,14 @@ namespace DevExpress.Xpf.Scheduling {
 		/// The form of the recurrence info depends on the type, so a change of the type is also
 		/// one of RecurrenceInfo.
 		/// </summary>
+		/// <summary>
+		/// Whether the item replaces an occurrence of a series: changed or deleted.
+		/// </summary>
+		/// <summary>
+		/// Whether the item stands on its own: a plain appointment or a series' pattern.
+		/// </summary>
+		public bool IsBase { get { return type == AppointmentType.Normal || type == AppointmentType.Pattern; } }
+		public bool IsException { get { return type == AppointmentType.ChangedOccurrence || type == AppointmentType.DeletedOccurrence; } }
 		public AppointmentType Type {
 			get { return type; }
 			set { SetProperty(ref type, value, "Type", () => RaisePropertyChanged("RecurrenceInfo", recurrenceInfo)); }
@@ -233,20 +241,27 @@ namespace DevExpress.Xpf.Scheduling {
 			result.dateTimeSavingMode = dateTimeSavingMode;
 			result.resourceSharing = resourceSharing;
 			result.type = AppointmentType.Occurrence;
-			result.start = start;
-			result.end = start + Duration;
-			result.allDay = allDay;
-			result.subject = subject;
-			result.location = location;
-			result.description = description;
-			result.labelId = labelId;
-			result.statusId = statusId;
-			result.timeZoneId = timeZoneId;
-			result.SetResourceIds(resourceIds);
-			CustomFields.CopyTo(result.CustomFields);
+			CopyProperties(this, result, start, start + Duration);
 			result.SetPatternReference(RecurrenceInfoId, index);
 			result.AssignRecurrenceInfoFromPattern(this);
 			return result;
+		}
+		/// <summary>
+		/// Gives target the values of source, between start and end; its type and series are
+		/// left as they are.
+		/// </summary>
+		internal static void CopyProperties(AppointmentItem source, AppointmentItem target, DateTime start, DateTime end) {
+			target.start = start;
+			target.end = end;
+			target.allDay = source.allDay;
+			target.subject = source.subject;
+			target.location = source.location;
+			target.description = source.description;
+			target.labelId = source.labelId;
+			target.statusId = source.statusId;
+			target.timeZoneId = source.timeZoneId;
+			target.SetResourceIds(source.resourceIds);
+			source.CustomFields.CopyTo(target.CustomFields);
 		}
 		/// <summary>
 		/// Joins an occurrence to the pattern of its series, or parts it from it (null).
@@ -257,6 +272,10 @@ namespace DevExpress.Xpf.Scheduling {
 		/// <summary>
 		/// Makes the item an occurrence of the series of recurrenceInfoId, at recurrenceIndex.
 		/// </summary>
+		internal void SetPatternReference(AppointmentItem pattern, int recurrenceIndex) {
+			SetPatternReference(pattern.RecurrenceInfoId, recurrenceIndex);
+			AssignRecurrenceInfoFromPattern(pattern);
+		}
 		internal void SetPatternReference(object recurrenceInfoId, int recurrenceIndex) {
 			this.recurrenceInfoId = recurrenceInfoId;
 			this.recurrenceIndex = recurrenceIndex;
@@ -290,6 +309,25 @@ namespace DevExpress.Xpf.Scheduling {
 		#endregion
 		#region Reminders
 		public IList<ReminderItem> Reminders { get { return reminders; } }
+		/// <summary>
+		/// The first reminder, or null.
+		/// </summary>
+		public ReminderItem Reminder {
+			get { return reminders.Count > 0 ? reminders[0] : null; }
+			set {
+				if(reminders.Count > 0)
+					reminders.RemoveAt(0);
+				if(value != null)
+					reminders.Insert(0, value);
+			}
+		}
+		public bool HasReminder { get { return reminders.Count > 0; } }
+		/// <summary>
+		/// Gives the appointment reminders at the times before start that those of source have.
+		/// </summary>
+		internal void CopyReminders(AppointmentItem source) {
+			SetReminders(source.Reminders.Select(x => new ReminderItem(x.TimeBeforeStart)).ToList());
+		}
 		/// <summary>
 		/// Replaces the reminders with those of the list.
 		/// </summary>

@@ -11,10 +11,15 @@ namespace DevExpress.Xpf.Scheduling {
 	public interface IDataBinder<T> : IDisposable {
 		/// <summary>
 		/// Binds property to field. toSource gives the value to write to the field (of the type
-		/// that it gets); toTarget takes the field's value into the target. With
-		/// followSourceChanges false the field is read only when bound.
+		/// that it gets); toTarget takes the field's value into the target, defaultValue in place
+		/// of a null one.
 		/// </summary>
-		IDataBinder<T> BindTwoWay(string property, string field, Func<T, Type, object> toSource, Action<T, object> toTarget, bool followSourceChanges = true);
+		IDataBinder<T> BindTwoWay(string property, string field, Func<T, Type, object> toSource, Action<T, object> toTarget, object defaultValue = null);
+		/// <summary>
+		/// Binds field to the target only: its value is taken into the target, never written
+		/// back; defaultValue in place of a null one.
+		/// </summary>
+		IDataBinder<T> BindOneWay(string property, string field, Action<T, object> toTarget, object defaultValue = null);
 	}
 	public static class DataBinder {
 		[ThreadStatic]
@@ -47,7 +52,7 @@ namespace DevExpress.Xpf.Scheduling {
 			public PropertyDescriptor Field;
 			public Func<T, Type, object> ToSource;
 			public Action<T, object> ToTarget;
-			public bool FollowSourceChanges;
+			public object DefaultValue;
 			public bool IsBusy;
 		}
 		readonly T target;
@@ -67,14 +72,20 @@ namespace DevExpress.Xpf.Scheduling {
 			if(notifyingSource != null)
 				notifyingSource.PropertyChanged += OnSourcePropertyChanged;
 		}
-		public IDataBinder<T> BindTwoWay(string property, string field, Func<T, Type, object> toSource, Action<T, object> toTarget, bool followSourceChanges = true) {
+		public IDataBinder<T> BindTwoWay(string property, string field, Func<T, Type, object> toSource, Action<T, object> toTarget, object defaultValue = null) {
+			return Bind(property, field, toSource, toTarget, defaultValue);
+		}
+		public IDataBinder<T> BindOneWay(string property, string field, Action<T, object> toTarget, object defaultValue = null) {
+			return Bind(property, field, null, toTarget, defaultValue);
+		}
+		IDataBinder<T> Bind(string property, string field, Func<T, Type, object> toSource, Action<T, object> toTarget, object defaultValue) {
 			PropertyDescriptor descriptor = string.IsNullOrEmpty(field) ? null : fields.Find(field, false);
 			if(descriptor == null) {
 				if(throwOnMissingField)
 					throw new ArgumentException(string.Format("The source object has no field '{0}'.", field), "field");
 				return this;
 			}
-			Binding binding = new Binding { Property = property, Field = descriptor, ToSource = toSource, ToTarget = toTarget, FollowSourceChanges = followSourceChanges };
+			Binding binding = new Binding { Property = property, Field = descriptor, ToSource = toSource, ToTarget = toTarget, DefaultValue = defaultValue };
 			bindings.Add(binding);
 			if(DataBinder.IsUpdatingSource)
 				WriteToSource(binding);
@@ -90,20 +101,20 @@ namespace DevExpress.Xpf.Scheduling {
 		}
 		void OnSourcePropertyChanged(object sender, PropertyChangedEventArgs e) {
 			foreach(Binding binding in bindings.ToArray()) {
-				if(!binding.IsBusy && binding.FollowSourceChanges && (string.IsNullOrEmpty(e.PropertyName) || binding.Field.Name == e.PropertyName))
+				if(!binding.IsBusy && (string.IsNullOrEmpty(e.PropertyName) || binding.Field.Name == e.PropertyName))
 					ReadFromSource(binding);
 			}
 		}
 		void ReadFromSource(Binding binding) {
 			binding.IsBusy = true;
 			try {
-				binding.ToTarget(target, binding.Field.GetValue(source));
+				binding.ToTarget(target, binding.Field.GetValue(source) ?? binding.DefaultValue);
 			} finally {
 				binding.IsBusy = false;
 			}
 		}
 		void WriteToSource(Binding binding) {
-			if(binding.Field.IsReadOnly)
+			if(binding.Field.IsReadOnly || binding.ToSource == null)
 				return;
 			binding.IsBusy = true;
 			try {

@@ -15,7 +15,6 @@ using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.UI.Native;
-using DependencyPropertyHelper = DevExpress.Mvvm.UI.Native.DependencyPropertyHelper;
 namespace DevExpress.Xpf.Scheduling {
 	[StyleTypedProperty(Property = "CellStyle", StyleTargetType = typeof(DayCellControl))]
 	[StyleTypedProperty(Property = "AllDayCellStyle", StyleTargetType = typeof(AllDayCellControl))]

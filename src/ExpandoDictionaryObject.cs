@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Dynamic;
@@ -7,7 +8,7 @@ namespace DevExpress.Xpf.Scheduling {
 	/// Named values, read and written by name or as dynamic members (so that a template binds to
 	/// them). A change of a value raises PropertyChanged with its name.
 	/// </summary>
-	public class ExpandoDictionaryObject : DynamicObject, INotifyPropertyChanged {
+	public class ExpandoDictionaryObject : DynamicObject, INotifyPropertyChanged, IEnumerable<KeyValuePair<string, object>> {
 		readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		internal readonly SourceObjectContainer owner;
 		public ExpandoDictionaryObject() {
@@ -38,6 +39,15 @@ namespace DevExpress.Xpf.Scheduling {
 		public void CopyTo(ExpandoDictionaryObject target) {
 			foreach(KeyValuePair<string, object> pair in values)
 				target[pair.Key] = pair.Value;
+		}
+		/// <summary>
+		/// The names with their values, in the order they were first set.
+		/// </summary>
+		public IEnumerator<KeyValuePair<string, object>> GetEnumerator() {
+			return values.GetEnumerator();
+		}
+		IEnumerator IEnumerable.GetEnumerator() {
+			return GetEnumerator();
 		}
 		public override IEnumerable<string> GetDynamicMemberNames() {
 			return values.Keys;

@@ -1,13 +1,11 @@
 using DevExpress.Mvvm.UI.Native;
-using DevExpress.Xpf.Scheduling.Dialogs;
 using DevExpress.Xpf.Scheduling.Internal;
-using DevExpress.Xpf.Scheduling.Native;
 using DevExpress.XtraScheduler;
 using System;
 using System.Windows;
 
 namespace DevExpress.Xpf.Scheduling {
-	using Res = SchedulerLocalizer;
+	using Res = Common.SchedulerLocalizer;
 	/// <summary>
 	/// Holds the window types used for the scheduler's dialogs; every type defaults to null.
 	/// </summary>

@@ -21,6 +21,12 @@ namespace DevExpress.Xpf.Scheduling {
 		}
 		internal DXReadOnlyObservableCollection<ResourceItem> VisibleResources { get; private set; }
 		DXObservableCollection<ResourceItem> VisibleResourcesCore { get; set; }
+		/// <summary>
+		/// The resource with the id, or null.
+		/// </summary>
+		public ResourceItem GetById(object id) {
+			return this.FirstOrDefault(x => Equals(x.Id, id));
+		}
 		protected override ResourceItem CreateItemCore(object sourceObject) {
 			var item = new ResourceItem();
 			item.Bind(sourceObject, Mappings);

@@ -5,12 +5,18 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using DevExpress.Mvvm;
+using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.UI.Native;
+using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Core.Native;
+using DevExpress.Xpf.Scheduling.Common;
+using DevExpress.Xpf.Scheduling.Input;
 using DevExpress.Xpf.Scheduling.Internal;
+using DevExpress.Xpf.Scheduling.VisualData;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
 
@@ -19,7 +25,7 @@ namespace DevExpress.Xpf.Scheduling {
 	/// The scheduler: shows appointments in its views. Its items (appointments, resources,
 	/// labels and statuses) come from DataSource, or are added to the item collections directly.
 	/// </summary>
-	public class SchedulerControl : Control {
+	public class SchedulerControl : Control, ISchedulerComponentOwner {
 		/// <summary>
 		/// The scheduler that an element belongs to: set on the scheduler and inherited by the
 		/// elements within it.
@@ -35,6 +41,11 @@ namespace DevExpress.Xpf.Scheduling {
 		public static readonly DependencyProperty DefaultResourceColorsProperty;
 		public static readonly DependencyProperty ResourceBrushSchemasProperty;
 		public static readonly DependencyProperty DefaultResourceBrushSchemasProperty;
+		public static readonly DependencyProperty ViewsProperty;
+		public static readonly DependencyProperty CommandsProperty;
+		public static readonly DependencyProperty OptionsWindowsProperty;
+		public static readonly DependencyProperty ActiveViewProperty;
+		public static readonly DependencyProperty ActiveViewIndexProperty;
 		public static readonly DependencyProperty StartProperty;
 		public static readonly DependencyProperty LimitIntervalProperty;
 		public static readonly DependencyProperty FirstDayOfWeekProperty;
@@ -70,8 +81,13 @@ namespace DevExpress.Xpf.Scheduling {
 				.Register(x => x.DefaultResourceColors, out DefaultResourceColorsProperty, null)
 				.Register(x => x.ResourceBrushSchemas, out ResourceBrushSchemasProperty, null)
 				.Register(x => x.DefaultResourceBrushSchemas, out DefaultResourceBrushSchemasProperty, null)
-				.Register(x => x.Start, out StartProperty, DateTime.Today)
-				.Register(x => x.LimitInterval, out LimitIntervalProperty, DefaultLimitInterval)
+				.Register(x => x.Views, out ViewsProperty, (ViewCollection)null, (x, oldValue, newValue) => x.OnViewsChanged(oldValue, newValue))
+				.Register(x => x.Commands, out CommandsProperty, (SchedulerCommands)null, (x, oldValue, newValue) => SchedulerComponentHelper.OnPropertyChanged(x, oldValue, newValue), (x, value) => SchedulerComponentHelper.CoerceProperty(x, value, false))
+				.Register(x => x.OptionsWindows, out OptionsWindowsProperty, (OptionsWindows)null, (x, oldValue, newValue) => SchedulerComponentHelper.OnPropertyChanged(x, oldValue, newValue), (x, value) => SchedulerComponentHelper.CoerceProperty(x, value, false))
+				.Register(x => x.ActiveView, out ActiveViewProperty, (ViewBase)null, (x, oldValue, newValue) => x.OnActiveViewChanged(oldValue, newValue))
+				.Register(x => x.ActiveViewIndex, out ActiveViewIndexProperty, -1, (x, oldValue, newValue) => x.OnActiveViewIndexChanged(newValue))
+				.Register(x => x.Start, out StartProperty, DateTime.Today, x => x.OnStartChanged())
+				.Register(x => x.LimitInterval, out LimitIntervalProperty, DefaultLimitInterval, x => x.OnLimitIntervalChanged())
 				.Register(x => x.FirstDayOfWeek, out FirstDayOfWeekProperty, CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek)
 				.Register(x => x.WorkDays, out WorkDaysProperty, WeekDays.WorkDays, x => x.WorkDaysChanged?.Invoke(x, EventArgs.Empty))
 				.Register(x => x.WorkTime, out WorkTimeProperty, new TimeSpanRange(TimeSpan.FromHours(8), TimeSpan.FromHours(17)), x => x.WorkTimeChanged?.Invoke(x, EventArgs.Empty))
@@ -113,6 +129,20 @@ namespace DevExpress.Xpf.Scheduling {
 			SetCurrentValue(DefaultLabelColorsProperty, CreateColors(0xFFFFFFFF, 0xFFFF7878, 0xFF7B9FE0, 0xFF8DD48A, 0xFFBFBFBF, 0xFFFFB770, 0xFF90D9E6, 0xFFC4C47A, 0xFFC393E3, 0xFF79C3BC, 0xFFFFE070));
 			SetCurrentValue(DefaultResourceColorsProperty, CreateColors(0xFFB3CFEF, 0xFFF2BEBE, 0xFFC5E6B3, 0xFFF7DFA8, 0xFFD9C5EB, 0xFFB8E1E0, 0xFFEFC5DD, 0xFFDCDCDC));
 			SetCurrentValue(DefaultResourceBrushSchemasProperty, new ResourceBrushSchemaCollection());
+			schedulerRoot = this;
+			ActionQueue = new ActionQueue(ApplyChangesCore);
+			CellSelectionController = new CellSelectionController(this);
+			AppointmentSelectionController = new AppointmentItemSelectionController(true, this);
+			InplaceEditorController = new InplaceEditorController(this);
+			MouseHandler = new SchedulerMouseInputHandler(this);
+			WindowsBehavior = new SchedulerWindowsBehavior(this);
+			SetCurrentValue(ViewsProperty, new ViewCollection());
+			SchedulerComponentHelper.InitProperty(this, CommandsProperty, Commands, false);
+			SchedulerComponentHelper.InitProperty(this, OptionsWindowsProperty, OptionsWindows, false);
+			reminderTimer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(15) };
+			reminderTimer.Tick += (s, e) => UpdateTriggeredReminders();
+			Loaded += (s, e) => { UpdateTriggeredReminders(); reminderTimer.Start(); };
+			Unloaded += (s, e) => reminderTimer.Stop();
 		}
 		#region Data
 		public DataSource DataSource {
@@ -152,7 +182,7 @@ namespace DevExpress.Xpf.Scheduling {
 			return TimeZoneInfo.ConvertTime(DateTime.UtcNow, TimeZoneEngine.OperationTimeZone);
 		}
 		public ResourceItem GetResourceItemById(object id) {
-			return ResourceItems.FirstOrDefault(x => Equals(x.Id, id));
+			return ResourceItems.GetById(id);
 		}
 		public AppointmentLabelItem GetLabelItemById(object id) {
 			return LabelItems.FirstOrDefault(x => Equals(x.Id, id));
@@ -194,6 +224,12 @@ namespace DevExpress.Xpf.Scheduling {
 			return appointment.Type == AppointmentType.Normal ? null : AppointmentItems.PatternController.GetPattern(appointment.RecurrenceInfoId);
 		}
 		/// <summary>
+		/// The pattern of the series of recurrenceId.
+		/// </summary>
+		internal AppointmentItem GetPattern(object recurrenceId) {
+			return AppointmentItems.PatternController.GetPattern(recurrenceId);
+		}
+		/// <summary>
 		/// Removes an appointment: a pattern with its changed and deleted occurrences; an
 		/// occurrence of a series stays deleted at its index.
 		/// </summary>
@@ -221,6 +257,320 @@ namespace DevExpress.Xpf.Scheduling {
 		}
 		internal void RaiseItemPropertyChanged(ItemPropertyChangedEventArgs e) {
 			ItemPropertyChanged?.Invoke(this, e);
+		}
+		#endregion
+		#region Commands and windows
+		/// <summary>
+		/// The commands of the scheduler, for menus, ribbons and key bindings.
+		/// </summary>
+		public SchedulerCommands Commands {
+			get { return (SchedulerCommands)GetValue(CommandsProperty); }
+			set { SetValue(CommandsProperty, value); }
+		}
+		/// <summary>
+		/// The types of the windows that the commands open.
+		/// </summary>
+		public OptionsWindows OptionsWindows {
+			get { return (OptionsWindows)GetValue(OptionsWindowsProperty); }
+			set { SetValue(OptionsWindowsProperty, value); }
+		}
+		/// <summary>
+		/// Shows how the active view prints: a window that draws the scheduler, shown as a
+		/// dialog or not. The template and the ribbon form are taken for the callers' sake; this
+		/// preview has one form.
+		/// </summary>
+		internal void ShowPrintPreview(ReportTemplate template, Window owner, bool showAsDialog, bool ribbon) {
+			var preview = new Window {
+				Owner = owner ?? Window.GetWindow(this),
+				Width = ActualWidth > 0 ? ActualWidth : 800,
+				Height = ActualHeight > 0 ? ActualHeight : 600,
+				Content = new System.Windows.Shapes.Rectangle { Fill = new VisualBrush(this) { Stretch = Stretch.Uniform } }
+			};
+			if(showAsDialog)
+				preview.ShowDialog();
+			else
+				preview.Show();
+		}
+		#endregion
+		#region Reminders triggered
+		readonly System.Windows.Threading.DispatcherTimer reminderTimer;
+		/// <summary>
+		/// The reminders whose time has come, while reminders are allowed.
+		/// </summary>
+		public System.Collections.ObjectModel.ObservableCollection<ReminderItem> TriggeredReminders { get; } = new System.Collections.ObjectModel.ObservableCollection<ReminderItem>();
+		internal void UpdateTriggeredReminders() {
+			DateTime now = DateTime.Now;
+			List<ReminderItem> due = AllowReminders ? AppointmentItems.SelectMany(x => x.Reminders).Where(x => x.AlertTime <= now).ToList() : new List<ReminderItem>();
+			foreach(ReminderItem reminder in TriggeredReminders.Except(due).ToList())
+				TriggeredReminders.Remove(reminder);
+			foreach(ReminderItem reminder in due.Except(TriggeredReminders).ToList())
+				TriggeredReminders.Add(reminder);
+		}
+		#endregion
+		#region Views
+		/// <summary>
+		/// Whether the views take the classic look: it picks their default header formats.
+		/// </summary>
+		public static bool UseClassicStyle { get; set; }
+		/// <summary>
+		/// The views that the scheduler can show; one of them at a time is ActiveView.
+		/// </summary>
+		public ViewCollection Views {
+			get { return (ViewCollection)GetValue(ViewsProperty); }
+			set { SetValue(ViewsProperty, value); }
+		}
+		void OnViewsChanged(ViewCollection oldValue, ViewCollection newValue) {
+			if(oldValue != null)
+				oldValue.CollectionChanged -= OnViewsCollectionChanged;
+			SchedulerComponentHelper.OnPropertyChanged<ViewCollection>(this, oldValue, newValue);
+			if(newValue != null)
+				newValue.CollectionChanged += OnViewsCollectionChanged;
+			EnsureActiveView();
+		}
+		void OnViewsCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e) {
+			if(ActiveView != null && !Views.Contains(ActiveView))
+				SetCurrentValue(ActiveViewProperty, null);
+			EnsureActiveView();
+		}
+		/// <summary>
+		/// With views and none of them active, the first one that says it is active, or the
+		/// first of all, becomes active.
+		/// </summary>
+		void EnsureActiveView() {
+			if(Views == null || Views.Count == 0 || ActiveView != null)
+				return;
+			(Views.FirstOrDefault(x => x.IsActive) ?? Views[0]).IsActive = true;
+		}
+		/// <summary>
+		/// The view shown; a view becomes active through its IsActive, which sets this.
+		/// </summary>
+		public ViewBase ActiveView {
+			get { return (ViewBase)GetValue(ActiveViewProperty); }
+			set { SetValue(ActiveViewProperty, value); }
+		}
+		public static ViewBase GetActiveView(DependencyObject obj) {
+			SchedulerControl scheduler = obj as SchedulerControl ?? GetScheduler(obj);
+			return scheduler == null ? null : scheduler.ActiveView;
+		}
+		void OnActiveViewChanged(ViewBase oldValue, ViewBase newValue) {
+			if(oldValue != null && oldValue != newValue)
+				oldValue.IsActive = false;
+			if(newValue != null && !newValue.IsActive)
+				newValue.IsActive = true;
+			SetCurrentValue(ActiveViewIndexProperty, newValue == null || Views == null ? -1 : Views.IndexOf(newValue));
+			if(newValue != null) {
+				UpdateActualGroupTypeAndVisibleResources();
+				QueueOrRunApplyChanges(SchedulerChangeActions.ActiveViewChanged);
+			}
+		}
+		public int ActiveViewIndex {
+			get { return (int)GetValue(ActiveViewIndexProperty); }
+			set { SetValue(ActiveViewIndexProperty, value); }
+		}
+		void OnActiveViewIndexChanged(int newValue) {
+			if(Views != null && newValue >= 0 && newValue < Views.Count)
+				Views[newValue].IsActive = true;
+		}
+		public ViewType? ActiveViewType { get { return ActiveView == null ? (ViewType?)null : ActiveView.Type; } }
+		internal void SwitchToNextView() {
+			if(ActiveViewIndex < Views.Count - 1)
+				ActiveViewIndex++;
+		}
+		internal void SwitchToPrevView() {
+			if(ActiveViewIndex > 0)
+				ActiveViewIndex--;
+		}
+		/// <summary>
+		/// The intervals of the active view, set by the view when it becomes active.
+		/// </summary>
+		internal TimeIntervalCollection InnerVisibleIntervals { get; set; }
+		public IList<DateTimeRange> VisibleIntervals { get; internal set; }
+		void OnStartChanged() {
+			if(StartChangedLocker.IsLocked || ActiveView == null)
+				return;
+			if(ActiveView.SchedulerViewBase != null)
+				ActiveView.SchedulerViewBase.OnStartChanged();
+			else if(ActiveView.AgendaView != null)
+				ActiveView.AgendaView.OnStartChanged();
+		}
+		/// <summary>
+		/// Moves the active view to start; when Start already holds it, the view is updated
+		/// anyway.
+		/// </summary>
+		internal void UpdateStart(DateTime start) {
+			if(Start != start)
+				Start = start;
+			else
+				OnStartChanged();
+		}
+		void OnLimitIntervalChanged() {
+			if(ActiveView == null)
+				return;
+			if(ActiveView.SchedulerViewBase != null)
+				ActiveView.SchedulerViewBase.OnLimitIntervalChanged();
+			else if(ActiveView.AgendaView != null)
+				ActiveView.AgendaView.OnLimitIntervalChanged();
+		}
+		/// <summary>
+		/// The selection moved by offset.
+		/// </summary>
+		internal DateTimeRange CreateShiftedSelectedInterval(TimeSpan offset) {
+			DateTimeRange selection = SelectedInterval;
+			return new DateTimeRange(selection.Start + offset, selection.End + offset);
+		}
+		/// <summary>
+		/// A cell's "more" button shows its day in the day view, when there is one.
+		/// </summary>
+		internal void OnMoreButtonClick(DateTimeRange interval, ResourceItem resource) {
+			DayView dayView = Views == null ? null : Views.DayView;
+			if(dayView != null)
+				dayView.IsActive = true;
+			Start = interval.Start.Date;
+			CellSelectionController.SetSelection(interval, resource);
+		}
+		internal void UpdateCellSelection(DateTimeRange interval) {
+			CellSelectionController.SetSelection(interval);
+		}
+		internal CellSelectionController CellSelectionController { get; private set; }
+		internal AppointmentItemSelectionController AppointmentSelectionController { get; private set; }
+		internal InplaceEditorController InplaceEditorController { get; private set; }
+		internal SchedulerMouseInputHandler MouseHandler { get; private set; }
+		internal SchedulerWindowsBehavior WindowsBehavior { get; private set; }
+		internal ContextMenuLocker ContextMenuLocker { get; } = new ContextMenuLocker();
+		internal ActionQueue ActionQueue { get; private set; }
+		/// <summary>
+		/// The brushes of the cells, headers and labels.
+		/// </summary>
+		internal IBrushProvider ActualBrushProvider { get; } = new BrushProviderBase();
+		/// <summary>
+		/// The menus shown on a right click: on a cell, on an appointment, on the time ruler, and
+		/// after a drop with the right button.
+		/// </summary>
+		public BarPopupBase CellContextMenu { get; set; }
+		public BarPopupBase AppointmentContextMenu { get; set; }
+		public BarPopupBase TimeRulerContextMenu { get; set; }
+		public BarPopupBase AppointmentDragDropContextMenu { get; set; }
+		/// <summary>
+		/// Gives the scheduler the menu of what the mouse is on, unless the view holds it back.
+		/// </summary>
+		internal void CalculateContextMenu(SchedulerHitTestType hitTestType) {
+			ContextMenuType type = hitTestType.HasFlag(SchedulerHitTestType.Appointment) ? ContextMenuType.AppointmentContextMenu
+				: hitTestType.HasFlag(SchedulerHitTestType.Ruler) ? ContextMenuType.TimeRulerContextMenu : ContextMenuType.CellContextMenu;
+			BarPopupBase menu = type == ContextMenuType.AppointmentContextMenu ? AppointmentContextMenu : type == ContextMenuType.TimeRulerContextMenu ? TimeRulerContextMenu : CellContextMenu;
+			BarManager.SetDXContextMenu(schedulerRoot, ContextMenuLocker.CheckLockMenu(type) ? null : menu);
+		}
+		internal void ClearContextMenu() {
+			BarManager.SetDXContextMenu(schedulerRoot, null);
+		}
+		internal BarPopupBase GetDragContextMenu() {
+			return AppointmentDragDropContextMenu ?? (AppointmentDragDropContextMenu = new BarPopupBase());
+		}
+		/// <summary>
+		/// A new appointment, not yet in AppointmentItems, with the values of appointment.
+		/// </summary>
+		internal AppointmentItem CopyAppointment(AppointmentItem appointment) {
+			AppointmentItem result = CreateAppointmentItem();
+			AppointmentItem.CopyProperties(appointment, result, appointment.Start, appointment.End);
+			result.CopyReminders(appointment);
+			return result;
+		}
+		/// <summary>
+		/// The element that the views' parts and menus are found under.
+		/// </summary>
+		internal FrameworkElement schedulerRoot;
+		public DXObservableCollection<AppointmentItem> SelectedAppointments { get { return AppointmentSelectionController.SelectedAppointments; } }
+		internal void ClearSelection() {
+			AppointmentSelectionController.ClearSelection();
+		}
+		internal void ShowInplaceEditor() {
+			InplaceEditorController.ShowOnNewAppointment();
+		}
+		/// <summary>
+		/// Changes to the active view's layout are applied at once, or gathered while a batch
+		/// holds the locker and applied when it ends.
+		/// </summary>
+		internal void QueueOrRunApplyChanges(SchedulerChangeActions actions) {
+			ActionQueue.QueueOrRun(actions);
+		}
+		internal void ApplyChangesCore(SchedulerChangeActions actions) {
+			ViewBase view = ActiveView;
+			if(view == null || view.Scheduler == null || InnerVisibleIntervals == null)
+				return;
+			ActionQueue.Batch(() => {
+				if(actions.Contains(SchedulerChangeActions.RecreateVisualData) || view.VisualData == null)
+					view.RecreateVisualData();
+				ViewVisualData visualData = view.VisualData as ViewVisualData;
+				if(visualData != null)
+					visualData.CreateCells(actions);
+				if(actions.Contains(SchedulerChangeActions.LayoutAppointmentsChanged))
+					view.UpdateLayoutAppointments(actions);
+				if(visualData != null) {
+					visualData.UpdateCellSelection(actions);
+					visualData.UpdateButtons(actions);
+				}
+			});
+		}
+		#endregion
+		#region Drag and drop
+		/// <summary>
+		/// Set while a drop changes the appointments.
+		/// </summary>
+		internal bool IsDataManipulationAllowed { get; set; }
+		internal bool IsMouseCapturing { get { return IsMouseCaptured; } }
+		internal DragDropEffects DoDragDrop(IDataObject data, DragDropEffects allowedEffects) {
+			return DragDrop.DoDragDrop(this, data, allowedEffects);
+		}
+		/// <summary>
+		/// Whether appointments are dragged the plain way, without the drag events.
+		/// </summary>
+		public bool UseLegacyDragDrop { get; set; }
+		public event EventHandler<StartAppointmentDragEventArgs> StartAppointmentDrag;
+		public event EventHandler<StartAppointmentDragFromOutsideEventArgs> StartAppointmentDragFromOutside;
+		public event EventHandler<DragAppointmentOverEventArgs> DragAppointmentOver;
+		public event EventHandler<DropAppointmentEventArgs> DropAppointment;
+		public event EventHandler<QueryContinueAppointmentDragEventArgs> QueryContinueAppointmentDrag;
+		public event EventHandler<GiveAppointmentDragFeedbackEventArgs> GiveAppointmentDragFeedback;
+		public event EventHandler<CompleteAppointmentDragDropEventArgs> CompleteAppointmentDragDrop;
+		public event EventHandler<AppointmentItemDragDropEventArgs> AppointmentDrag;
+		public event EventHandler<AppointmentItemDragDropEventArgs> AppointmentDrop;
+		public event EventHandler<AppointmentItemResizeEventArgs> AppointmentResize;
+		internal void RaiseStartAppointmentDrag(StartAppointmentDragEventArgs e) {
+			StartAppointmentDrag?.Invoke(this, e);
+		}
+		internal void RaiseStartAppointmentDragFromOutside(StartAppointmentDragFromOutsideEventArgs e) {
+			StartAppointmentDragFromOutside?.Invoke(this, e);
+		}
+		internal void RaiseDragAppointmentOver(DragAppointmentOverEventArgs e) {
+			DragAppointmentOver?.Invoke(this, e);
+		}
+		internal void RaiseDropAppointment(DropAppointmentEventArgs e) {
+			DropAppointment?.Invoke(this, e);
+		}
+		internal void RaiseQueryContinueAppointmentDrag(QueryContinueAppointmentDragEventArgs e) {
+			QueryContinueAppointmentDrag?.Invoke(this, e);
+		}
+		internal void RaiseGiveAppointmentDragFeedback(GiveAppointmentDragFeedbackEventArgs e) {
+			GiveAppointmentDragFeedback?.Invoke(this, e);
+		}
+		internal void RaiseCompleteAppointmentDragDrop(CompleteAppointmentDragDropEventArgs e) {
+			CompleteAppointmentDragDrop?.Invoke(this, e);
+		}
+		internal void RaiseAppointmentDrag(AppointmentItemDragDropEventArgs e) {
+			AppointmentDrag?.Invoke(this, e);
+		}
+		internal void RaiseAppointmentDrop(AppointmentItemDragDropEventArgs e) {
+			AppointmentDrop?.Invoke(this, e);
+		}
+		internal void RaiseAppointmentResize(AppointmentItemResizeEventArgs e) {
+			AppointmentResize?.Invoke(this, e);
+		}
+		#endregion
+		#region ISchedulerComponentOwner
+		void ISchedulerComponentOwner.AddLogicalChild(DependencyObject child) {
+			AddLogicalChild(child);
+		}
+		void ISchedulerComponentOwner.RemoveLogicalChild(DependencyObject child) {
+			RemoveLogicalChild(child);
 		}
 		#endregion
 		#region Dates, work time and selection
@@ -304,6 +654,31 @@ namespace DevExpress.Xpf.Scheduling {
 		public ResourceItem GetResourceItemBySourceObject(object sourceObject) {
 			return ResourceItems.GetBySourceObject(sourceObject);
 		}
+		public AppointmentItem GetAppointmentItemById(object id) {
+			return AppointmentItems.FirstOrDefault(x => Equals(x.Id, id));
+		}
+		/// <summary>
+		/// The occurrence of a pattern's series at the index, or the exception that replaces it.
+		/// </summary>
+		internal AppointmentItem GetOccurrenceOrException(AppointmentItem pattern, int index) {
+			return AppointmentItems.PatternController.GetAppointment(pattern.RecurrenceInfoId, index);
+		}
+		internal IEnumerable<AppointmentItem> GetOccurrencesAndExceptions(AppointmentItem pattern, DateTimeRange interval) {
+			return AppointmentItems.PatternController.GetAppointments(pattern.RecurrenceInfoId, interval) ?? Enumerable.Empty<AppointmentItem>();
+		}
+		/// <summary>
+		/// Whether the views show the appointment: any appointment when they don't group, else one
+		/// of no resource or of a visible resource.
+		/// </summary>
+		internal bool CheckValidAppointmentVisibleResources(AppointmentItem appointment) {
+			if(ActualGroupType == SchedulerGroupType.None || appointment.HasEmptyResource())
+				return true;
+			return appointment.HasAtLeastOneResource(VisibleResources.Select(x => x.Id), true);
+		}
+		/// <summary>
+		/// The time zone that the scheduler shows times in.
+		/// </summary>
+		internal TimeZoneInfo ActualTimeZone { get { return TimeZoneEngine.OperationTimeZone; } }
 		public AppointmentItem GetAppointmentItemBySourceObject(object sourceObject) {
 			return AppointmentItems.GetBySourceObject(sourceObject);
 		}
@@ -456,12 +831,14 @@ namespace DevExpress.Xpf.Scheduling {
 		/// </summary>
 		internal void DismissReminder(ReminderItem reminder) {
 			reminder.Appointment.Reminders.Remove(reminder);
+			TriggeredReminders.Remove(reminder);
 		}
 		/// <summary>
 		/// A snoozed reminder alerts again remindAfter from now.
 		/// </summary>
 		internal void SnoozeReminder(ReminderItem reminder, TimeSpan remindAfter) {
 			reminder.AlertTime = DateTime.Now + remindAfter;
+			TriggeredReminders.Remove(reminder);
 		}
 		#endregion
 		public event DependencyPropertyChangedEventHandler DependencyPropertyChanged;

@@ -104,6 +104,12 @@ namespace DevExpress.Mvvm.Native {
 			if(value != null)
 				action(value);
 		}
+		/// <summary>
+		/// The evaluator's result for a value, the fallback's for null.
+		/// </summary>
+		public static TResult Return<T, TResult>(this T value, Func<T, TResult> evaluator, Func<TResult> fallback) where T : class {
+			return value != null ? evaluator(value) : fallback();
+		}
 	}
 	public static class LinqExtensions {
 		/// <summary>
@@ -111,6 +117,10 @@ namespace DevExpress.Mvvm.Native {
 		/// </summary>
 		public static IEnumerable<T> Yield<T>(this T item) {
 			yield return item;
+		}
+		public static void ForEach<T>(this IEnumerable<T> source, Action<T> action) {
+			foreach(T item in source)
+				action(item);
 		}
 	}
 	public static class ReflectionUtils {

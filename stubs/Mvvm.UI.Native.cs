@@ -1,6 +1,8 @@
 // Stand-in for an outside library (the Mvvm.UI.Native namespace) that can't be had here:
 // only the members that the scheduler's files call, written from those calls.
 using System;
+using System.Windows.Media;
+using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Windows;
@@ -39,8 +41,18 @@ namespace DevExpress.Mvvm.UI.Native {
 			propertyField = DependencyProperty.Register(GetName(property), typeof(TProperty), typeof(T), CreateMetadata(defaultValue, changed, options));
 			return this;
 		}
+		public DependencyPropertyRegistrator<T> Register<TProperty>(Expression<Func<T, TProperty>> property, out DependencyProperty propertyField) {
+			return Register(property, out propertyField, default(TProperty));
+		}
+		public DependencyPropertyRegistrator<T> Register<TProperty>(Expression<Func<T, TProperty>> property, out DependencyProperty propertyField, TProperty defaultValue, Action<T, DependencyPropertyChangedEventArgs> changed, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
+			propertyField = DependencyProperty.Register(GetName(property), typeof(TProperty), typeof(T), new FrameworkPropertyMetadata(defaultValue, options, (d, e) => changed((T)d, e)));
+			return this;
+		}
 		public DependencyPropertyRegistrator<T> Register<TProperty>(Expression<Func<T, TProperty>> property, out DependencyProperty propertyField, TProperty defaultValue, Func<T, TProperty, TProperty> coerce, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
-			FrameworkPropertyMetadata metadata = CreateMetadata(defaultValue, null, options);
+			return Register(property, out propertyField, defaultValue, null, coerce, options);
+		}
+		public DependencyPropertyRegistrator<T> Register<TProperty>(Expression<Func<T, TProperty>> property, out DependencyProperty propertyField, TProperty defaultValue, Action<T, TProperty, TProperty> changed, Func<T, TProperty, TProperty> coerce, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) {
+			FrameworkPropertyMetadata metadata = CreateMetadata(defaultValue, changed, options);
 			metadata.CoerceValueCallback = (d, value) => coerce((T)d, (TProperty)value);
 			propertyField = DependencyProperty.Register(GetName(property), typeof(TProperty), typeof(T), metadata);
 			return this;
@@ -57,10 +69,28 @@ namespace DevExpress.Mvvm.UI.Native {
 			propertyField.OverrideMetadata(typeof(T), CreateMetadata(defaultValue, changed, options));
 			return this;
 		}
+		public DependencyPropertyRegistrator<T> OverrideMetadata(DependencyProperty propertyField, object defaultValue) {
+			return OverrideMetadata<object>(propertyField, defaultValue);
+		}
 		public DependencyPropertyRegistrator<T> OverrideDefaultStyleKey() {
 			// The key property is protected on FrameworkElement, so it is read by reflection.
 			var styleKeyProperty = (DependencyProperty)typeof(FrameworkElement).GetField("DefaultStyleKeyProperty", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 			return OverrideMetadata(styleKeyProperty, (object)typeof(T));
+		}
+	}
+	/// <summary>
+	/// One frozen solid brush a colour, shared by all that draw in it.
+	/// </summary>
+	public static class BrushesCache {
+		static readonly Dictionary<Color, SolidColorBrush> brushes = new Dictionary<Color, SolidColorBrush>();
+		public static SolidColorBrush GetBrush(Color color) {
+			SolidColorBrush brush;
+			if(!brushes.TryGetValue(color, out brush)) {
+				brush = new SolidColorBrush(color);
+				brush.Freeze();
+				brushes[color] = brush;
+			}
+			return brush;
 		}
 	}
 }

@@ -13,5 +13,17 @@ namespace DevExpress.Mvvm.UI {
 			for(DependencyObject parent = VisualTreeHelper.GetParent(element); parent != null; parent = VisualTreeHelper.GetParent(parent))
 				yield return parent;
 		}
+		/// <summary>
+		/// All the visual descendants of an element, each before its own children.
+		/// </summary>
+		public static IEnumerable<DependencyObject> GetVisualChildren(DependencyObject element) {
+			int count = VisualTreeHelper.GetChildrenCount(element);
+			for(int i = 0; i < count; i++) {
+				DependencyObject child = VisualTreeHelper.GetChild(element, i);
+				yield return child;
+				foreach(DependencyObject descendant in GetVisualChildren(child))
+					yield return descendant;
+			}
+		}
 	}
 }

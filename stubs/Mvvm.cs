@@ -27,7 +27,13 @@ namespace DevExpress.Mvvm {
 		public DateTime End { get { return end; } }
 		public TimeSpan Duration { get { return end - start; } }
 		public bool IsEmpty { get { return Equals(Empty); } }
-		public bool IsValidRange { get { return start <= end; } }
+		/// <summary>
+		/// The range as the format provider writes it.
+		/// </summary>
+		public string ToString(IFormatProvider provider) {
+			return string.Format(provider, "{0}", this);
+		}
+		public bool IsValid { get { return start <= end; } }
 		public bool Contains(DateTime value) {
 			return value >= start && value <= end;
 		}
@@ -90,6 +96,21 @@ namespace DevExpress.Mvvm {
 			RaisePropertyChanged(name);
 			changedCallback?.Invoke();
 			return true;
+		}
+		/// <summary>
+		/// Writes the value to its field and raises its change, then runs changedCallback; an
+		/// equal value does nothing.
+		/// </summary>
+		protected bool SetProperty<T>(ref T storage, T value, string propertyName, Action changedCallback = null) {
+			if(Equals(storage, value))
+				return false;
+			storage = value;
+			RaisePropertyChanged(propertyName);
+			changedCallback?.Invoke();
+			return true;
+		}
+		protected bool SetProperty<T>(ref T storage, T value, Expression<Func<T>> expression, Action changedCallback = null) {
+			return SetProperty(ref storage, value, GetPropertyName(expression), changedCallback);
 		}
 		protected void RaisePropertyChanged(string propertyName) {
 			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
@@ -193,6 +214,9 @@ namespace DevExpress.Mvvm {
 	public class DelegateCommand : DelegateCommand<object> {
 		public DelegateCommand(Action execute, Func<bool> canExecute = null, bool? useCommandManager = null)
 			: base(x => execute(), canExecute == null ? (Func<object, bool>)null : x => canExecute(), useCommandManager) {
+		}
+		public DelegateCommand(Action execute, bool useCommandManager)
+			: this(execute, null, useCommandManager) {
 		}
 		public bool CanExecute() {
 			return CanExecute(null);

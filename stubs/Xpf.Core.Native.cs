@@ -2,7 +2,12 @@
 // only the members that the scheduler's files call, written from those calls.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media;
 
 namespace DevExpress.Xpf.Core.Native {
@@ -52,5 +57,124 @@ namespace DevExpress.Xpf.Core.Native {
 		public static bool GreaterThanOrClose(this double value1, double value2) {
 			return value1 > value2 || AreClose(value1, value2);
 		}
+	}
+	/// <summary>
+	/// Finds elements in the visual tree below an element.
+	/// </summary>
+	public static class LayoutHelper {
+		/// <summary>
+		/// The first element, the root itself or below it, that the predicate accepts.
+		/// </summary>
+		public static FrameworkElement FindElement(FrameworkElement root, Func<FrameworkElement, bool> predicate) {
+			if(root == null)
+				return null;
+			if(predicate(root))
+				return root;
+			int count = VisualTreeHelper.GetChildrenCount(root);
+			for(int i = 0; i < count; i++) {
+				FrameworkElement result = FindElement(VisualTreeHelper.GetChild(root, i) as FrameworkElement, predicate);
+				if(result != null)
+					return result;
+			}
+			return null;
+		}
+		public static T FindElementByType<T>(FrameworkElement root) where T : FrameworkElement {
+			return (T)FindElement(root, x => x is T);
+		}
+	}
+	/// <summary>
+	/// What the screen's pixels are.
+	/// </summary>
+	public static class ScreenHelper {
+		/// <summary>
+		/// The thickness, in units, of one device pixel of the main window's screen.
+		/// </summary>
+		public static double DpiThicknessCorrection {
+			get {
+				Window window = Application.Current == null ? null : Application.Current.MainWindow;
+				return window == null ? 1.0 : 1.0 / VisualTreeHelper.GetDpi(window).DpiScaleX;
+			}
+		}
+	}
+	/// <summary>
+	/// Fills an owner's collection with an item made for each item of an items source: from the
+	/// template, or by default; the generator lives in an attached property of the owner.
+	/// </summary>
+	public class ItemsAttachedBehaviorCore<TOwner, TItem> where TOwner : FrameworkContentElement where TItem : FrameworkContentElement {
+		readonly TOwner owner;
+		readonly Func<TOwner, IList<TItem>> getTarget;
+		readonly Func<TOwner, TItem> createDefault;
+		readonly DependencyProperty templateProperty, templateSelectorProperty, styleProperty;
+		IEnumerable source;
+		ItemsAttachedBehaviorCore(TOwner owner, DependencyProperty templateProperty, DependencyProperty templateSelectorProperty, DependencyProperty styleProperty, Func<TOwner, IList<TItem>> getTarget, Func<TOwner, TItem> createDefault) {
+			this.owner = owner;
+			this.templateProperty = templateProperty;
+			this.templateSelectorProperty = templateSelectorProperty;
+			this.styleProperty = styleProperty;
+			this.getTarget = getTarget;
+			this.createDefault = createDefault;
+		}
+		public static void OnItemsSourcePropertyChanged(DependencyObject owner, DependencyPropertyChangedEventArgs e, DependencyProperty behaviorProperty, DependencyProperty templateProperty, DependencyProperty templateSelectorProperty, DependencyProperty styleProperty, Func<TOwner, IList<TItem>> getTarget, Func<TOwner, TItem> createDefault) {
+			var behavior = (ItemsAttachedBehaviorCore<TOwner, TItem>)owner.GetValue(behaviorProperty);
+			if(behavior == null) {
+				behavior = new ItemsAttachedBehaviorCore<TOwner, TItem>((TOwner)owner, templateProperty, templateSelectorProperty, styleProperty, getTarget, createDefault);
+				owner.SetValue(behaviorProperty, behavior);
+			}
+			behavior.SetSource((IEnumerable)e.NewValue);
+		}
+		public static void OnItemsGeneratorTemplatePropertyChanged(DependencyObject owner, DependencyPropertyChangedEventArgs e, DependencyProperty behaviorProperty) {
+			var behavior = (ItemsAttachedBehaviorCore<TOwner, TItem>)owner.GetValue(behaviorProperty);
+			if(behavior != null)
+				behavior.Refill();
+		}
+		void SetSource(IEnumerable value) {
+			if(source is INotifyCollectionChanged)
+				((INotifyCollectionChanged)source).CollectionChanged -= OnSourceChanged;
+			source = value;
+			if(source is INotifyCollectionChanged)
+				((INotifyCollectionChanged)source).CollectionChanged += OnSourceChanged;
+			Refill();
+		}
+		void OnSourceChanged(object sender, NotifyCollectionChangedEventArgs e) {
+			Refill();
+		}
+		void Refill() {
+			IList<TItem> target = getTarget(owner);
+			if(target == null)
+				return;
+			target.Clear();
+			if(source == null)
+				return;
+			foreach(object item in source)
+				target.Add(CreateItem(item));
+		}
+		TItem CreateItem(object item) {
+			DataTemplate template = templateProperty == null ? null : (DataTemplate)owner.GetValue(templateProperty);
+			DataTemplateSelector selector = templateSelectorProperty == null ? null : (DataTemplateSelector)owner.GetValue(templateSelectorProperty);
+			if(template == null && selector != null)
+				template = selector.SelectTemplate(item, null);
+			TItem result = (template == null ? null : template.LoadContent() as TItem) ?? createDefault(owner);
+			result.DataContext = item;
+			Style style = styleProperty == null ? null : (Style)owner.GetValue(styleProperty);
+			if(style != null)
+				result.Style = style;
+			return result;
+		}
+	}
+	/// <summary>
+	/// An element that draws itself in OnRender and tells each change of its properties.
+	/// </summary>
+	public class ChromePresenterBase : FrameworkElement, DevExpress.Mvvm.Native.INotifyDependencyPropertyChanged {
+		public event DependencyPropertyChangedEventHandler DependencyPropertyChanged;
+		protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e) {
+			base.OnPropertyChanged(e);
+			DependencyPropertyChanged?.Invoke(this, e);
+		}
+	}
+	/// <summary>
+	/// Marks a property that a check of the dependency properties' declarations leaves out.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+	public class IgnoreDependencyPropertiesConsistencyCheckerAttribute : Attribute {
 	}
 }

@@ -61,4 +61,14 @@ namespace DevExpress.Xpf.Core {
 			}
 		}
 	}
+	/// <summary>
+	/// Switches that keep older behaviours of the controls.
+	/// </summary>
+	public static class CompatibilitySettings {
+		/// <summary>
+		/// Whether an occurrence dragged to another resource leaves its series as a plain
+		/// appointment.
+		/// </summary>
+		public static bool ConvertOccurrenceToNormalWhenDragBetweenResources { get; set; }
+	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for an outside library (the Xpf.Grid namespace) that can't be had here:
 // only the members that the scheduler's files call, written from those calls.
 using System;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Editors;
@@ -29,5 +30,44 @@ namespace DevExpress.Xpf.Grid {
 			GetIsEditorActivationAction?.Invoke(this, new GetIsEditorActivationActionEventArgs(ActivationAction.KeyDown, e));
 			base.OnKeyDown(e);
 		}
+	}
+	/// <summary>
+	/// A grid of rows: here WPF's own data grid, with the view that finds its row elements.
+	/// </summary>
+	public class GridControl : DataGrid {
+		public GridControl() {
+			View = new TableView(this);
+		}
+		public TableView View { get; private set; }
+		public int VisibleRowCount { get { return Items.Count; } }
+	}
+	/// <summary>
+	/// The rows of a grid as elements.
+	/// </summary>
+	public class TableView : DataViewBase {
+		readonly GridControl grid;
+		public TableView(GridControl grid) {
+			this.grid = grid;
+		}
+		/// <summary>
+		/// The element of the row at the handle, or null while the row has none.
+		/// </summary>
+		public FrameworkElement GetRowElementByRowHandle(int rowHandle) {
+			return grid.ItemContainerGenerator.ContainerFromIndex(rowHandle) as FrameworkElement;
+		}
+	}
+	/// <summary>
+	/// What a grid row element shows: the item of its row.
+	/// </summary>
+	public class RowData {
+		public RowData(object row) {
+			Row = row;
+		}
+		public object Row { get; private set; }
+	}
+	/// <summary>
+	/// The cells of a grid row: here those of WPF's own data grid.
+	/// </summary>
+	public class CellsControl : System.Windows.Controls.Primitives.DataGridCellsPresenter {
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for an outside library (the XtraScheduler.Internal namespace) that can't be had here:
 // only the members that the scheduler's files call, written from those calls.
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
 namespace DevExpress.XtraScheduler.Internal {
@@ -14,5 +15,13 @@ namespace DevExpress.XtraScheduler.Internal {
 		[DllImport("user32.dll", SetLastError = true)]
 		[return: MarshalAs(UnmanagedType.Bool)]
 		public static extern bool RemoveClipboardFormatListener(IntPtr hwnd);
+	}
+	public static class CollectionExtensions {
+		/// <summary>
+		/// The sequence itself when it is a list, else a list of its items; null for null.
+		/// </summary>
+		public static IList<T> AsListOrDefault<T>(this IEnumerable<T> source) {
+			return source as IList<T> ?? (source == null ? null : new List<T>(source));
+		}
 	}
 }

@@ -30,6 +30,33 @@ namespace DevExpress.XtraScheduler.Native {
 		public static DateTime Max(DateTime x, DateTime y) {
 			return x > y ? x : y;
 		}
+		public static TimeSpan Min(TimeSpan x, TimeSpan y) {
+			return x < y ? x : y;
+		}
+		/// <summary>
+		/// The last step of scale from the anchor that is not after date.
+		/// </summary>
+		public static DateTime Floor(DateTime date, TimeSpan scale, DateTime anchor) {
+			if(scale <= TimeSpan.Zero)
+				return date;
+			long steps = (date - anchor).Ticks / scale.Ticks;
+			if(date < anchor && (date - anchor).Ticks % scale.Ticks != 0)
+				steps--;
+			return anchor.AddTicks(steps * scale.Ticks);
+		}
+		/// <summary>
+		/// The last step of scale from midnight that is not after date.
+		/// </summary>
+		public static DateTime Floor(DateTime date, TimeSpan scale) {
+			return Floor(date, scale, date.Date);
+		}
+		/// <summary>
+		/// The first step of scale, counted from timeOfDay of date's day, that is not before date.
+		/// </summary>
+		public static DateTime Ceil(DateTime date, TimeSpan scale, TimeSpan timeOfDay) {
+			DateTime floor = Floor(date, scale, date.Date + timeOfDay);
+			return floor == date ? date : floor + scale;
+		}
 		public static DateTime Min(DateTime x, DateTime y) {
 			return x < y ? x : y;
 		}
@@ -84,6 +111,13 @@ namespace DevExpress.XtraScheduler.Native {
 			OperationTimeZone = operationTimeZone;
 		}
 		public TimeZoneInfo OperationTimeZone { get; set; }
+		/// <summary>
+		/// The time zone of this machine.
+		/// </summary>
+		public static TimeZoneInfo Local { get { return TimeZoneInfo.Local; } }
+		public static DateTime ConvertTime(DateTime value, TimeZoneInfo from, TimeZoneInfo to) {
+			return Convert(value, from, to);
+		}
 		public TimeZoneInfo DefaultAppointmentTimeZone { get; set; }
 		public bool UseDefaultAppointmentTimeZone { get { return DefaultAppointmentTimeZone != null; } }
 		static DateTime Convert(DateTime value, TimeZoneInfo from, TimeZoneInfo to) {

@@ -206,7 +206,35 @@ namespace DevExpress.XtraScheduler {
 		public DateTime Start { get; set; }
 		public DateTime End { get; set; }
 		public TimeSpan Duration { get { return End - Start; } }
+		/// <summary>
+		/// The time within the interval: its duration.
+		/// </summary>
+		public TimeSpan InnerDuration { get { return Duration; } }
 		public bool AllDay { get; set; }
+		public TimeInterval Clone() {
+			return new TimeInterval(Start, End) { AllDay = AllDay };
+		}
+		/// <summary>
+		/// A copy; with keepAllDay false the copy is not all-day.
+		/// </summary>
+		public TimeInterval Clone(bool keepAllDay) {
+			return new TimeInterval(Start, End) { AllDay = keepAllDay && AllDay };
+		}
+		/// <summary>
+		/// Whether the moment lies in the interval, its end excluded.
+		/// </summary>
+		public bool Contains(DateTime date) {
+			return Start <= date && date < End;
+		}
+		public bool Contains(TimeInterval interval) {
+			return Start <= interval.Start && interval.End <= End;
+		}
+		/// <summary>
+		/// Whether the two share more than a bound.
+		/// </summary>
+		public bool IntersectsWithExcludingBounds(TimeInterval interval) {
+			return Start < interval.End && interval.Start < End;
+		}
 		/// <summary>
 		/// Whether the two meet in more than a bound; an interval of no length meets one that
 		/// holds it, without its end.
@@ -246,6 +274,18 @@ namespace DevExpress.XtraScheduler {
 	/// An ordered list of intervals that tells its changes; Interval spans all of them.
 	/// </summary>
 	public class TimeIntervalCollection : ObservableCollection<TimeInterval> {
+		/// <summary>
+		/// A collection of the same kind holding copies of the intervals.
+		/// </summary>
+		public TimeIntervalCollection Clone() {
+			TimeIntervalCollection result = CreateEmpty();
+			foreach(TimeInterval interval in this)
+				result.Add(interval.Clone());
+			return result;
+		}
+		protected virtual TimeIntervalCollection CreateEmpty() {
+			return new TimeIntervalCollection();
+		}
 		public DateTime Start { get { return Count == 0 ? DateTime.MinValue : this.Min(x => x.Start); } }
 		public DateTime End { get { return Count == 0 ? DateTime.MinValue : this.Max(x => x.End); } }
 		public TimeSpan Duration { get { return End - Start; } }
@@ -280,10 +320,29 @@ namespace DevExpress.XtraScheduler {
 	/// Intervals of whole days.
 	/// </summary>
 	public class DayIntervalCollection : TimeIntervalCollection {
+		protected override TimeIntervalCollection CreateEmpty() {
+			return new DayIntervalCollection();
+		}
 	}
 	/// <summary>
 	/// Intervals of whole weeks.
 	/// </summary>
 	public class WeekIntervalCollection : TimeIntervalCollection {
+		public WeekIntervalCollection() : this(DayOfWeek.Sunday) {
+		}
+		public WeekIntervalCollection(DayOfWeek firstDayOfWeek) {
+			FirstDayOfWeek = firstDayOfWeek;
+		}
+		public DayOfWeek FirstDayOfWeek { get; private set; }
+		protected override TimeIntervalCollection CreateEmpty() {
+			return new WeekIntervalCollection(FirstDayOfWeek);
+		}
+		/// <summary>
+		/// The first day of the week that holds the interval's start.
+		/// </summary>
+		public DateTime RoundToStart(TimeInterval interval) {
+			DateTime date = interval.Start.Date;
+			return date.AddDays(-(((int)date.DayOfWeek - (int)FirstDayOfWeek + 7) % 7));
+		}
 	}
 }

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
 using DevExpress.Xpf.Scheduling;
 
 namespace SchedulerExample {
@@ -15,7 +18,7 @@ namespace SchedulerExample {
 		public string Room { get; set; }
 	}
 	/// <summary>
-	/// Shows a scheduler bound to a few meetings in a window.
+	/// Shows a scheduler bound to a few meetings in a window, with its views to choose from.
 	/// </summary>
 	static class Program {
 		[STAThread]
@@ -32,11 +35,25 @@ namespace SchedulerExample {
 					AppointmentMappings = new AppointmentMappings { Id = "Id", Start = "Start", End = "End", Subject = "Subject", Location = "Room" }
 				}
 			};
+			scheduler.Views.Add(new DayView());
+			scheduler.Views.Add(new WorkWeekView());
+			scheduler.Views.Add(new WeekView());
+			scheduler.Views.Add(new MonthView());
+			scheduler.Views.Add(new TimelineView());
+			scheduler.Views.Add(new DevExpress.Xpf.Scheduling.ListView());
+			scheduler.Views.Add(new AgendaView());
+			// The active view follows the choice in the combo box, and the other way round.
+			var viewChooser = new ComboBox { ItemsSource = scheduler.Views.Select(x => x.Type).ToList() };
+			viewChooser.SetBinding(ComboBox.SelectedIndexProperty, new Binding(nameof(SchedulerControl.ActiveViewIndex)) { Source = scheduler, Mode = BindingMode.TwoWay });
+			var layout = new DockPanel();
+			DockPanel.SetDock(viewChooser, Dock.Top);
+			layout.Children.Add(viewChooser);
+			layout.Children.Add(scheduler);
 			var window = new Window {
 				Title = "Scheduler example",
 				Width = 1000,
 				Height = 700,
-				Content = scheduler
+				Content = layout
 			};
 			new Application().Run(window);
 		}

@@ -327,7 +327,7 @@ namespace DevExpress.Xpf.Scheduling.Input {
 			// Auto-scroll runs only during an active drag/resize. Because && binds tighter than
 			// ||, this means either an initialized drag controller past Default/MouseMove, or a
 			// legacy drag/resize state.
-			if (dragController.IsInitialized && dragController.State != DragAppointmentsState.Default && dragController.State != DragAppointmentsState.MouseMove || mouseStateController.State is AppointmentDragResizeMouseInputStateBase) {
+			if (dragController.IsInitialized && dragController.State != DragAppointmentsState.None && dragController.State != DragAppointmentsState.MouseMove || mouseStateController.State is AppointmentDragResizeMouseInputStateBase) {
 				if (context.ScrollController.IsEmpty)
 					context.ScrollController.StopScroll(this);
 				else {

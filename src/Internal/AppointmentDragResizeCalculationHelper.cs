@@ -5,7 +5,6 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 	using System.Windows;
 	using DevExpress.Mvvm.Native;
 	using DevExpress.XtraScheduler.Native;
-	using DevExpress.XtraScheduler.UI;
 
 	static class AppointmentDragResizeCalculationHelper {
 		/// <summary>

@@ -28,7 +28,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		DateTime GetCellTimeStart(DateTime mouseHitTime, DateTime maxTime) {
 			if (mouseHitTime >= maxTime)
 				return maxTime;
-			if (ViewModel.Scheduler.AppointmentResizeMode == AppointmentResizeMode.SnapToCells) {
+			if (ViewModel.Scheduler.AppointmentResizeMode == AppointmentDragResizeMode.SnapToCell) {
 				mouseHitTime = ((TimelineView)ViewModel.Scheduler.ActiveView).GetBaseTimeScale().Floor(mouseHitTime);
 				return mouseHitTime < maxTime ? mouseHitTime : maxTime;
 			}
@@ -41,7 +41,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		DateTime GetCellTimeEnd(DateTime mouseHitTime, DateTime minTime) {
 			if (mouseHitTime <= minTime)
 				return minTime;
-			if (ViewModel.Scheduler.AppointmentResizeMode == AppointmentResizeMode.SnapToCells) {
+			if (ViewModel.Scheduler.AppointmentResizeMode == AppointmentDragResizeMode.SnapToCell) {
 				mouseHitTime = ((TimelineView)ViewModel.Scheduler.ActiveView).GetBaseTimeScale().Ceil(mouseHitTime);
 				return mouseHitTime > minTime ? mouseHitTime : minTime;
 			}

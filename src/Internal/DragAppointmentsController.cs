@@ -61,7 +61,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			/// drag already in progress.
 			/// </summary>
 			static DragOptions Create(SchedulerControl scheduler, bool isFromOutside) {
-				return new DragOptions(scheduler.ActiveViewType.Value, scheduler.AppointmentDragMode == AppointmentDragMode.Default || scheduler.ActiveViewType == ViewType.MonthView, scheduler.KeepResourceDistanceOnAppointmentDrag, isFromOutside);
+				return new DragOptions(scheduler.ActiveViewType.Value, scheduler.AppointmentDragMode == AppointmentDragResizeMode.SnapToCell || scheduler.ActiveViewType == ViewType.MonthView, scheduler.KeepResourceDistanceOnAppointmentDrag, isFromOutside);
 			}
 			ViewType viewType;
 			bool snapToCell;
@@ -1007,7 +1007,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 						// A long appointment dropped among time cells is shrunk to one cell's
 						// length, so it fits the time grid.
 						if(isSrcLong) {
-							if(scheduler.AppointmentDragMode != AppointmentDragMode.Default) {
+							if(scheduler.AppointmentDragMode != AppointmentDragResizeMode.SnapToCell) {
 								dragAppointment.Start = MouseHitTime.Value;
 								dragAppointment.End = dragAppointment.Start + viewModel.Duration;
 							} else {
@@ -1015,7 +1015,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 								dragAppointment.End = dragAppointment.Start + viewModel.Duration;
 							}
 						} else {
-							if(scheduler.AppointmentDragMode != AppointmentDragMode.Default) {
+							if(scheduler.AppointmentDragMode != AppointmentDragResizeMode.SnapToCell) {
 								dragAppointment.Start = MouseHitTime.Value - startInfo.MouseOffsetRelativeToAppointment;
 								dragAppointment.End = dragAppointment.Start + sourceAppointment.Duration;
 							} else {

@@ -8,7 +8,6 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Scheduling.Input;
 using DevExpress.XtraScheduler;
 using System.Linq;
-using SchedulerUtils = DevExpress.XtraScheduler.Internal.SchedulerUtils;
 using System.Collections.ObjectModel;
 using DevExpress.Xpf.Core;
 

@@ -158,6 +158,19 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			if(DependencyPropertyChanged != null)
 				DependencyPropertyChanged(this, e);
 		}
+		/// <summary>
+		/// Moves a component property's value from the old component to the new one, which
+		/// joins this element.
+		/// </summary>
+		internal void OnPropertyChanged<T>(T oldValue, T newValue) where T : class, ISchedulerComponent, new() {
+			SchedulerComponentHelper.OnPropertyChanged(this, oldValue, newValue);
+		}
+		/// <summary>
+		/// A component property's value fit to join this element: a new one for null.
+		/// </summary>
+		internal T CoerceProperty<T>(T value) where T : class, ISchedulerComponent, new() {
+			return SchedulerComponentHelper.CoerceProperty(this, value, false);
+		}
 		void OnOwnerInitializer(object sender, EventArgs e) {
 			// This is a one-shot handler: it unsubscribes before adding, so a later Initialized
 			// event cannot add the element twice.

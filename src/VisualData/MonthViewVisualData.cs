@@ -117,7 +117,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 				resourceHeaders.AsListOrDefault(),
 				(ir) => new ResourceHeaderViewModel(Mvvm.DateTimeRange.Empty, ir.Resource));
 			foreach(DayGroupViewModel group in dayGroups) {
-				IList<DateTimeRangeResource> currentDateTimeRangeResources = weekDayIntervals.Select(x =>
+				List<DateTimeRangeResource> currentDateTimeRangeResources = weekDayIntervals.Select(x =>
 					new DateTimeRangeResource(x, group.Resource)).ToList();
 				ContainerByIntervalResourceBuilder.BuildIncrementally(currentDateTimeRangeResources,
 					group.DateHeaders.AsListOrDefault(),
@@ -125,7 +125,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			}
 			// Headers for the empty resource feed the shared DateHeaders row, separate from the
 			// per-group headers.
-			IList<DateTimeRangeResource> currentDateTimeRangeResourcesForEmptyResource = weekDayIntervals.Select(x =>
+			List<DateTimeRangeResource> currentDateTimeRangeResourcesForEmptyResource = weekDayIntervals.Select(x =>
 					new DateTimeRangeResource(x, ResourceItemEmpty.Resource)).ToList();
 			ContainerByIntervalResourceBuilder.BuildIncrementally(currentDateTimeRangeResourcesForEmptyResource,
 				this.DateHeaders.AsListOrDefault(),
