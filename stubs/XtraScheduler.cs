@@ -345,4 +345,33 @@ namespace DevExpress.XtraScheduler {
 			return date.AddDays(-(((int)date.DayOfWeek - (int)FirstDayOfWeek + 7) % 7));
 		}
 	}
+	/// <summary>
+	/// A scale of the timeline of the outside scheduler, as a report takes it: whether it is
+	/// on, and whether its headers show.
+	/// </summary>
+	public abstract class TimeScale {
+		public bool Enabled { get; set; } = true;
+		public bool Visible { get; set; } = true;
+	}
+	public class TimeScaleYear : TimeScale {
+	}
+	public class TimeScaleQuarter : TimeScale {
+	}
+	public class TimeScaleMonth : TimeScale {
+	}
+	public class TimeScaleWeek : TimeScale {
+	}
+	public class TimeScaleDay : TimeScale {
+	}
+	public class TimeScaleHour : TimeScale {
+	}
+	/// <summary>
+	/// A scale of spans of a fixed length.
+	/// </summary>
+	public class TimeScaleFixedInterval : TimeScale {
+		public TimeScaleFixedInterval(TimeSpan value) {
+			Value = value;
+		}
+		public TimeSpan Value { get; private set; }
+	}
 }

@@ -1,4 +1,3 @@
-using DevExpress.Xpf.Editors.Native;
 using DevExpress.XtraScheduler;
 using System.Collections.Generic;
 using System.Linq;

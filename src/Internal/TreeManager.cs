@@ -1,5 +1,3 @@
-using DevExpress.Mvvm.DataAnnotations;
-using DevExpress.Mvvm.POCO;
 
 namespace DevExpress.Xpf.Scheduling.Internal {
 	public class TreeManager : TreeManagerBase {
