@@ -352,7 +352,17 @@ namespace DevExpress.Xpf.Scheduling {
 			SchedulerControl scheduler = obj as SchedulerControl ?? GetScheduler(obj);
 			return scheduler == null ? null : scheduler.ActiveView;
 		}
+		public event EventHandler<ValueChangedEventArgs<ViewBase>> ActiveViewChanged;
+		/// <summary>
+		/// The scheduler shows other dates: the event comes once the change is applied.
+		/// </summary>
+		public event EventHandler<VisibleIntervalsChangedEventArgs> VisibleIntervalsChanged;
+		/// <summary>
+		/// Appointments got other dates, or came or went.
+		/// </summary>
+		public event EventHandler AppointmentDatesChanged;
 		void OnActiveViewChanged(ViewBase oldValue, ViewBase newValue) {
+			ActiveViewChanged?.Invoke(this, new ValueChangedEventArgs<ViewBase>(oldValue, newValue));
 			if(oldValue != null && oldValue != newValue)
 				oldValue.IsActive = false;
 			if(newValue != null && !newValue.IsActive)
@@ -509,6 +519,10 @@ namespace DevExpress.Xpf.Scheduling {
 					visualData.UpdateButtons(actions);
 				}
 			});
+			if(actions.Contains(SchedulerChangeActions.RaiseVisibleIntervalsChanged))
+				VisibleIntervalsChanged?.Invoke(this, new VisibleIntervalsChangedEventArgs(DaysHelper.CreateDays(InnerVisibleIntervals)));
+			if(actions.Contains(SchedulerChangeActions.RaiseAppointmentDatesChanged))
+				AppointmentDatesChanged?.Invoke(this, EventArgs.Empty);
 		}
 		#endregion
 		#region Drag and drop
@@ -660,6 +674,13 @@ namespace DevExpress.Xpf.Scheduling {
 		/// <summary>
 		/// The occurrence of a pattern's series at the index, or the exception that replaces it.
 		/// </summary>
+		/// <summary>
+		/// The appointments that meet the interval; with expandPatterns, the occurrences of the
+		/// series in place of their patterns.
+		/// </summary>
+		public IEnumerable<AppointmentItem> GetAppointments(DateTimeRange interval, bool expandPatterns) {
+			return AppointmentItems.TreeController.GetAppointments(interval, expandPatterns, true);
+		}
 		internal AppointmentItem GetOccurrenceOrException(AppointmentItem pattern, int index) {
 			return AppointmentItems.PatternController.GetAppointment(pattern.RecurrenceInfoId, index);
 		}

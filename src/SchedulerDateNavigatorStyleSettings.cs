@@ -12,8 +12,6 @@ using DevExpress.Xpf.Scheduling.Common;
 using DevExpress.Xpf.Scheduling.Internal;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
-using DevExpress.XtraScheduler.Services;
-using DevExpress.XtraScheduler.Services.Implementation;
 namespace DevExpress.Xpf.Scheduling {
 	public class SchedulerDateNavigatorStyleSettings : DateNavigatorOutlookStyleSettings {
 		public static readonly System.Windows.DependencyProperty SchedulerProperty;

@@ -17,10 +17,37 @@ namespace DevExpress.Utils {
 		OleColor
 	}
 	/// <summary>
-	/// A list with a capacity and a range add.
+	/// Whether a collection keeps out an item that it holds already, and how it looks it up.
+	/// </summary>
+	public enum DXCollectionUniquenessProviderType {
+		None,
+		HashtableLookup
+	}
+	/// <summary>
+	/// A list with a capacity and a range add; a list of unique items skips those it holds.
 	/// </summary>
 	public class DXCollectionBase<T> : Collection<T> {
+		readonly HashSet<T> lookup;
 		public DXCollectionBase() : base(new List<T>()) {
+		}
+		public DXCollectionBase(int capacity, DXCollectionUniquenessProviderType uniquenessProviderType) : base(new List<T>(capacity)) {
+			if(uniquenessProviderType != DXCollectionUniquenessProviderType.None)
+				lookup = new HashSet<T>();
+		}
+		protected override void InsertItem(int index, T item) {
+			if(lookup != null && !lookup.Add(item))
+				return;
+			base.InsertItem(index, item);
+		}
+		protected override void RemoveItem(int index) {
+			if(lookup != null)
+				lookup.Remove(this[index]);
+			base.RemoveItem(index);
+		}
+		protected override void ClearItems() {
+			if(lookup != null)
+				lookup.Clear();
+			base.ClearItems();
 		}
 		public int Capacity {
 			get { return ((List<T>)Items).Capacity; }

@@ -166,4 +166,15 @@ namespace DevExpress.XtraScheduler.Native {
 				DoLockedAction(action);
 		}
 	}
+	/// <summary>
+	/// An interval read as its start and end.
+	/// </summary>
+	public class TimeIntervalWrapper {
+		public TimeIntervalWrapper(TimeInterval interval) {
+			Start = interval.Start;
+			End = interval.End;
+		}
+		public DateTime Start { get; private set; }
+		public DateTime End { get; private set; }
+	}
 }

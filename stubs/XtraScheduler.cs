@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using DevExpress.Utils;
 using DevExpress.XtraScheduler.Native;
 
 namespace DevExpress.XtraScheduler {
@@ -236,6 +237,12 @@ namespace DevExpress.XtraScheduler {
 			return Start < interval.End && interval.Start < End;
 		}
 		/// <summary>
+		/// Whether the two meet, bounds included.
+		/// </summary>
+		public bool IntersectsWith(TimeInterval interval) {
+			return Start <= interval.End && interval.Start <= End;
+		}
+		/// <summary>
 		/// Whether the two meet in more than a bound; an interval of no length meets one that
 		/// holds it, without its end.
 		/// </summary>
@@ -373,5 +380,12 @@ namespace DevExpress.XtraScheduler {
 			Value = value;
 		}
 		public TimeSpan Value { get; private set; }
+	}
+	/// <summary>
+	/// A list of dates.
+	/// </summary>
+	public class DateCollection : DXCollectionBase<DateTime> {
+		public DateCollection(int capacity, DXCollectionUniquenessProviderType uniquenessProviderType) : base(capacity, uniquenessProviderType) {
+		}
 	}
 }

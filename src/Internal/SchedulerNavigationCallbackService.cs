@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Editors.DateNavigator;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Scheduling.AppointmentQuery;
 using System;
 using System.Collections.Generic;
 
