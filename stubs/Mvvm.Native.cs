@@ -157,4 +157,12 @@ namespace DevExpress.Mvvm.Native {
 				detach(this, sender);
 		}
 	}
+	public static class ExpressionHelper {
+		/// <summary>
+		/// The name of the property that the expression reads.
+		/// </summary>
+		public static string GetPropertyName<T>(System.Linq.Expressions.Expression<Func<T>> expression) {
+			return ((System.Linq.Expressions.MemberExpression)expression.Body).Member.Name;
+		}
+	}
 }

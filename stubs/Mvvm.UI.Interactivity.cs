@@ -8,7 +8,7 @@ namespace DevExpress.Mvvm.UI.Interactivity {
 	/// <summary>
 	/// Adds behaviour to an element it is attached to.
 	/// </summary>
-	public abstract class Behavior : DependencyObject {
+	public abstract class Behavior : DependencyObject, IAttachableObject {
 		public DependencyObject AssociatedObject { get; private set; }
 		protected virtual void OnAttached() {
 		}
@@ -60,5 +60,12 @@ namespace DevExpress.Mvvm.UI.Interactivity {
 			}
 			return result;
 		}
+	}
+	/// <summary>
+	/// An object that is attached to an element and detached from it.
+	/// </summary>
+	public interface IAttachableObject {
+		void Attach(DependencyObject obj);
+		void Detach();
 	}
 }

@@ -69,6 +69,18 @@ namespace DevExpress.Mvvm.UI.Native {
 			propertyField.OverrideMetadata(typeof(T), CreateMetadata(defaultValue, changed, options));
 			return this;
 		}
+		/// <summary>
+		/// Registers an attached property named after the getter that the expression calls,
+		/// without its "Get".
+		/// </summary>
+		public DependencyPropertyRegistrator<T> RegisterAttached<TTarget, TProperty>(Expression<Func<TTarget, TProperty>> getter, out DependencyProperty propertyField, TProperty defaultValue, Action<TTarget, TProperty, TProperty> changed, FrameworkPropertyMetadataOptions options = FrameworkPropertyMetadataOptions.None) where TTarget : DependencyObject {
+			string name = ((MethodCallExpression)getter.Body).Method.Name;
+			if(name.StartsWith("Get"))
+				name = name.Substring(3);
+			PropertyChangedCallback callback = changed == null ? null : (PropertyChangedCallback)((d, e) => changed((TTarget)d, (TProperty)e.OldValue, (TProperty)e.NewValue));
+			propertyField = DependencyProperty.RegisterAttached(name, typeof(TProperty), typeof(T), new FrameworkPropertyMetadata(defaultValue, options, callback));
+			return this;
+		}
 		public DependencyPropertyRegistrator<T> OverrideMetadata(DependencyProperty propertyField, object defaultValue) {
 			return OverrideMetadata<object>(propertyField, defaultValue);
 		}

@@ -64,4 +64,14 @@ namespace DevExpress.Utils {
 				throw new ArgumentNullException(name);
 		}
 	}
+	/// <summary>
+	/// The tab of a designer's toolbox that a control is put on.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public class ToolboxTabNameAttribute : Attribute {
+		public ToolboxTabNameAttribute(string tabName) {
+			TabName = tabName;
+		}
+		public string TabName { get; private set; }
+	}
 }

@@ -1,15 +1,37 @@
 // Stand-in for an outside library (the Xpf.Bars namespace: menus and bars) that can't be had
 // here: only the members that the scheduler's files call, written from those calls, on WPF's own
 // context menu.
+using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using DevExpress.Mvvm.UI.Interactivity;
 
 namespace DevExpress.Xpf.Bars {
 	/// <summary>
 	/// A popup menu: here a plain WPF context menu.
 	/// </summary>
 	public class BarPopupBase : ContextMenu {
+		/// <summary>
+		/// The menu opens: a handler may cancel it, and it closes at once.
+		/// </summary>
+		public event CancelEventHandler Opening;
+		protected override void OnOpened(RoutedEventArgs e) {
+			var args = new CancelEventArgs();
+			Opening?.Invoke(this, args);
+			if(args.Cancel) {
+				IsOpen = false;
+				return;
+			}
+			base.OnOpened(e);
+		}
+	}
+	/// <summary>
+	/// Makes an element the scope in which bars and menus find each other by name.
+	/// </summary>
+	public static class BarNameScope {
+		public static readonly DependencyProperty IsScopeOwnerProperty = DependencyProperty.RegisterAttached("IsScopeOwner", typeof(bool), typeof(BarNameScope), new PropertyMetadata(false));
 	}
 	/// <summary>
 	/// Attaches a popup menu to an element, with where and against what it opens.
@@ -42,6 +64,68 @@ namespace DevExpress.Xpf.Bars {
 				return;
 			menu.Placement = (PlacementMode)d.GetValue(DXContextMenuPlacementProperty);
 			menu.PlacementTarget = (UIElement)d.GetValue(DXContextMenuPlacementTargetProperty);
+		}
+	}
+	/// <summary>
+	/// Something done to the element that a controller behavior acts on, such as a menu that
+	/// gets items.
+	/// </summary>
+	public interface IControllerAction {
+		void Execute(DependencyObject context);
+	}
+	public enum ActionExecutionMode {
+		ByName,
+		Forced
+	}
+	/// <summary>
+	/// Runs the controller's actions when the event it names comes; once only, when asked.
+	/// </summary>
+	public class ActionTrigger {
+		public string EventName { get; set; }
+		public bool ExecuteOnce { get; set; }
+	}
+	/// <summary>
+	/// Runs its actions on the element that it is attached to: at once when attached, or on the
+	/// events of its triggers. ByName runs them on the element itself, Forced as well on a menu
+	/// opened later.
+	/// </summary>
+	public class ControllerBehavior : Behavior<DependencyObject> {
+		public static readonly DependencyProperty ActionsProperty = DependencyProperty.Register("Actions", typeof(ObservableCollection<IControllerAction>), typeof(ControllerBehavior), new PropertyMetadata(null));
+		public ControllerBehavior() {
+			SetValue(ActionsProperty, new ObservableCollection<IControllerAction>());
+		}
+		public ObservableCollection<IControllerAction> Actions {
+			get { return (ObservableCollection<IControllerAction>)GetValue(ActionsProperty); }
+			set { SetValue(ActionsProperty, value); }
+		}
+		public ActionExecutionMode ExecutionMode { get; set; }
+		public Collection<ActionTrigger> Triggers { get; } = new Collection<ActionTrigger>();
+		protected override void OnAttached() {
+			base.OnAttached();
+			if(Triggers.Count == 0) {
+				Execute();
+				return;
+			}
+			foreach(ActionTrigger trigger in Triggers) {
+				var eventInfo = AssociatedObject.GetType().GetEvent(trigger.EventName);
+				if(eventInfo == null || eventInfo.EventHandlerType != typeof(CancelEventHandler))
+					continue;
+				ActionTrigger current = trigger;
+				bool done = false;
+				CancelEventHandler handler = (s, e) => {
+					if(current.ExecuteOnce && done)
+						return;
+					done = true;
+					Execute();
+				};
+				eventInfo.AddEventHandler(AssociatedObject, handler);
+			}
+		}
+		void Execute() {
+			if(Actions == null)
+				return;
+			foreach(IControllerAction action in Actions)
+				action.Execute(AssociatedObject);
 		}
 	}
 }

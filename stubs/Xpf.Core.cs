@@ -71,4 +71,18 @@ namespace DevExpress.Xpf.Core {
 		/// </summary>
 		public static bool ConvertOccurrenceToNormalWhenDragBetweenResources { get; set; }
 	}
+	/// <summary>
+	/// A routed event that a handler may cancel.
+	/// </summary>
+	public class CancelRoutedEventArgs : RoutedEventArgs {
+		public CancelRoutedEventArgs(RoutedEvent routedEvent) : base(routedEvent) {
+		}
+		public bool Cancel { get; set; }
+	}
+	/// <summary>
+	/// Marks a control that a designer's toolbox shows.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Class)]
+	public class DXToolboxBrowsableAttribute : Attribute {
+	}
 }

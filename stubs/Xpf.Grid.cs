@@ -1,6 +1,8 @@
 // Stand-in for an outside library (the Xpf.Grid namespace) that can't be had here:
 // only the members that the scheduler's files call, written from those calls.
 using System;
+using System.Collections;
+using System.Windows.Media;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -69,5 +71,106 @@ namespace DevExpress.Xpf.Grid {
 	/// The cells of a grid row: here those of WPF's own data grid.
 	/// </summary>
 	public class CellsControl : System.Windows.Controls.Primitives.DataGridCellsPresenter {
+	}
+	public enum ShowSearchPanelMode {
+		Default,
+		Always,
+		Never
+	}
+	/// <summary>
+	/// What a cell of a grid shows: the data of its row.
+	/// </summary>
+	public class GridCellData {
+		public GridCellData(RowData rowData) {
+			RowData = rowData;
+		}
+		public RowData RowData { get; private set; }
+	}
+	/// <summary>
+	/// A tree of rows: here WPF's own tree view, which shows the nodes of its view.
+	/// </summary>
+	public class TreeListControl : TreeView {
+		public TreeListControl() {
+			View = new TreeListView(this);
+		}
+		public TreeListView View { get; private set; }
+	}
+	public enum TreeListViewHitTest {
+		None,
+		Row,
+		RowIndent
+	}
+	/// <summary>
+	/// What a point of a tree list is on.
+	/// </summary>
+	public class TreeListViewHitInfo {
+		public TreeListViewHitInfo(TreeListViewHitTest hitTest) {
+			HitTest = hitTest;
+		}
+		public TreeListViewHitTest HitTest { get; private set; }
+	}
+	/// <summary>
+	/// The view of a tree list: its nodes, the node focused, the parent value that marks the top
+	/// nodes, and the values of its unbound column, asked of a handler.
+	/// </summary>
+	public class TreeListView : DataViewBase {
+		readonly TreeListControl tree;
+		public TreeListView(TreeListControl tree) {
+			this.tree = tree;
+		}
+		public object RootValue { get; set; }
+		public IEnumerable ItemsSource {
+			get { return tree.ItemsSource; }
+			set { tree.ItemsSource = value; }
+		}
+		public object FocusedNode { get; set; }
+		public event EventHandler<TreeList.TreeListUnboundColumnDataEventArgs> CustomUnboundColumnData;
+		/// <summary>
+		/// The value of the unbound column of a node: asked (value null) or given.
+		/// </summary>
+		public object GetUnboundColumnValue(string fieldName, object node, object value, bool isSetData) {
+			var args = new TreeList.TreeListUnboundColumnDataEventArgs(new TreeList.TreeListColumn(fieldName), node, value, isSetData);
+			CustomUnboundColumnData?.Invoke(this, args);
+			return args.Value;
+		}
+		/// <summary>
+		/// A row when the element is in one of the tree's items, none otherwise.
+		/// </summary>
+		public TreeListViewHitInfo CalcHitInfo(DependencyObject element) {
+			for(DependencyObject current = element; current != null; current = current is Visual ? VisualTreeHelper.GetParent(current) : null) {
+				if(current is TreeViewItem)
+					return new TreeListViewHitInfo(TreeListViewHitTest.Row);
+				if(current == tree)
+					break;
+			}
+			return new TreeListViewHitInfo(TreeListViewHitTest.None);
+		}
+	}
+}
+namespace DevExpress.Xpf.Grid.TreeList {
+	/// <summary>
+	/// A column of a tree list, known by its field.
+	/// </summary>
+	public class TreeListColumn {
+		public TreeListColumn(string fieldName) {
+			FieldName = fieldName;
+		}
+		public string FieldName { get; private set; }
+	}
+	/// <summary>
+	/// The value of an unbound column of a node: asked for, or given to be kept.
+	/// </summary>
+	public class TreeListUnboundColumnDataEventArgs : EventArgs {
+		public TreeListUnboundColumnDataEventArgs(TreeListColumn column, object node, object value, bool isSetData) {
+			Column = column;
+			Node = node;
+			Value = value;
+			IsSetData = isSetData;
+		}
+		public TreeListColumn Column { get; private set; }
+		public object Node { get; private set; }
+		public object Value { get; set; }
+		public bool IsSetData { get; private set; }
+		public bool IsGetData { get { return !IsSetData; } }
 	}
 }

@@ -18,7 +18,16 @@ namespace SchedulerExample {
 		public string Room { get; set; }
 	}
 	/// <summary>
-	/// Shows a scheduler bound to a few meetings in a window, with its views to choose from.
+	/// A room that meetings take place in, on a floor.
+	/// </summary>
+	public class Room {
+		public string Id { get; set; }
+		public string Name { get; set; }
+		public string Floor { get; set; }
+	}
+	/// <summary>
+	/// Shows a scheduler bound to a few meetings in rooms in a window, with its views to choose
+	/// from and the rooms in a tree by floor.
 	/// </summary>
 	static class Program {
 		[STAThread]
@@ -29,10 +38,16 @@ namespace SchedulerExample {
 				new Meeting { Id = 2, Start = today.AddHours(11), End = today.AddHours(12.5), Subject = "Design review", Room = "Red" },
 				new Meeting { Id = 3, Start = today.AddDays(1).AddHours(14), End = today.AddDays(1).AddHours(15), Subject = "Planning", Room = "Blue" }
 			};
+			var rooms = new ObservableCollection<Room> {
+				new Room { Id = "Blue", Name = "Blue room", Floor = "First floor" },
+				new Room { Id = "Red", Name = "Red room", Floor = "Second floor" }
+			};
 			var scheduler = new SchedulerControl {
 				DataSource = new DataSource {
 					AppointmentsSource = meetings,
-					AppointmentMappings = new AppointmentMappings { Id = "Id", Start = "Start", End = "End", Subject = "Subject", Location = "Room" }
+					AppointmentMappings = new AppointmentMappings { Id = "Id", Start = "Start", End = "End", Subject = "Subject", Location = "Room", ResourceId = "Room" },
+					ResourcesSource = rooms,
+					ResourceMappings = new ResourceMappings { Id = "Id", Caption = "Name", Group = "Floor" }
 				}
 			};
 			scheduler.Views.Add(new DayView());
@@ -45,9 +60,12 @@ namespace SchedulerExample {
 			// The active view follows the choice in the combo box, and the other way round.
 			var viewChooser = new ComboBox { ItemsSource = scheduler.Views.Select(x => x.Type).ToList() };
 			viewChooser.SetBinding(ComboBox.SelectedIndexProperty, new Binding(nameof(SchedulerControl.ActiveViewIndex)) { Source = scheduler, Mode = BindingMode.TwoWay });
+			var resourceTree = new ResourceTreeControl { Scheduler = scheduler, Width = 200 };
 			var layout = new DockPanel();
 			DockPanel.SetDock(viewChooser, Dock.Top);
+			DockPanel.SetDock(resourceTree, Dock.Left);
 			layout.Children.Add(viewChooser);
+			layout.Children.Add(resourceTree);
 			layout.Children.Add(scheduler);
 			var window = new Window {
 				Title = "Scheduler example",

@@ -139,6 +139,14 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			PropertyDescriptor property = properties == null || string.IsNullOrEmpty(fieldName) ? null : properties.Find(fieldName, false);
 			return property == null ? null : property.GetValue(SourceObject);
 		}
+		/// <summary>
+		/// Writes the value to the source's field, when it has one that is not read-only.
+		/// </summary>
+		protected void SetField(string fieldName, object value) {
+			PropertyDescriptor property = properties == null || string.IsNullOrEmpty(fieldName) ? null : properties.Find(fieldName, false);
+			if(property != null && !property.IsReadOnly)
+				property.SetValue(SourceObject, value);
+		}
 		protected abstract void OnSourcePropertyChanged(string propertyName);
 		protected static void SetValue(ref object field, object value, ValueChangedEventHandler<object> changed, object sender) {
 			if(Equals(field, value))
@@ -177,7 +185,10 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		/// <summary>
 		/// The caption of the group: its field, or the id of a group made from an id.
 		/// </summary>
-		public object Caption { get { return SourceObject == null ? id : GetField(captionFieldName); } }
+		public object Caption {
+			get { return SourceObject == null ? id : GetField(captionFieldName); }
+			set { SetField(captionFieldName, value); }
+		}
 		public IList<ITreeNode> Nodes { get { return nodes; } }
 		public event ValueChangedEventHandler<object> IdChanged;
 		public event ValueChangedEventHandler<object> ParentIdChanged;
@@ -207,7 +218,10 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		}
 		public object GroupId { get { return groupId; } set { SetValue(ref groupId, value, GroupIdChanged, this); } }
 		public object IsChecked { get { return GetField(checkBoxFieldName); } }
-		public object Caption { get { return GetField(captionFieldName); } }
+		public object Caption {
+			get { return GetField(captionFieldName); }
+			set { SetField(captionFieldName, value); }
+		}
 		public event ValueChangedEventHandler<object> GroupIdChanged;
 		protected override void OnSourcePropertyChanged(string propertyName) {
 			if(propertyName == groupIdFieldName)
