@@ -5,16 +5,9 @@ using System.Linq;
 using System.Windows;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Scheduling.Internal;
+using DevExpress.Xpf.Scheduling.Panels;
 using DevExpress.XtraScheduler;
 
-namespace DevExpress.Xpf.Scheduling {
-	/// <summary>
-	/// Data that a panel shows only while it is in view: it builds its content when visible.
-	/// </summary>
-	public interface ISupportDataVirtualization {
-		bool IsVisible { get; set; }
-	}
-}
 namespace DevExpress.Xpf.Scheduling.VisualData {
 	/// <summary>
 	/// What a view shows: the containers of its cells and their appointments.
@@ -111,6 +104,13 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 				if(value && State == ContainerState.Empty)
 					SetDirtyState();
 			}
+		}
+		/// <summary>
+		/// Builds the cells and the appointments anew.
+		/// </summary>
+		void ISupportDataVirtualization.Invalidate() {
+			InvalidateCells();
+			InvalidateAppointments();
 		}
 		protected abstract void CreateCells();
 		protected abstract void CreateAppointments();

@@ -6,6 +6,7 @@ using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Scheduling.VisualData;
 using DevExpress.Xpf.Scheduling.Internal;
+using DevExpress.Xpf.Scheduling.Panels;
 using DevExpress.XtraScheduler;
 
 
