@@ -128,4 +128,18 @@ namespace DevExpress.Xpf.Bars {
 				action.Execute(AssociatedObject);
 		}
 	}
+	/// <summary>
+	/// Tints the image of an element in a colour, while enabled: here it keeps the colour and
+	/// the switch for the renderer.
+	/// </summary>
+	public static class ImageColorizer {
+		public static readonly DependencyProperty ColorProperty = DependencyProperty.RegisterAttached("Color", typeof(System.Windows.Media.Color), typeof(ImageColorizer), new PropertyMetadata(System.Windows.Media.Colors.Transparent));
+		public static readonly DependencyProperty IsEnabledProperty = DependencyProperty.RegisterAttached("IsEnabled", typeof(bool), typeof(ImageColorizer), new PropertyMetadata(false));
+		public static void SetColor(DependencyObject element, System.Windows.Media.Color value) {
+			element.SetValue(ColorProperty, value);
+		}
+		public static void SetIsEnabled(DependencyObject element, bool value) {
+			element.SetValue(IsEnabledProperty, value);
+		}
+	}
 }

@@ -177,4 +177,56 @@ namespace DevExpress.Xpf.Core.Native {
 	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 	public class IgnoreDependencyPropertiesConsistencyCheckerAttribute : Attribute {
 	}
+	/// <summary>
+	/// What a render-tree element is made in: here only the element that hosts it.
+	/// </summary>
+	public class FrameworkRenderElementContext {
+		public FrameworkRenderElementContext(FrameworkElement owner) {
+			Owner = owner;
+		}
+		public FrameworkElement Owner { get; private set; }
+	}
+	/// <summary>
+	/// A chrome of a render tree: here a decorator that makes its one child when it loads.
+	/// </summary>
+	public abstract class RenderChromePresenterBase : Decorator {
+		protected RenderChromePresenterBase() {
+			Loaded += (s, e) => {
+				if(Child == null)
+					Child = CreateFrameworkElement(new FrameworkRenderElementContext(this));
+			};
+		}
+		public bool RecognizesAccessKey { get; set; }
+		protected abstract FrameworkElement CreateFrameworkElement(FrameworkRenderElementContext context);
+	}
+	/// <summary>
+	/// Joins a part of a template to the content presenter of type T above it, and tells each
+	/// change of the presenter's properties (null for a new presenter).
+	/// </summary>
+	public class ContentPartBinder<T> where T : FrameworkElement {
+		readonly FrameworkElement owner;
+		readonly Action<DependencyPropertyChangedEventArgs?> updated;
+		public ContentPartBinder(FrameworkElement owner, Action<DependencyPropertyChangedEventArgs?> updated) {
+			this.owner = owner;
+			this.updated = updated;
+			owner.Loaded += (s, e) => Find();
+		}
+		public T ContentPresenter { get; private set; }
+		void Find() {
+			DependencyObject current = VisualTreeHelper.GetParent(owner);
+			while(current != null && !(current is T))
+				current = VisualTreeHelper.GetParent(current);
+			T presenter = (T)current;
+			if(presenter == ContentPresenter)
+				return;
+			ContentPresenter = presenter;
+			if(presenter == null)
+				return;
+			foreach(var field in typeof(T).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).Where(x => x.FieldType == typeof(DependencyProperty))) {
+				var property = (DependencyProperty)field.GetValue(null);
+				System.ComponentModel.DependencyPropertyDescriptor.FromProperty(property, typeof(T)).AddValueChanged(presenter, (s, e) => updated(new DependencyPropertyChangedEventArgs(property, null, presenter.GetValue(property))));
+			}
+			updated(null);
+		}
+	}
 }

@@ -1,5 +1,3 @@
-using DevExpress.Xpf.Scheduling.Native;
-using DevExpress.XtraPrinting;
 using System;
 using System.IO;
 using System.Linq;

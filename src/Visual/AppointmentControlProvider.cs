@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using DevExpress.Data.Utils;
 using DevExpress.Xpf.Scheduling.Internal;
 using DevExpress.Mvvm.Native;
 

@@ -19,9 +19,25 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	public class TimeRulerCellControl : Control {
 	}
 	/// <summary>
-	/// A header of the views: of a date or of a resource.
+	/// A header of the views, of a date or of a resource, with the sides of its border that it
+	/// draws; it tells each change of its properties.
 	/// </summary>
-	public class HeaderControl : Control {
+	public class HeaderControl : Control, DevExpress.Mvvm.Native.INotifyDependencyPropertyChanged {
+		public static readonly System.Windows.DependencyProperty ShowLeftBorderProperty = System.Windows.DependencyProperty.Register("ShowLeftBorder", typeof(bool), typeof(HeaderControl), new System.Windows.PropertyMetadata(true));
+		public static readonly System.Windows.DependencyProperty ShowRightBorderProperty = System.Windows.DependencyProperty.Register("ShowRightBorder", typeof(bool), typeof(HeaderControl), new System.Windows.PropertyMetadata(true));
+		public static readonly System.Windows.DependencyProperty ShowTopBorderProperty = System.Windows.DependencyProperty.Register("ShowTopBorder", typeof(bool), typeof(HeaderControl), new System.Windows.PropertyMetadata(true));
+		public static readonly System.Windows.DependencyProperty ShowBottomBorderProperty = System.Windows.DependencyProperty.Register("ShowBottomBorder", typeof(bool), typeof(HeaderControl), new System.Windows.PropertyMetadata(true));
+		public static readonly System.Windows.DependencyProperty VerticalBorderSizeProperty = System.Windows.DependencyProperty.Register("VerticalBorderSize", typeof(System.Windows.GridLength), typeof(HeaderControl), new System.Windows.PropertyMetadata(new System.Windows.GridLength(1)));
+		public bool ShowLeftBorder { get { return (bool)GetValue(ShowLeftBorderProperty); } set { SetValue(ShowLeftBorderProperty, value); } }
+		public bool ShowRightBorder { get { return (bool)GetValue(ShowRightBorderProperty); } set { SetValue(ShowRightBorderProperty, value); } }
+		public bool ShowTopBorder { get { return (bool)GetValue(ShowTopBorderProperty); } set { SetValue(ShowTopBorderProperty, value); } }
+		public bool ShowBottomBorder { get { return (bool)GetValue(ShowBottomBorderProperty); } set { SetValue(ShowBottomBorderProperty, value); } }
+		public System.Windows.GridLength VerticalBorderSize { get { return (System.Windows.GridLength)GetValue(VerticalBorderSizeProperty); } set { SetValue(VerticalBorderSizeProperty, value); } }
+		public event System.Windows.DependencyPropertyChangedEventHandler DependencyPropertyChanged;
+		protected override void OnPropertyChanged(System.Windows.DependencyPropertyChangedEventArgs e) {
+			base.OnPropertyChanged(e);
+			DependencyPropertyChanged?.Invoke(this, e);
+		}
 	}
 	public class DateHeaderControl : HeaderControl {
 	}

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.UI;
 using DevExpress.Mvvm.UI.Native;
@@ -18,9 +19,54 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	public class ViewControlBase : Control {
 		internal SchedulerScrollViewer ScrollViewer { get { return LayoutTreeHelper.GetVisualChildren(this).OfType<SchedulerScrollViewer>().FirstOrDefault(); } }
 	}
+	/// <summary>
+	/// The control of a day view: its cells share the width of the scroll area.
+	/// </summary>
+	public abstract class DayViewControlBase : ViewControlBase {
+		protected DayViewBase View { get { return SchedulerControl.GetActiveView(this) as DayViewBase; } }
+		protected DayViewVisualDataBase VisualData { get { return View == null ? null : View.VisualData as DayViewVisualDataBase; } }
+		protected double ScrollAreaWidth { get { return ScrollViewer == null ? ActualWidth : ScrollViewer.ViewportWidth; } }
+		protected abstract double CalculateCellWidth();
+		protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo) {
+			base.OnRenderSizeChanged(sizeInfo);
+			if(VisualData != null && VisualData.DayCount > 0)
+				VisualData.CellWidth = CalculateCellWidth();
+		}
+	}
+	/// <summary>
+	/// The control of a month view: its week rows share the height of the scroll area.
+	/// </summary>
+	public abstract class MonthViewControlBase : ViewControlBase {
+		protected MonthView View { get { return SchedulerControl.GetActiveView(this) as MonthView; } }
+		protected double ScrollAreaHeight { get { return ScrollViewer == null ? ActualHeight : ScrollViewer.ViewportHeight; } }
+		protected abstract double CalculateCellHeight();
+		protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo) {
+			base.OnRenderSizeChanged(sizeInfo);
+			ViewVisualData visualData = View == null ? null : View.VisualData as ViewVisualData;
+			if(visualData != null && View.WeekCount > 0)
+				visualData.CellHeight = CalculateCellHeight();
+		}
+	}
 	public class TimelineViewControl : ViewControlBase {
 	}
 	public class ListViewControl : ViewControlBase {
+	}
+	/// <summary>
+	/// A cell of a day view's time ruler: its hour and its minutes, as texts.
+	/// </summary>
+	public class TimeRulerCellPresenter : ContentPresenter {
+		public static readonly DependencyProperty HourStringProperty = DependencyProperty.Register("HourString", typeof(string), typeof(TimeRulerCellPresenter), new PropertyMetadata(null));
+		public static readonly DependencyProperty MinuteStringProperty = DependencyProperty.Register("MinuteString", typeof(string), typeof(TimeRulerCellPresenter), new PropertyMetadata(null));
+		public string HourString { get { return (string)GetValue(HourStringProperty); } }
+		public string MinuteString { get { return (string)GetValue(MinuteStringProperty); } }
+		protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e) {
+			base.OnPropertyChanged(e);
+			if(e.Property != ContentProperty)
+				return;
+			var cell = e.NewValue as TimeRulerCellViewModel;
+			SetValue(HourStringProperty, cell == null || !cell.IsHourBoundary ? null : cell.Time.ToString("%H"));
+			SetValue(MinuteStringProperty, cell == null ? null : cell.Time.ToString("mm"));
+		}
 	}
 	/// <summary>
 	/// What a scroll viewer of the views scrolls: its content is dragged over near its edges.
@@ -79,9 +125,53 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 		bool IsMouseOverBottomArea();
 	}
 	/// <summary>
-	/// The control of an appointment: its view model, and whether it is selected.
+	/// The control of an appointment: its view model, whether it is selected, and what it shows.
+	/// A Show or format setting left null takes the view's, in the Actual one.
 	/// </summary>
-	public class AppointmentControlBase : Control, INotifyDependencyPropertyChanged {
+	public class AppointmentControlBase : ContentControl, INotifyDependencyPropertyChanged {
+		public static readonly DependencyProperty ShowStatusProperty = DependencyProperty.Register("ShowStatus", typeof(bool?), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public bool? ShowStatus { get { return (bool?)GetValue(ShowStatusProperty); } set { SetValue(ShowStatusProperty, value); } }
+		public static readonly DependencyProperty ActualShowStatusProperty = DependencyProperty.Register("ActualShowStatus", typeof(bool), typeof(AppointmentControlBase), new PropertyMetadata(true));
+		public bool ActualShowStatus { get { return (bool)GetValue(ActualShowStatusProperty); } set { SetValue(ActualShowStatusProperty, value); } }
+		public static readonly DependencyProperty ShowIntervalProperty = DependencyProperty.Register("ShowInterval", typeof(bool?), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public bool? ShowInterval { get { return (bool?)GetValue(ShowIntervalProperty); } set { SetValue(ShowIntervalProperty, value); } }
+		public static readonly DependencyProperty ActualShowIntervalProperty = DependencyProperty.Register("ActualShowInterval", typeof(bool), typeof(AppointmentControlBase), new PropertyMetadata(true));
+		public bool ActualShowInterval { get { return (bool)GetValue(ActualShowIntervalProperty); } set { SetValue(ActualShowIntervalProperty, value); } }
+		public static readonly DependencyProperty ShowLocationProperty = DependencyProperty.Register("ShowLocation", typeof(bool?), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public bool? ShowLocation { get { return (bool?)GetValue(ShowLocationProperty); } set { SetValue(ShowLocationProperty, value); } }
+		public static readonly DependencyProperty ActualShowLocationProperty = DependencyProperty.Register("ActualShowLocation", typeof(bool), typeof(AppointmentControlBase), new PropertyMetadata(true));
+		public bool ActualShowLocation { get { return (bool)GetValue(ActualShowLocationProperty); } set { SetValue(ActualShowLocationProperty, value); } }
+		public static readonly DependencyProperty ShowDescriptionProperty = DependencyProperty.Register("ShowDescription", typeof(bool?), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public bool? ShowDescription { get { return (bool?)GetValue(ShowDescriptionProperty); } set { SetValue(ShowDescriptionProperty, value); } }
+		public static readonly DependencyProperty ActualShowDescriptionProperty = DependencyProperty.Register("ActualShowDescription", typeof(bool), typeof(AppointmentControlBase), new PropertyMetadata(true));
+		public bool ActualShowDescription { get { return (bool)GetValue(ActualShowDescriptionProperty); } set { SetValue(ActualShowDescriptionProperty, value); } }
+		public static readonly DependencyProperty ShowArrowImagesProperty = DependencyProperty.Register("ShowArrowImages", typeof(bool?), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public bool? ShowArrowImages { get { return (bool?)GetValue(ShowArrowImagesProperty); } set { SetValue(ShowArrowImagesProperty, value); } }
+		public static readonly DependencyProperty ActualShowArrowImagesProperty = DependencyProperty.Register("ActualShowArrowImages", typeof(bool), typeof(AppointmentControlBase), new PropertyMetadata(true));
+		public bool ActualShowArrowImages { get { return (bool)GetValue(ActualShowArrowImagesProperty); } set { SetValue(ActualShowArrowImagesProperty, value); } }
+		public static readonly DependencyProperty ShowRecurrenceImageProperty = DependencyProperty.Register("ShowRecurrenceImage", typeof(bool?), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public bool? ShowRecurrenceImage { get { return (bool?)GetValue(ShowRecurrenceImageProperty); } set { SetValue(ShowRecurrenceImageProperty, value); } }
+		public static readonly DependencyProperty ActualShowRecurrenceImageProperty = DependencyProperty.Register("ActualShowRecurrenceImage", typeof(bool), typeof(AppointmentControlBase), new PropertyMetadata(true));
+		public bool ActualShowRecurrenceImage { get { return (bool)GetValue(ActualShowRecurrenceImageProperty); } set { SetValue(ActualShowRecurrenceImageProperty, value); } }
+		public static readonly DependencyProperty ShowReminderImageProperty = DependencyProperty.Register("ShowReminderImage", typeof(bool?), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public bool? ShowReminderImage { get { return (bool?)GetValue(ShowReminderImageProperty); } set { SetValue(ShowReminderImageProperty, value); } }
+		public static readonly DependencyProperty ActualShowReminderImageProperty = DependencyProperty.Register("ActualShowReminderImage", typeof(bool), typeof(AppointmentControlBase), new PropertyMetadata(true));
+		public bool ActualShowReminderImage { get { return (bool)GetValue(ActualShowReminderImageProperty); } set { SetValue(ActualShowReminderImageProperty, value); } }
+		public static readonly DependencyProperty IntervalStringFormatProperty = DependencyProperty.Register("IntervalStringFormat", typeof(string), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public string IntervalStringFormat { get { return (string)GetValue(IntervalStringFormatProperty); } set { SetValue(IntervalStringFormatProperty, value); } }
+		public static readonly DependencyProperty ActualIntervalStringFormatProperty = DependencyProperty.Register("ActualIntervalStringFormat", typeof(string), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public string ActualIntervalStringFormat { get { return (string)GetValue(ActualIntervalStringFormatProperty); } set { SetValue(ActualIntervalStringFormatProperty, value); } }
+		public static readonly DependencyProperty FullIntervalStringFormatProperty = DependencyProperty.Register("FullIntervalStringFormat", typeof(string), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public string FullIntervalStringFormat { get { return (string)GetValue(FullIntervalStringFormatProperty); } set { SetValue(FullIntervalStringFormatProperty, value); } }
+		public static readonly DependencyProperty ActualFullIntervalStringFormatProperty = DependencyProperty.Register("ActualFullIntervalStringFormat", typeof(string), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public string ActualFullIntervalStringFormat { get { return (string)GetValue(ActualFullIntervalStringFormatProperty); } set { SetValue(ActualFullIntervalStringFormatProperty, value); } }
+		public static readonly DependencyProperty ReminderImageSourceProperty = DependencyProperty.Register("ReminderImageSource", typeof(ImageSource), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public ImageSource ReminderImageSource { get { return (ImageSource)GetValue(ReminderImageSourceProperty); } set { SetValue(ReminderImageSourceProperty, value); } }
+		public static readonly DependencyProperty RecurrenceImageSourceProperty = DependencyProperty.Register("RecurrenceImageSource", typeof(ImageSource), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public ImageSource RecurrenceImageSource { get { return (ImageSource)GetValue(RecurrenceImageSourceProperty); } set { SetValue(RecurrenceImageSourceProperty, value); } }
+		public static readonly DependencyProperty ChangedRecurrenceImageSourceProperty = DependencyProperty.Register("ChangedRecurrenceImageSource", typeof(ImageSource), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		public ImageSource ChangedRecurrenceImageSource { get { return (ImageSource)GetValue(ChangedRecurrenceImageSourceProperty); } set { SetValue(ChangedRecurrenceImageSourceProperty, value); } }
+
 		public static readonly DependencyProperty AppointmentControlProperty = DependencyProperty.RegisterAttached("AppointmentControl", typeof(AppointmentControlBase), typeof(AppointmentControlBase), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
 		public static readonly DependencyProperty ViewModelProperty = DependencyProperty.Register("ViewModel", typeof(AppointmentViewModel), typeof(AppointmentControlBase), new PropertyMetadata(null));
 		public AppointmentControlBase() {
@@ -102,6 +192,18 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	/// An appointment of the views' cells: the mouse near one of its edges resizes it.
 	/// </summary>
 	public class AppointmentControl : AppointmentControlBase, IResizableAppointment {
+		public static readonly DependencyProperty LeftArrowTextStringFormatProperty = DependencyProperty.Register("LeftArrowTextStringFormat", typeof(string), typeof(AppointmentControl), new PropertyMetadata(null));
+		public string LeftArrowTextStringFormat { get { return (string)GetValue(LeftArrowTextStringFormatProperty); } set { SetValue(LeftArrowTextStringFormatProperty, value); } }
+		public static readonly DependencyProperty ActualLeftArrowTextStringFormatProperty = DependencyProperty.Register("ActualLeftArrowTextStringFormat", typeof(string), typeof(AppointmentControl), new PropertyMetadata(null));
+		public string ActualLeftArrowTextStringFormat { get { return (string)GetValue(ActualLeftArrowTextStringFormatProperty); } set { SetValue(ActualLeftArrowTextStringFormatProperty, value); } }
+		public static readonly DependencyProperty RightArrowTextStringFormatProperty = DependencyProperty.Register("RightArrowTextStringFormat", typeof(string), typeof(AppointmentControl), new PropertyMetadata(null));
+		public string RightArrowTextStringFormat { get { return (string)GetValue(RightArrowTextStringFormatProperty); } set { SetValue(RightArrowTextStringFormatProperty, value); } }
+		public static readonly DependencyProperty ActualRightArrowTextStringFormatProperty = DependencyProperty.Register("ActualRightArrowTextStringFormat", typeof(string), typeof(AppointmentControl), new PropertyMetadata(null));
+		public string ActualRightArrowTextStringFormat { get { return (string)GetValue(ActualRightArrowTextStringFormatProperty); } set { SetValue(ActualRightArrowTextStringFormatProperty, value); } }
+		public static readonly DependencyProperty ActualBackgroundProperty = DependencyProperty.Register("ActualBackground", typeof(Brush), typeof(AppointmentControl), new PropertyMetadata(null));
+		public Brush ActualBackground { get { return (Brush)GetValue(ActualBackgroundProperty); } set { SetValue(ActualBackgroundProperty, value); } }
+		public static readonly DependencyProperty ImageBoxTemplateProperty = DependencyProperty.Register("ImageBoxTemplate", typeof(DataTemplate), typeof(AppointmentControl), new PropertyMetadata(null));
+		public DataTemplate ImageBoxTemplate { get { return (DataTemplate)GetValue(ImageBoxTemplateProperty); } set { SetValue(ImageBoxTemplateProperty, value); } }
 		const double ResizeAreaSize = 5;
 		bool IsMouseOverArea(System.Func<Point, bool> inArea) {
 			return IsMouseOver && inArea(Mouse.GetPosition(this));
@@ -128,5 +230,33 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	public class MonthAppointmentControl : AppointmentControl {
 	}
 	public class AgendaAppointmentControl : AppointmentControlBase {
+		public static readonly DependencyProperty AllDayTextProperty = DependencyProperty.Register("AllDayText", typeof(string), typeof(AgendaAppointmentControl), new PropertyMetadata(null));
+		public string AllDayText { get { return (string)GetValue(AllDayTextProperty); } set { SetValue(AllDayTextProperty, value); } }
+		public static readonly DependencyProperty ActualAllDayTextProperty = DependencyProperty.Register("ActualAllDayText", typeof(string), typeof(AgendaAppointmentControl), new PropertyMetadata(null));
+		public string ActualAllDayText { get { return (string)GetValue(ActualAllDayTextProperty); } set { SetValue(ActualAllDayTextProperty, value); } }
+		public static readonly DependencyProperty ShowLabelProperty = DependencyProperty.Register("ShowLabel", typeof(bool?), typeof(AgendaAppointmentControl), new PropertyMetadata(null));
+		public bool? ShowLabel { get { return (bool?)GetValue(ShowLabelProperty); } set { SetValue(ShowLabelProperty, value); } }
+		public static readonly DependencyProperty ActualShowLabelProperty = DependencyProperty.Register("ActualShowLabel", typeof(bool), typeof(AgendaAppointmentControl), new PropertyMetadata(true));
+		public bool ActualShowLabel { get { return (bool)GetValue(ActualShowLabelProperty); } set { SetValue(ActualShowLabelProperty, value); } }
+		public static readonly DependencyProperty ShowResourceProperty = DependencyProperty.Register("ShowResource", typeof(bool?), typeof(AgendaAppointmentControl), new PropertyMetadata(null));
+		public bool? ShowResource { get { return (bool?)GetValue(ShowResourceProperty); } set { SetValue(ShowResourceProperty, value); } }
+		public static readonly DependencyProperty ActualShowResourceProperty = DependencyProperty.Register("ActualShowResource", typeof(bool), typeof(AgendaAppointmentControl), new PropertyMetadata(true));
+		public bool ActualShowResource { get { return (bool)GetValue(ActualShowResourceProperty); } set { SetValue(ActualShowResourceProperty, value); } }
+		/// <summary>
+		/// The view's style, template and template selector, where the control has none of its
+		/// own.
+		/// </summary>
+		internal void SetStyleFromView(Style style) {
+			if(ReadLocalValue(StyleProperty) == DependencyProperty.UnsetValue)
+				SetCurrentValue(StyleProperty, style);
+		}
+		internal void SetContentTemplateFromView(DataTemplate template) {
+			if(ReadLocalValue(ContentTemplateProperty) == DependencyProperty.UnsetValue)
+				SetCurrentValue(ContentTemplateProperty, template);
+		}
+		internal void SetContentTemplateSelectorFromView(DataTemplateSelector selector) {
+			if(ReadLocalValue(ContentTemplateSelectorProperty) == DependencyProperty.UnsetValue)
+				SetCurrentValue(ContentTemplateSelectorProperty, selector);
+		}
 	}
 }

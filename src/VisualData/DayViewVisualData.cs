@@ -38,6 +38,10 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		internal abstract IEnumerable<AllDayCellContainerViewModel> GetAllDayCellContainers();
 		protected abstract void CreateCellContainersCore();
 		protected abstract int GetDayCount();
+		/// <summary>
+		/// The number of days that the view shows.
+		/// </summary>
+		internal int DayCount { get { return GetDayCount(); } }
 		protected abstract void UpdateFirstVisibleResourceIndex();
 		internal override IEnumerable<ICellContainerViewModel> AllCellContainers {
 			get { return GetCellContainers().Cast<ICellContainerViewModel>().Concat(GetAllDayCellContainers()); }
