@@ -103,20 +103,27 @@ namespace DevExpress.Xpf.Scheduling {
 			MappingsHelper.BindCustomFields(this, customFieldsBinder, Mappings);
 		}
 		/// <summary>
-		/// The form of the recurrence info depends on the type, so a change of the type is also
-		/// one of RecurrenceInfo.
-		/// </summary>
-		/// <summary>
-		/// Whether the item replaces an occurrence of a series: changed or deleted.
-		/// </summary>
-		/// <summary>
 		/// Whether the item stands on its own: a plain appointment or a series' pattern.
 		/// </summary>
 		public bool IsBase { get { return type == AppointmentType.Normal || type == AppointmentType.Pattern; } }
+		/// <summary>
+		/// Whether the item replaces an occurrence of a series: changed or deleted.
+		/// </summary>
 		public bool IsException { get { return type == AppointmentType.ChangedOccurrence || type == AppointmentType.DeletedOccurrence; } }
+		/// <summary>
+		/// The form of the recurrence info depends on the type, so a change of the type is also
+		/// one of RecurrenceInfo. A pattern always has a rule: one that repeats daily from its
+		/// start until it is given another.
+		/// </summary>
 		public AppointmentType Type {
 			get { return type; }
-			set { SetProperty(ref type, value, "Type", () => RaisePropertyChanged("RecurrenceInfo", recurrenceInfo)); }
+			set { SetProperty(ref type, value, "Type", OnTypeChanged); }
+		}
+		void OnTypeChanged() {
+			if(type == AppointmentType.Pattern && recurrenceInfo == null)
+				RecurrenceInfo = new RecurrenceInfo(start) { Duration = Duration, AllDay = allDay };
+			else
+				RaisePropertyChanged("RecurrenceInfo", recurrenceInfo);
 		}
 		public DateTime Start { get { return start; } set { SetProperty(ref start, value, "Start", () => RaisePropertyChanged("Duration", null)); } }
 		public DateTime End { get { return end; } set { SetProperty(ref end, value, "End", () => RaisePropertyChanged("Duration", null)); } }
@@ -302,6 +309,16 @@ namespace DevExpress.Xpf.Scheduling {
 			RecurrenceInfo copy = new RecurrenceInfo();
 			copy.Assign(info, true);
 			RecurrenceInfo = copy;
+		}
+		/// <summary>
+		/// Gives the item the rule of info, keeping the id of its own info, if it has one, so
+		/// that its exceptions stay joined to it.
+		/// </summary>
+		internal void AssignRecurrenceInfo(IRecurrenceInfo info) {
+			if(recurrenceInfo == null)
+				SetRecurrenceInfo(info);
+			else
+				recurrenceInfo.Assign(info);
 		}
 		void OnRecurrenceInfoPropertyChanged(object sender, PropertyChangedEventArgs e) {
 			RaisePropertyChanged("RecurrenceInfo", recurrenceInfo);

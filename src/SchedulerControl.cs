@@ -446,6 +446,10 @@ namespace DevExpress.Xpf.Scheduling {
 		internal InplaceEditorController InplaceEditorController { get; private set; }
 		internal SchedulerMouseInputHandler MouseHandler { get; private set; }
 		internal SchedulerWindowsBehavior WindowsBehavior { get; private set; }
+		/// <summary>
+		/// Where the windows' view models ask the user a question.
+		/// </summary>
+		internal IMessageBoxService MessageBoxService { get; set; } = new DefaultMessageBoxService();
 		internal ContextMenuLocker ContextMenuLocker { get; } = new ContextMenuLocker();
 		internal ActionQueue ActionQueue { get; private set; }
 		/// <summary>

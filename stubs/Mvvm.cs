@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Windows;
 using System.Windows.Input;
 
 namespace DevExpress.Mvvm {
@@ -123,6 +124,20 @@ namespace DevExpress.Mvvm {
 	/// The base of the view models of windows.
 	/// </summary>
 	public abstract class ViewModelBase : BindableBase {
+		readonly Dictionary<Type, object> services = new Dictionary<Type, object>();
+		/// <summary>
+		/// Gives the view model a service of its view, such as the window it is shown in.
+		/// </summary>
+		public void RegisterService<T>(T service) where T : class {
+			services[typeof(T)] = service;
+		}
+		/// <summary>
+		/// The service of the type that the view registered; null where none is.
+		/// </summary>
+		protected T GetService<T>() where T : class {
+			object service;
+			return services.TryGetValue(typeof(T), out service) ? (T)service : null;
+		}
 	}
 	/// <summary>
 	/// A span of the day, from Start to End. Zero is the empty one.
@@ -308,6 +323,63 @@ namespace DevExpress.Mvvm {
 				if(convertBack != null && target is INotifyCollectionChanged)
 					((INotifyCollectionChanged)target).CollectionChanged -= OnTargetChanged;
 			}
+		}
+	}
+	/// <summary>
+	/// The buttons, icon and answer of a message; their values are those of the WPF message box.
+	/// </summary>
+	public enum MessageButton {
+		OK = 0,
+		OKCancel = 1,
+		YesNoCancel = 3,
+		YesNo = 4
+	}
+	public enum MessageIcon {
+		None = 0,
+		Error = 16,
+		Question = 32,
+		Warning = 48,
+		Information = 64
+	}
+	public enum MessageResult {
+		None = 0,
+		OK = 1,
+		Cancel = 2,
+		Yes = 6,
+		No = 7
+	}
+	/// <summary>
+	/// Shows a message and gives the button that the user pressed.
+	/// </summary>
+	public interface IMessageBoxService {
+		MessageResult ShowMessage(string messageBoxText, string caption, MessageButton button, MessageIcon icon);
+	}
+	public static class MessageBoxServiceExtensions {
+		public static MessageBoxResult Show(this IMessageBoxService service, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon) {
+			return (MessageBoxResult)service.ShowMessage(messageBoxText, caption, (MessageButton)button, (MessageIcon)icon);
+		}
+	}
+	/// <summary>
+	/// The message box service of a WPF program: the system's message box.
+	/// </summary>
+	public class DefaultMessageBoxService : IMessageBoxService {
+		public MessageResult ShowMessage(string messageBoxText, string caption, MessageButton button, MessageIcon icon) {
+			return (MessageResult)MessageBox.Show(messageBoxText, caption, (MessageBoxButton)button, (MessageBoxImage)icon);
+		}
+	}
+	/// <summary>
+	/// The window that a view model is shown in.
+	/// </summary>
+	public interface ICurrentWindowService {
+		void Close();
+	}
+	public class CurrentWindowService : ICurrentWindowService {
+		readonly Window window;
+		public CurrentWindowService(Window window) {
+			this.window = window;
+		}
+		public void Close() {
+			window.Close();
 		}
 	}
 }

@@ -96,6 +96,29 @@ namespace DevExpress.XtraScheduler.Native {
 				return Format(span.Ticks / DateTimeHelper.HourSpan.Ticks, "hour");
 			return Format((long)span.TotalMinutes, "minute");
 		}
+		/// <summary>
+		/// The span of a text that ToString writes, such as "2 hours"; a bare number is minutes.
+		/// </summary>
+		public static TimeSpan Parse(string text) {
+			string[] parts = (text ?? string.Empty).Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if(parts.Length == 0 || parts.Length > 2)
+				throw new FormatException(string.Format("'{0}' is not a time span.", text));
+			double count = double.Parse(parts[0], CultureInfo.InvariantCulture);
+			string unit = parts.Length == 1 ? "minute" : parts[1].ToLowerInvariant().TrimEnd('s');
+			switch(unit) {
+				case "minute":
+				case "min":
+					return TimeSpan.FromMinutes(count);
+				case "hour":
+					return TimeSpan.FromHours(count);
+				case "day":
+					return TimeSpan.FromDays(count);
+				case "week":
+					return TimeSpan.FromDays(count * 7);
+				default:
+					throw new FormatException(string.Format("'{0}' is not a time span.", text));
+			}
+		}
 		static string Format(long count, string unit) {
 			return string.Format(CultureInfo.InvariantCulture, "{0} {1}{2}", count, unit, count == 1 ? string.Empty : "s");
 		}
@@ -138,7 +161,25 @@ namespace DevExpress.XtraScheduler.Native {
 			return Convert(value, OperationTimeZone, DefaultAppointmentTimeZone ?? OperationTimeZone);
 		}
 	}
+	/// <summary>
+	/// The spans before an appointment's start that a reminder is offered at.
+	/// </summary>
+	public static class ReminderTimeSpans {
+		public static readonly TimeSpan[] ReminderTimeSpanValues = {
+			TimeSpan.Zero, TimeSpan.FromMinutes(5), TimeSpan.FromMinutes(10), TimeSpan.FromMinutes(15), TimeSpan.FromMinutes(30),
+			TimeSpan.FromHours(1), TimeSpan.FromHours(2), TimeSpan.FromHours(4), TimeSpan.FromHours(8), TimeSpan.FromHours(12),
+			TimeSpan.FromDays(1), TimeSpan.FromDays(2), TimeSpan.FromDays(3), TimeSpan.FromDays(7), TimeSpan.FromDays(14)
+		};
+	}
 	public static class SchedulerUtils {
+		/// <summary>
+		/// The caption of an appointment's window: its subject, or "Untitled", and whether it is
+		/// an event (all day) or an appointment; read-only ones say so.
+		/// </summary>
+		public static string FormatAppointmentFormCaption(bool allDay, string subject, bool readOnly) {
+			string result = string.Format("{0} - {1}", string.IsNullOrEmpty(subject) ? "Untitled" : subject, allDay ? "Event" : "Appointment");
+			return readOnly ? result + " [Read only]" : result;
+		}
 		/// <summary>
 		/// Whether an appointment of the type is an occurrence of a series: plain, changed or
 		/// deleted.

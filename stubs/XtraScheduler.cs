@@ -83,6 +83,8 @@ namespace DevExpress.XtraScheduler {
 		int Month { get; set; }
 		DayOfWeek FirstDayOfWeek { get; set; }
 		string TimeZoneId { get; set; }
+		void Assign(IRecurrenceInfo source);
+		void Reset(RecurrenceType type);
 	}
 	public class RecurrenceInfo : IRecurrenceInfo {
 		object id;
@@ -163,6 +165,24 @@ namespace DevExpress.XtraScheduler {
 		public DayOfWeek FirstDayOfWeek { get { return firstDayOfWeek; } set { Set(ref firstDayOfWeek, value, "FirstDayOfWeek"); } }
 		public string TimeZoneId { get { return timeZoneId; } set { Set(ref timeZoneId, value, "TimeZoneId"); } }
 		/// <summary>
+		/// Takes the rule of source, keeping its own id.
+		/// </summary>
+		public void Assign(IRecurrenceInfo source) {
+			Assign(source, false);
+		}
+		/// <summary>
+		/// Makes the rule one of the type that repeats every time from Start: a weekly one on
+		/// Start's day, a monthly one on its day number, a yearly one on its day and month.
+		/// </summary>
+		public void Reset(RecurrenceType type) {
+			Type = type;
+			Periodicity = 1;
+			WeekOfMonth = WeekOfMonth.None;
+			WeekDays = type == RecurrenceType.Weekly ? (WeekDays)(1 << (int)Start.DayOfWeek) : WeekDays.EveryDay;
+			DayNumber = Start.Day;
+			Month = Start.Month;
+		}
+		/// <summary>
 		/// Takes the rule of source; its id too when assignId is set.
 		/// </summary>
 		public void Assign(IRecurrenceInfo source, bool assignId) {
@@ -206,7 +226,7 @@ namespace DevExpress.XtraScheduler {
 		}
 		public DateTime Start { get; set; }
 		public DateTime End { get; set; }
-		public TimeSpan Duration { get { return End - Start; } }
+		public TimeSpan Duration { get { return End - Start; } set { End = Start + value; } }
 		/// <summary>
 		/// The time within the interval: its duration.
 		/// </summary>

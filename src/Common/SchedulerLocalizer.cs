@@ -17,7 +17,13 @@ namespace DevExpress.Xpf.Scheduling.Common {
 			{ SchedulerStringId.Msg_InvalidDayNumber, "The day number must be between 1 and {0}." },
 			{ SchedulerStringId.Msg_WarningDayNumber, "Some months have fewer than {0} days. For these months, the occurrences fall on the last day of the month." },
 			{ SchedulerStringId.DisplayFormat_TimeScaleQuarter, "Q{0} {1:yyyy}" },
-			{ SchedulerStringId.AppointmentLabel_None, "None" }
+			{ SchedulerStringId.AppointmentLabel_None, "None" },
+			{ SchedulerStringId.Caption_NoneReminder, "None" },
+			{ SchedulerStringId.Msg_Conflict, "The appointment conflicts with another one." },
+			{ SchedulerStringId.Msg_SaveBeforeClose, "Do you want to save the changes?" },
+			{ SchedulerStringId.Msg_InvalidEndDate, "The end is before the start." },
+			{ SchedulerStringId.Msg_InvalidDayOfWeek, "Choose at least one day of the week." },
+			{ SchedulerStringId.Msg_RecurrenceExceptionsWillBeLost, "The changed and deleted occurrences of the series will be lost. Go on?" }
 		};
 		public static string GetString(SchedulerStringId id) {
 			string caption;

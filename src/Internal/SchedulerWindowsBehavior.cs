@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
@@ -42,14 +43,41 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		public void ShowNewAppointmentWindow(bool allDay, bool recurring) {
 			ShowAppointmentWindow(CreateNewAppointmentItem(allDay, recurring), true);
 		}
+		/// <summary>
+		/// The appointment windows that are open, by the appointment that each edits.
+		/// </summary>
+		public AppointmentWindowCollection OpenAppointmentWindows { get; } = new AppointmentWindowCollection();
+		Point? prevAppointmentWindowPosition;
+		/// <summary>
+		/// Opens the appointment's window, where the window that went before it stood, if one did.
+		/// </summary>
 		public void ShowAppointmentWindow(AppointmentItem appointment, bool isNew) {
-			ShowWindow(scheduler.OptionsWindows.AppointmentWindowType, appointment);
+			Window window = CreateWindow(scheduler.OptionsWindows.AppointmentWindowType ?? typeof(AppointmentWindow), new AppointmentWindowViewModel(appointment, scheduler));
+			if(prevAppointmentWindowPosition.HasValue) {
+				window.WindowStartupLocation = WindowStartupLocation.Manual;
+				window.Left = prevAppointmentWindowPosition.Value.X;
+				window.Top = prevAppointmentWindowPosition.Value.Y;
+				prevAppointmentWindowPosition = null;
+			}
+			OpenAppointmentWindows[appointment] = window;
+			window.Closed += (s, e) => OpenAppointmentWindows.Remove(appointment);
+			window.ShowDialog();
 		}
 		/// <summary>
-		/// The recurrence of an appointment, edited from the appointment's window or on its own.
+		/// Keeps where the appointment's open window stands, for the next appointment window.
 		/// </summary>
-		public void ShowRecurrenceWindow(object appointmentWindowViewModel, AppointmentItem appointment) {
-			ShowWindow(scheduler.OptionsWindows.RecurrenceWindowType, (object)appointmentWindowViewModel ?? appointment);
+		public void CalcPrevAppointmentWindowPosition(AppointmentItem appointment) {
+			Window window = OpenAppointmentWindows.Get(appointment);
+			if(window != null)
+				prevAppointmentWindowPosition = new Point(window.Left, window.Top);
+		}
+		/// <summary>
+		/// The recurrence of an appointment, edited from the appointment's window, or on its own
+		/// and then saved.
+		/// </summary>
+		public void ShowRecurrenceWindow(AppointmentWindowViewModel appointmentWindowViewModel, AppointmentItem appointment = null) {
+			AppointmentWindowViewModel viewModel = appointmentWindowViewModel ?? new AppointmentWindowViewModel(appointment, scheduler);
+			ShowWindow(scheduler.OptionsWindows.RecurrenceWindowType ?? typeof(RecurrenceWindow), new RecurrenceWindowViewModel(viewModel));
 		}
 		public void ShowGotoDateWindow(DateTime date) {
 			ShowWindow(scheduler.OptionsWindows.GotoDateWindowType ?? typeof(GotoDateWindow), date);
@@ -58,7 +86,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			ShowWindow(scheduler.OptionsWindows.DeleteOccurrenceWindowType ?? typeof(DeleteOccurrenceWindow), new DeleteOccurrenceWindowViewModel(scheduler, occurrence));
 		}
 		public void ShowCustomizeTimeRulerWindow(TimeRuler timeRuler) {
-			ShowWindow(scheduler.OptionsWindows.TimeRulerWindowType, timeRuler);
+			ShowWindow(scheduler.OptionsWindows.TimeRulerWindowType ?? typeof(TimeRulerWindow), timeRuler);
 		}
 		public void ShowRemindersWindow() {
 			ShowWindow(scheduler.OptionsWindows.RemindersWindowType ?? typeof(RemindersWindow), scheduler.TriggeredReminders);
@@ -69,10 +97,21 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		void ShowWindow(Type windowType, object dataContext) {
 			if(windowType == null)
 				return;
+			CreateWindow(windowType, dataContext).ShowDialog();
+		}
+		/// <summary>
+		/// A window of the type over the scheduler's window, knowing its scheduler; a view model
+		/// learns which window it is shown in.
+		/// </summary>
+		Window CreateWindow(Type windowType, object dataContext) {
 			Window window = (Window)Activator.CreateInstance(windowType);
 			window.DataContext = dataContext;
+			window.SetValue(SchedulerControl.SchedulerProperty, scheduler);
 			window.Owner = Window.GetWindow(scheduler);
-			window.ShowDialog();
+			ViewModelBase viewModel = dataContext as ViewModelBase;
+			if(viewModel != null)
+				viewModel.RegisterService<ICurrentWindowService>(new CurrentWindowService(window));
+			return window;
 		}
 		/// <summary>
 		/// The view model of a drag or resize of the appointment, on the resources that it has.
@@ -81,6 +120,15 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			var resources = new ObservableCollection<ResourceItem>(appointment.ResourceIds.Select(x => scheduler.GetResourceItemById(x)).Where(x => x != null));
 			ResourceItem resource = resources.FirstOrDefault() ?? ResourceItemEmpty.Resource;
 			return new AppointmentDragResizeViewModel(scheduler, appointment, resource, resources);
+		}
+	}
+	class AppointmentWindowCollection : Dictionary<AppointmentItem, Window> {
+		/// <summary>
+		/// The window of the appointment; null where none is open.
+		/// </summary>
+		public Window Get(AppointmentItem appointment) {
+			Window window;
+			return TryGetValue(appointment, out window) ? window : null;
 		}
 	}
 }
