@@ -1,5 +1,4 @@
 using DevExpress.Mvvm.UI.Native;
-using DevExpress.Xpf.Printing;
 using DevExpress.Xpf.Scheduling.Visual;
 using DevExpress.Xpf.Scheduling.VisualData;
 using System.Collections;
@@ -62,6 +61,13 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 				.Register(x => x.MonthGroupAppointmentsOpacityAnimation, out MonthGroupAppointmentsOpacityAnimationProperty, null, (x, oldValue, newValue) => {
 					x.UpdateChildProperties(child => child.AppointmentsOpacityAnimation = newValue);
 				});
+		}
+		/// <summary>
+		/// One child a day group, showing the group's weeks; the viewport follows the panel's
+		/// height.
+		/// </summary>
+		public MonthGroupsPanel() : base(x => (IList)((DayGroupViewModel)x).CellContainers, x => (IList)((DayGroupViewModel)x).CellContainers) {
+			SizeChanged += OnSizeChanged;
 		}
 		/// <summary>
 		/// Only this factory needs overriding; configuration of the new child is done in

@@ -1,6 +1,5 @@
 using DevExpress.Mvvm.UI.Native;
 using DevExpress.Xpf.Core;
-using DevExpress.Xpf.Printing;
 using DevExpress.Xpf.Scheduling.Visual;
 using DevExpress.Xpf.Scheduling.VisualData;
 using System;
