@@ -20,6 +20,9 @@ using DevExpress.Xpf.Scheduling.VisualData;
 using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Native;
 
+// The controls' templates are in Themes/Generic.xaml.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace DevExpress.Xpf.Scheduling {
 	/// <summary>
 	/// The scheduler: shows appointments in its views. Its items (appointments, resources,
@@ -74,6 +77,7 @@ namespace DevExpress.Xpf.Scheduling {
 		public static readonly DependencyProperty AppointmentResizeModeProperty;
 		static SchedulerControl() {
 			DependencyPropertyRegistrator<SchedulerControl>.New()
+				.OverrideDefaultStyleKey()
 				.Register(x => x.DataSource, out DataSourceProperty, null, (x, oldValue, newValue) => x.OnDataSourceChanged(oldValue, newValue))
 				.Register(x => x.LabelColors, out LabelColorsProperty, null)
 				.Register(x => x.DefaultLabelColors, out DefaultLabelColorsProperty, null)

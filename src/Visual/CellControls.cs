@@ -17,6 +17,9 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	/// A cell of a day view's time ruler.
 	/// </summary>
 	public class TimeRulerCellControl : Control {
+		static TimeRulerCellControl() {
+			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<TimeRulerCellControl>.New().OverrideDefaultStyleKey();
+		}
 	}
 	/// <summary>
 	/// A header of the views, of a date or of a resource, with the sides of its border that it
@@ -40,8 +43,14 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 		}
 	}
 	public class DateHeaderControl : HeaderControl {
+		static DateHeaderControl() {
+			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<DateHeaderControl>.New().OverrideDefaultStyleKey();
+		}
 	}
 	public class ResourceHeaderControl : HeaderControl {
+		static ResourceHeaderControl() {
+			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<ResourceHeaderControl>.New().OverrideDefaultStyleKey();
+		}
 	}
 	/// <summary>
 	/// The editor that a cell shows for typing a new appointment's subject in place.

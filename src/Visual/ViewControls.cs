@@ -48,8 +48,14 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 		}
 	}
 	public class TimelineViewControl : ViewControlBase {
+		static TimelineViewControl() {
+			DependencyPropertyRegistrator<TimelineViewControl>.New().OverrideDefaultStyleKey();
+		}
 	}
 	public class ListViewControl : ViewControlBase {
+		static ListViewControl() {
+			DependencyPropertyRegistrator<ListViewControl>.New().OverrideDefaultStyleKey();
+		}
 	}
 	/// <summary>
 	/// A cell of a day view's time ruler: its hour and its minutes, as texts.
@@ -222,14 +228,29 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 		}
 	}
 	public class DayAppointmentControl : AppointmentControl {
+		static DayAppointmentControl() {
+			DependencyPropertyRegistrator<DayAppointmentControl>.New().OverrideDefaultStyleKey();
+		}
 	}
 	public class AllDayAppointmentControl : AppointmentControl {
+		static AllDayAppointmentControl() {
+			DependencyPropertyRegistrator<AllDayAppointmentControl>.New().OverrideDefaultStyleKey();
+		}
 	}
 	public class TimelineAppointmentControl : AppointmentControl {
+		static TimelineAppointmentControl() {
+			DependencyPropertyRegistrator<TimelineAppointmentControl>.New().OverrideDefaultStyleKey();
+		}
 	}
 	public class MonthAppointmentControl : AppointmentControl {
+		static MonthAppointmentControl() {
+			DependencyPropertyRegistrator<MonthAppointmentControl>.New().OverrideDefaultStyleKey();
+		}
 	}
 	public class AgendaAppointmentControl : AppointmentControlBase {
+		static AgendaAppointmentControl() {
+			DependencyPropertyRegistrator<AgendaAppointmentControl>.New().OverrideDefaultStyleKey();
+		}
 		public static readonly DependencyProperty AllDayTextProperty = DependencyProperty.Register("AllDayText", typeof(string), typeof(AgendaAppointmentControl), new PropertyMetadata(null));
 		public string AllDayText { get { return (string)GetValue(AllDayTextProperty); } set { SetValue(AllDayTextProperty, value); } }
 		public static readonly DependencyProperty ActualAllDayTextProperty = DependencyProperty.Register("ActualAllDayText", typeof(string), typeof(AgendaAppointmentControl), new PropertyMetadata(null));
