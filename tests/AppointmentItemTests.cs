@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DevExpress.Xpf.Scheduling;
 using DevExpress.Xpf.Scheduling.Internal;
+using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Internal.Implementations;
 using DevExpress.XtraScheduler.Native;
 using Xunit;
@@ -48,6 +49,44 @@ namespace Scheduling.Tests {
 			Assert.Equal(new DateTime(2026, 2, 2, 8, 30, 0), copy[0].AlertTime);
 			Assert.Equal(TimeSpan.FromMinutes(15), copy[1].TimeBeforeStart);
 			Assert.Equal(DateTime.MinValue, copy[1].AlertTime);
+		}
+
+		[Fact]
+		public void APatternAlwaysHasARuleAndAnEditedRuleKeepsTheSeriesId() {
+			var item = new AppointmentItem { Start = new DateTime(2026, 3, 2, 9, 0, 0), End = new DateTime(2026, 3, 2, 10, 0, 0) };
+			Assert.Null(item.RecurrenceInfo);
+			item.Type = AppointmentType.Pattern;
+			IRecurrenceInfo rule = item.RecurrenceInfo;
+			Assert.Equal(RecurrenceType.Daily, rule.Type);
+			Assert.Equal(item.Start, rule.Start);
+			Assert.Equal(TimeSpan.FromHours(1), rule.Duration);
+			object seriesId = item.RecurrenceInfoId;
+
+			var edited = new RecurrenceInfo(item.Start) { Type = RecurrenceType.Weekly, WeekDays = WeekDays.Monday | WeekDays.Friday, Range = RecurrenceRange.OccurrenceCount, OccurrenceCount = 6 };
+			item.AssignRecurrenceInfo(edited);
+			Assert.Same(rule, item.RecurrenceInfo);
+			Assert.Equal(seriesId, item.RecurrenceInfoId);
+			Assert.Equal(RecurrenceType.Weekly, rule.Type);
+			Assert.Equal(WeekDays.Monday | WeekDays.Friday, rule.WeekDays);
+			Assert.Equal(6, rule.OccurrenceCount);
+		}
+
+		[Fact]
+		public void TheEditedIntervalKeepsItsLengthCoversWholeDaysAndTellsAnEndBeforeItsStart() {
+			var interval = new AppointmentEditTimeInterval(new DateTime(2026, 3, 2, 9, 0, 0), new DateTime(2026, 3, 2, 10, 30, 0), false, new TimeZoneEngine(TimeZoneInfo.Utc));
+			interval.Start = new DateTime(2026, 3, 3, 14, 0, 0);
+			Assert.Equal(new DateTime(2026, 3, 3, 15, 30, 0), interval.End);
+			Assert.Equal(string.Empty, interval.Error);
+
+			interval.AllDay = true;
+			Assert.Equal(new DateTime(2026, 3, 3), interval.Start);
+			Assert.Equal(new DateTime(2026, 3, 4), interval.End);
+
+			interval.End = new DateTime(2026, 3, 1);
+			Assert.False(string.IsNullOrEmpty(interval.Error));
+			Assert.False(interval.IsDefaultTimeZone());
+			interval.SetDefaultTimeZone();
+			Assert.True(interval.IsDefaultTimeZone());
 		}
 	}
 }
