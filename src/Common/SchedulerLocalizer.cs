@@ -19,6 +19,7 @@ namespace DevExpress.Xpf.Scheduling.Common {
 			{ SchedulerStringId.DisplayFormat_TimeScaleQuarter, "Q{0} {1:yyyy}" },
 			{ SchedulerStringId.AppointmentLabel_None, "None" },
 			{ SchedulerStringId.Caption_NoneReminder, "None" },
+			{ SchedulerStringId.EditOccurrenceWindow_EditRecurrentAppointmentMessage, "This is a recurring appointment. Do you want to open only this occurrence or the series?" },
 			{ SchedulerStringId.Msg_Conflict, "The appointment conflicts with another one." },
 			{ SchedulerStringId.Msg_SaveBeforeClose, "Do you want to save the changes?" },
 			{ SchedulerStringId.Msg_InvalidEndDate, "The end is before the start." },

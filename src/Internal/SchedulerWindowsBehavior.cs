@@ -50,8 +50,17 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		Point? prevAppointmentWindowPosition;
 		/// <summary>
 		/// Opens the appointment's window, where the window that went before it stood, if one did.
+		/// For an occurrence of a series, the edit-occurrence window first asks whether the
+		/// occurrence or the series is meant.
 		/// </summary>
 		public void ShowAppointmentWindow(AppointmentItem appointment, bool isNew) {
+			if(appointment.Type == AppointmentType.Occurrence || appointment.Type == AppointmentType.ChangedOccurrence) {
+				var editOccurrenceViewModel = new EditOccurrenceWindowViewModel(scheduler, appointment);
+				if(CreateWindow(scheduler.OptionsWindows.EditOccurrenceWindowType ?? typeof(EditOccurrenceWindow), editOccurrenceViewModel).ShowDialog() != true)
+					return;
+				if(editOccurrenceViewModel.EditSeries)
+					appointment = scheduler.GetPattern(appointment);
+			}
 			Window window = CreateWindow(scheduler.OptionsWindows.AppointmentWindowType ?? typeof(AppointmentWindow), new AppointmentWindowViewModel(appointment, scheduler));
 			if(prevAppointmentWindowPosition.HasValue) {
 				window.WindowStartupLocation = WindowStartupLocation.Manual;
