@@ -41,6 +41,15 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 			base.OnPropertyChanged(e);
 			DependencyPropertyChanged?.Invoke(this, e);
 		}
+		/// <summary>
+		/// The border of the template, PART_Border, draws this header's background and sides.
+		/// </summary>
+		public override void OnApplyTemplate() {
+			base.OnApplyTemplate();
+			HeaderBorder border = GetTemplateChild("PART_Border") as HeaderBorder;
+			if(border != null)
+				border.SetOwner(this);
+		}
 	}
 	public class DateHeaderControl : HeaderControl {
 		static DateHeaderControl() {
