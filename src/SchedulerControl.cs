@@ -97,9 +97,9 @@ namespace DevExpress.Xpf.Scheduling {
 				.Register(x => x.WorkTime, out WorkTimeProperty, new TimeSpanRange(TimeSpan.FromHours(8), TimeSpan.FromHours(17)), x => x.WorkTimeChanged?.Invoke(x, EventArgs.Empty))
 				.Register(x => x.GroupType, out GroupTypeProperty, SchedulerGroupType.None, x => x.UpdateActualGroupTypeAndVisibleResources())
 				.RegisterReadOnly(x => x.ActualGroupType, out ActualGroupTypePropertyKey, out ActualGroupTypeProperty, SchedulerGroupType.None)
-				.Register(x => x.SelectedInterval, out SelectedIntervalProperty, DateTimeRange.Empty)
-				.Register(x => x.SelectedResource, out SelectedResourceProperty, (ResourceItem)null)
-				.Register(x => x.SelectedResourceSource, out SelectedResourceSourceProperty, null)
+				.Register(x => x.SelectedInterval, out SelectedIntervalProperty, DateTimeRange.Empty, (x, oldValue, newValue) => x.CellSelectionController.OnSelectedIntervalChanged(oldValue, newValue))
+				.Register(x => x.SelectedResource, out SelectedResourceProperty, (ResourceItem)null, (x, oldValue, newValue) => x.CellSelectionController.OnSelectedResourceChanged(oldValue, newValue))
+				.Register(x => x.SelectedResourceSource, out SelectedResourceSourceProperty, (object)null, (x, oldValue, newValue) => x.CellSelectionController.OnSelectedResourceSourceChanged(oldValue, newValue))
 				.Register(x => x.AllowAppointmentCreate, out AllowAppointmentCreateProperty, true)
 				.Register(x => x.AllowAppointmentEdit, out AllowAppointmentEditProperty, true)
 				.Register(x => x.AllowAppointmentDelete, out AllowAppointmentDeleteProperty, true)
@@ -139,6 +139,9 @@ namespace DevExpress.Xpf.Scheduling {
 			AppointmentSelectionController = new AppointmentItemSelectionController(true, this);
 			InplaceEditorController = new InplaceEditorController(this);
 			MouseHandler = new SchedulerMouseInputHandler(this);
+			MouseHandler.Initialize();
+			MouseHandler.SubscribeMouseEvents(this);
+			AllowDrop = true;
 			WindowsBehavior = new SchedulerWindowsBehavior(this);
 			SetCurrentValue(ViewsProperty, new ViewCollection());
 			SchedulerComponentHelper.InitProperty(this, CommandsProperty, Commands, false);
@@ -871,6 +874,13 @@ namespace DevExpress.Xpf.Scheduling {
 		}
 		#endregion
 		public event DependencyPropertyChangedEventHandler DependencyPropertyChanged;
+		/// <summary>
+		/// Keys go to the mouse handler: Escape cancels a drag or a resize.
+		/// </summary>
+		protected override void OnKeyDown(KeyEventArgs e) {
+			base.OnKeyDown(e);
+			MouseHandler.OnKeyDown(e);
+		}
 		protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e) {
 			base.OnPropertyChanged(e);
 			DependencyPropertyChanged?.Invoke(this, e);

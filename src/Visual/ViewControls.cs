@@ -84,6 +84,13 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	/// </summary>
 	public class SchedulerScrollViewer : ScrollViewer {
 		/// <summary>
+		/// While it is loaded, the scheduler's mouse handler follows its scrolling.
+		/// </summary>
+		public SchedulerScrollViewer() {
+			Loaded += (s, e) => SchedulerControl.GetScheduler(this)?.MouseHandler.SubscribeOfficeScrollChanged(this);
+			Unloaded += (s, e) => SchedulerControl.GetScheduler(this)?.MouseHandler.UnSubscribeOfficeScrollChanged(this);
+		}
+		/// <summary>
 		/// The edges that a drag scrolls by: above and below, and to the sides in the timeline
 		/// and where resources lie side by side.
 		/// </summary>
