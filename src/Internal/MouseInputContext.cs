@@ -73,9 +73,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
         /// </summary>
         public ISchedulerHitInfo CurrentHitInfo { get { return CurrentHitInfos == null ? null : CurrentHitInfos.FirstOrDefault(); } }
         /// <summary>
-        /// Only hits for dragging or resizing an appointment count here.
+        /// The cell or all-day cell under the mouse, which a drag, a resize or a selection works on.
         /// </summary>
-        public ISchedulerHitInfo CurrentLayoutHitInfo { get { return CurrentHitInfos == null ? null : CurrentHitInfos.FindHitInfo(SchedulerHitTestType.AppointmentDrag | SchedulerHitTestType.AppointmentStart | SchedulerHitTestType.AppointmentFinish); } }
+        public ISchedulerHitInfo CurrentLayoutHitInfo { get { return CurrentHitInfos == null ? null : CurrentHitInfos.FindHitInfo(SchedulerHitTestType.Cell | SchedulerHitTestType.AllDayArea); } }
         public AppointmentItem CurrentHitAppointment {
             get {
                 var info = CurrentHitInfo;

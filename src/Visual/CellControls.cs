@@ -7,6 +7,10 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	/// A cell of the all-day row of a day view.
 	/// </summary>
 	public class AllDayCellControl : CellControl {
+		static AllDayCellControl() {
+			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<AllDayCellControl>.New()
+				.OverrideMetadata(HitTestBehavior.HitTestTypeProperty, (SchedulerHitTestType?)SchedulerHitTestType.AllDayArea);
+		}
 		protected override void GetBrushes(IBrushProvider brushProvider, ResourceItem resource, out Brush background, out Brush leftBorderBrush, out Brush bottomBorderBrush) {
 			background = brushProvider.GetLightCellBackground(resource, this);
 			leftBorderBrush = brushProvider.GetLightCellDarkBorderBrush(resource, this);
@@ -53,12 +57,14 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	}
 	public class DateHeaderControl : HeaderControl {
 		static DateHeaderControl() {
-			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<DateHeaderControl>.New().OverrideDefaultStyleKey();
+			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<DateHeaderControl>.New().OverrideDefaultStyleKey()
+				.OverrideMetadata(HitTestBehavior.HitTestTypeProperty, (SchedulerHitTestType?)SchedulerHitTestType.DayHeader);
 		}
 	}
 	public class ResourceHeaderControl : HeaderControl {
 		static ResourceHeaderControl() {
-			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<ResourceHeaderControl>.New().OverrideDefaultStyleKey();
+			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<ResourceHeaderControl>.New().OverrideDefaultStyleKey()
+				.OverrideMetadata(HitTestBehavior.HitTestTypeProperty, (SchedulerHitTestType?)SchedulerHitTestType.ResourceHeader);
 		}
 	}
 	/// <summary>

@@ -187,6 +187,10 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 
 		public static readonly DependencyProperty AppointmentControlProperty = DependencyProperty.RegisterAttached("AppointmentControl", typeof(AppointmentControlBase), typeof(AppointmentControlBase), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.Inherits));
 		public static readonly DependencyProperty ViewModelProperty = DependencyProperty.Register("ViewModel", typeof(AppointmentViewModel), typeof(AppointmentControlBase), new PropertyMetadata(null));
+		static AppointmentControlBase() {
+			DependencyPropertyRegistrator<AppointmentControlBase>.New()
+				.OverrideMetadata(HitTestBehavior.HitTestTypeProperty, (SchedulerHitTestType?)SchedulerHitTestType.Appointment);
+		}
 		public AppointmentControlBase() {
 			SetValue(AppointmentControlProperty, this);
 		}
