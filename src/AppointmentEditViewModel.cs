@@ -97,8 +97,11 @@ namespace DevExpress.Xpf.Scheduling {
 		public bool IsDefaultTimeZone() {
 			return timeZone != null && timeZone.Id == DefaultTimeZone.Id;
 		}
+		/// <summary>
+		/// Gives the interval the default zone, unless it has its own.
+		/// </summary>
 		public void SetDefaultTimeZone() {
-			TimeZone = DefaultTimeZone;
+			TimeZone = timeZone ?? DefaultTimeZone;
 		}
 		/// <summary>
 		/// Takes the times of interval, and whether it is all day.

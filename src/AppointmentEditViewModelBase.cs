@@ -36,8 +36,12 @@ namespace DevExpress.Xpf.Scheduling {
 		public string Location { get { return GetProperty(() => Location); } set { SetProperty(() => Location, value); } }
 		public string Description { get { return GetProperty(() => Description); } set { SetProperty(() => Description, value); } }
 		public ExpandoDictionaryObject CustomFields { get { return GetProperty(() => CustomFields); } private set { SetProperty(() => CustomFields, value); } }
-		public AppointmentLabelItem Label { get { return GetProperty(() => Label); } set { SetProperty(() => Label, value); } }
-		public AppointmentStatusItem Status { get { return GetProperty(() => Status); } set { SetProperty(() => Status, value); } }		
+		/// <summary>
+		/// The label and status combos don't list the defaults, so they write null for an
+		/// appointment without a label or status: that is the default again.
+		/// </summary>
+		public AppointmentLabelItem Label { get { return GetProperty(() => Label); } set { SetProperty(() => Label, value ?? AppointmentLabelItem.Default); } }
+		public AppointmentStatusItem Status { get { return GetProperty(() => Status); } set { SetProperty(() => Status, value ?? AppointmentStatusItem.Default); } }		
 		/// <summary>
 		/// Setting Resources also notifies Resource, which is derived from the first item.
 		/// </summary>

@@ -40,6 +40,8 @@ namespace DevExpress.Xpf.Scheduling {
 			this.timeZoneEngine = new TimeZoneEngine();
 			resourceIds.CollectionChanged += (s, e) => OnResourceIdsChanged();
 			reminders.CollectionChanged += OnRemindersChanged;
+			// A series moves with its pattern's start: its occurrences are counted from its rule's.
+			PropertyChanged += (s, e) => { if(e.PropertyName == "Start" && type == AppointmentType.Pattern && recurrenceInfo != null) recurrenceInfo.Start = start; };
 		}
 		internal AppointmentMappings Mappings { get { return (AppointmentMappings)base.Mappings; } }
 		/// <summary>
@@ -339,6 +341,22 @@ namespace DevExpress.Xpf.Scheduling {
 			}
 		}
 		public bool HasReminder { get { return reminders.Count > 0; } }
+		/// <summary>
+		/// When a reminder of the appointment comes due: at the time that a snooze set, else at
+		/// the appointment's start less its TimeBeforeStart; that of a series before its first
+		/// occurrence.
+		/// </summary>
+		internal DateTime GetAlertTime(ReminderItem reminder, PatternController patterns) {
+			return reminder.AlertTime != DateTime.MinValue ? reminder.AlertTime : GetOccurrenceAlertTime(reminder, patterns, start);
+		}
+		/// <summary>
+		/// The reminder's alert time before the first occurrence of the series that starts at or
+		/// after from, or before the appointment itself; MaxValue when the series has no more.
+		/// </summary>
+		internal DateTime GetOccurrenceAlertTime(ReminderItem reminder, PatternController patterns, DateTime from) {
+			AppointmentItem occurrence = type == AppointmentType.Pattern ? patterns.FindFirstOccurrenceOrException(RecurrenceInfoId, new DateTimeRange(from, DateTime.MaxValue)) : this;
+			return occurrence == null ? DateTime.MaxValue : DateTimeHelper.AddTimeSpanWithoutOverfull(occurrence.Start, -reminder.TimeBeforeStart);
+		}
 		/// <summary>
 		/// Gives the appointment reminders at the times before start that those of source have.
 		/// </summary>

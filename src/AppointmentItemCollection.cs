@@ -85,6 +85,12 @@ namespace DevExpress.Xpf.Scheduling {
 				TreeController.Add(item.QueryInterval, item);
 				return;
 			}
+			if(propertyName == "Type" && item.Type == AppointmentType.Occurrence) {
+				// An exception set back to an occurrence leaves, with its source object: its
+				// series yields that occurrence again.
+				Remove(item);
+				return;
+			}
 			if(propertyName == "Type" || propertyName == "Start" || propertyName == "End" || propertyName == "RecurrenceInfo" || propertyName == "RecurrenceInfoId" || propertyName == "RecurrenceIndex") {
 				Unregister(item);
 				Register(item);

@@ -178,5 +178,15 @@ namespace DevExpress.Xpf.Scheduling {
 				return PrintResourcesSource.Select(x => Owner.ResourceItems.GetBySourceObject(x)).Where(x => x != null);
 			return Owner.VisibleResources;
 		}
+		/// <summary>
+		/// What prints: the appointments of the print interval, the scheduler's visible one while
+		/// none is set, that have one of the print resources, or none; occurrences in place of
+		/// their patterns, by start.
+		/// </summary>
+		internal IEnumerable<AppointmentItem> GetPrintAppointments() {
+			DateTimeRange interval = PrintInterval.IsEmpty && Owner.VisibleIntervals != null ? Owner.VisibleIntervals.Aggregate(DateTimeRange.Empty, (x, y) => x.Union(y)) : PrintInterval;
+			List<object> resourceIds = GetPrintResources().Select(x => x.Id).ToList();
+			return Owner.GetAppointments(interval, true).Where(x => x.HasAtLeastOneResource(resourceIds.Count == 0 ? null : resourceIds, true));
+		}
 	}
 }

@@ -47,6 +47,7 @@ namespace DevExpress.Xpf.Scheduling {
 		public static readonly DependencyProperty ViewsProperty;
 		public static readonly DependencyProperty CommandsProperty;
 		public static readonly DependencyProperty OptionsWindowsProperty;
+		public static readonly DependencyProperty OptionsPrintingProperty;
 		public static readonly DependencyProperty ActiveViewProperty;
 		public static readonly DependencyProperty ActiveViewIndexProperty;
 		public static readonly DependencyProperty StartProperty;
@@ -88,6 +89,7 @@ namespace DevExpress.Xpf.Scheduling {
 				.Register(x => x.Views, out ViewsProperty, (ViewCollection)null, (x, oldValue, newValue) => x.OnViewsChanged(oldValue, newValue))
 				.Register(x => x.Commands, out CommandsProperty, (SchedulerCommands)null, (x, oldValue, newValue) => SchedulerComponentHelper.OnPropertyChanged(x, oldValue, newValue), (x, value) => SchedulerComponentHelper.CoerceProperty(x, value, false))
 				.Register(x => x.OptionsWindows, out OptionsWindowsProperty, (OptionsWindows)null, (x, oldValue, newValue) => SchedulerComponentHelper.OnPropertyChanged(x, oldValue, newValue), (x, value) => SchedulerComponentHelper.CoerceProperty(x, value, false))
+				.Register(x => x.OptionsPrinting, out OptionsPrintingProperty, (OptionsPrinting)null, (x, oldValue, newValue) => SchedulerComponentHelper.OnPropertyChanged(x, oldValue, newValue), (x, value) => SchedulerComponentHelper.CoerceProperty(x, value, false))
 				.Register(x => x.ActiveView, out ActiveViewProperty, (ViewBase)null, (x, oldValue, newValue) => x.OnActiveViewChanged(oldValue, newValue))
 				.Register(x => x.ActiveViewIndex, out ActiveViewIndexProperty, -1, (x, oldValue, newValue) => x.OnActiveViewIndexChanged(newValue))
 				.Register(x => x.Start, out StartProperty, DateTime.Today, x => x.OnStartChanged())
@@ -146,6 +148,7 @@ namespace DevExpress.Xpf.Scheduling {
 			SetCurrentValue(ViewsProperty, new ViewCollection());
 			SchedulerComponentHelper.InitProperty(this, CommandsProperty, Commands, false);
 			SchedulerComponentHelper.InitProperty(this, OptionsWindowsProperty, OptionsWindows, false);
+			SchedulerComponentHelper.InitProperty(this, OptionsPrintingProperty, OptionsPrinting, false);
 			reminderTimer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(15) };
 			reminderTimer.Tick += (s, e) => UpdateTriggeredReminders();
 			Loaded += (s, e) => { UpdateTriggeredReminders(); reminderTimer.Start(); };
@@ -282,16 +285,23 @@ namespace DevExpress.Xpf.Scheduling {
 			set { SetValue(OptionsWindowsProperty, value); }
 		}
 		/// <summary>
-		/// Shows how the active view prints: a window that draws the scheduler, shown as a
-		/// dialog or not. The template and the ribbon form are taken for the callers' sake; this
-		/// preview has one form.
+		/// What the scheduler prints: the interval, the resources and the reports' settings.
+		/// </summary>
+		public OptionsPrinting OptionsPrinting {
+			get { return (OptionsPrinting)GetValue(OptionsPrintingProperty); }
+			set { SetValue(OptionsPrintingProperty, value); }
+		}
+		/// <summary>
+		/// Shows what prints: a window that lists the appointments that OptionsPrinting names,
+		/// shown as a dialog or not. The template and the ribbon form are taken for the callers'
+		/// sake; this preview has one form.
 		/// </summary>
 		internal void ShowPrintPreview(ReportTemplate template, Window owner, bool showAsDialog, bool ribbon) {
 			var preview = new Window {
 				Owner = owner ?? Window.GetWindow(this),
 				Width = ActualWidth > 0 ? ActualWidth : 800,
 				Height = ActualHeight > 0 ? ActualHeight : 600,
-				Content = new System.Windows.Shapes.Rectangle { Fill = new VisualBrush(this) { Stretch = Stretch.Uniform } }
+				Content = new ListBox { ItemsSource = OptionsPrinting.GetPrintAppointments().Select(x => string.Format("{0:g} - {1:g}  {2}", x.Start, x.End, x.Subject)).ToList() }
 			};
 			if(showAsDialog)
 				preview.ShowDialog();
@@ -307,11 +317,15 @@ namespace DevExpress.Xpf.Scheduling {
 		public System.Collections.ObjectModel.ObservableCollection<ReminderItem> TriggeredReminders { get; } = new System.Collections.ObjectModel.ObservableCollection<ReminderItem>();
 		internal void UpdateTriggeredReminders() {
 			DateTime now = DateTime.Now;
-			List<ReminderItem> due = AllowReminders ? AppointmentItems.SelectMany(x => x.Reminders).Where(x => x.AlertTime <= now).ToList() : new List<ReminderItem>();
+			List<ReminderItem> due = AllowReminders ? AppointmentItems.SelectMany(x => x.Reminders.Where(r => x.GetAlertTime(r, AppointmentItems.PatternController) <= now)).ToList() : new List<ReminderItem>();
 			foreach(ReminderItem reminder in TriggeredReminders.Except(due).ToList())
 				TriggeredReminders.Remove(reminder);
-			foreach(ReminderItem reminder in due.Except(TriggeredReminders).ToList())
+			List<ReminderItem> comeDue = due.Except(TriggeredReminders).ToList();
+			foreach(ReminderItem reminder in comeDue)
 				TriggeredReminders.Add(reminder);
+			// Reminders that come due open the reminders window, unless it is open.
+			if(comeDue.Count > 0 && !WindowsBehavior.IsRemindersWindowOpen)
+				WindowsBehavior.ShowRemindersWindow();
 		}
 		#endregion
 		#region Views
@@ -859,10 +873,15 @@ namespace DevExpress.Xpf.Scheduling {
 		#endregion
 		#region Reminders
 		/// <summary>
-		/// A dismissed reminder leaves its appointment.
+		/// A dismissed reminder leaves its appointment; that of a series waits for the next
+		/// occurrence still to come, and leaves with the last.
 		/// </summary>
 		internal void DismissReminder(ReminderItem reminder) {
-			reminder.Appointment.Reminders.Remove(reminder);
+			DateTime next = reminder.Appointment.Type == AppointmentType.Pattern ? reminder.Appointment.GetOccurrenceAlertTime(reminder, AppointmentItems.PatternController, DateTime.Now + reminder.TimeBeforeStart) : DateTime.MaxValue;
+			if(next != DateTime.MaxValue)
+				reminder.AlertTime = next;
+			else
+				reminder.Appointment.Reminders.Remove(reminder);
 			TriggeredReminders.Remove(reminder);
 		}
 		/// <summary>

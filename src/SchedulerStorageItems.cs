@@ -562,11 +562,14 @@ namespace DevExpress.Xpf.Scheduling {
 		public ExpandoDictionaryObject CustomFields { get; private set; }
 		internal MappingsBase Mappings { get; private set; }
 		/// <summary>
-		/// The previous binding is always released first, even when the new source or mappings are
-		/// null. A null source or null mappings leave the item unbound, with custom fields cleared.
+		/// The previous binding is released first, even when the new source or mappings are null,
+		/// and its custom fields cleared; a new item, with no source object yet, keeps its values,
+		/// custom fields included, to fill its first one. A null source or null mappings leave the
+		/// item unbound.
 		/// </summary>
 		internal void Bind(object sourceObject, MappingsBase mappings) {
-			UnBind();
+			if(SourceObject != null)
+				UnBind();
 			// SourceObject and Mappings must be set before Bind(), because the overrides read
 			// both.
 			SourceObject = sourceObject;

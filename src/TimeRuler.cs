@@ -73,6 +73,8 @@ namespace DevExpress.Xpf.Scheduling
         private void OnTimeZoneChanged()
         {
             RaisePropertyChanged(() => TimeZone);
+            // The ruler's cells show their times in its zone, so its view lays them out anew.
+            (Owner as DayViewBase)?.QueueOrRunApplyChanges(SchedulerChangeActions.ActiveViewChanged);
         }
 
         private void OnAlwaysShowTimeDesignatorChanged()

@@ -97,8 +97,21 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		public void ShowCustomizeTimeRulerWindow(TimeRuler timeRuler) {
 			ShowWindow(scheduler.OptionsWindows.TimeRulerWindowType ?? typeof(TimeRulerWindow), timeRuler);
 		}
+		Window remindersWindow;
+		/// <summary>
+		/// Whether the reminders window is open.
+		/// </summary>
+		public bool IsRemindersWindowOpen { get { return remindersWindow != null; } }
+		/// <summary>
+		/// Opens the reminders window beside the scheduler's, or brings the open one to the front.
+		/// </summary>
 		public void ShowRemindersWindow() {
-			ShowWindow(scheduler.OptionsWindows.RemindersWindowType ?? typeof(RemindersWindow), scheduler.TriggeredReminders);
+			if(remindersWindow == null) {
+				remindersWindow = CreateWindow(scheduler.OptionsWindows.RemindersWindowType ?? typeof(RemindersWindow), scheduler.TriggeredReminders);
+				remindersWindow.Closed += (s, e) => remindersWindow = null;
+				remindersWindow.Show();
+			}
+			remindersWindow.Activate();
 		}
 		/// <summary>
 		/// Opens a window of the type over the scheduler's window; none for no type.

@@ -70,8 +70,8 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 			if(e.Property != ContentProperty)
 				return;
 			var cell = e.NewValue as TimeRulerCellViewModel;
-			SetValue(HourStringProperty, cell == null || !cell.IsHourBoundary ? null : cell.Time.ToString("%H"));
-			SetValue(MinuteStringProperty, cell == null ? null : cell.Time.ToString("mm"));
+			SetValue(HourStringProperty, cell == null || !cell.IsHourBoundary ? null : cell.DisplayTime.ToString("%H"));
+			SetValue(MinuteStringProperty, cell == null ? null : cell.DisplayTime.ToString("mm"));
 		}
 	}
 	/// <summary>

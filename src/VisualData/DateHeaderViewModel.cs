@@ -32,11 +32,14 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		public double ColumnsCount { get; internal set; }
 	}
 	/// <summary>
-	/// A time ruler of a day view with its cells, one a step of the view's time scale.
+	/// A time ruler of a day view with its cells, one a step of the view's time scale, shown in
+	/// the ruler's own time zone when it has one.
 	/// </summary>
 	public class TimeRulerViewModel : NotifyPropertyChangedBase {
-		public TimeRulerViewModel(TimeRuler timeRuler, TimeSpanRange visibleTime, TimeSpan timeScale) {
+		public TimeRulerViewModel(TimeRuler timeRuler, TimeSpanRange visibleTime, TimeSpan timeScale, TimeZoneInfo schedulerTimeZone = null) {
 			TimeRuler = timeRuler;
+			if(timeRuler.TimeZone != null && schedulerTimeZone != null)
+				TimeZoneOffset = timeRuler.TimeZone.GetUtcOffset(DateTime.UtcNow) - schedulerTimeZone.GetUtcOffset(DateTime.UtcNow);
 			var cells = new List<TimeRulerCellViewModel>();
 			if(timeScale > TimeSpan.Zero)
 				for(TimeSpan time = visibleTime.Start; time < visibleTime.End; time += timeScale)
@@ -44,6 +47,10 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			Cells = cells;
 		}
 		public TimeRuler TimeRuler { get; private set; }
+		/// <summary>
+		/// How far the ruler's time zone is ahead of the scheduler's.
+		/// </summary>
+		public TimeSpan TimeZoneOffset { get; private set; }
 		public IList<TimeRulerCellViewModel> Cells { get; private set; }
 	}
 }

@@ -49,7 +49,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		internal override void CreateCellContainers() {
 			UpdateResourcesCount();
 			CreateCellContainersCore();
-			TimeRulers = new ObservableCollection<TimeRulerViewModel>(DayView.TimeRulers.Select(x => new TimeRulerViewModel(x, DayView.ActualVisibleTime, DayView.TimeScale)));
+			TimeRulers = new ObservableCollection<TimeRulerViewModel>(DayView.TimeRulers.Select(x => new TimeRulerViewModel(x, DayView.ActualVisibleTime, DayView.TimeScale, View.Scheduler.ActualTimeZone)));
 			UpdateCellSelection();
 			UpdateTimeIndicators();
 			RecalcTimeMarkerVisibility();

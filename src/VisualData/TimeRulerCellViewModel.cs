@@ -27,6 +27,15 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		}
 		public TimeSpan TimeScale { get; private set; }
 		public DateTime Time { get; private set; }
+		/// <summary>
+		/// The time of day that the cell shows: its time in its ruler's time zone.
+		/// </summary>
+		public DateTime DisplayTime {
+			get {
+				long ticks = (Time.TimeOfDay + (Owner == null ? TimeSpan.Zero : Owner.TimeZoneOffset)).Ticks % TimeSpan.TicksPerDay;
+				return DateTime.MinValue.AddTicks(ticks < 0 ? ticks + TimeSpan.TicksPerDay : ticks);
+			}
+		}
 		public bool IsHourBoundary { get; private set; }
 		public bool IsTimeDesignatorBoundary { get; private set; }
 		#region ISelectableInterval
