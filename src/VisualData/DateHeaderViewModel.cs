@@ -36,9 +36,9 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 	/// the ruler's own time zone when it has one.
 	/// </summary>
 	public class TimeRulerViewModel : NotifyPropertyChangedBase {
-		public TimeRulerViewModel(TimeRuler timeRuler, TimeSpanRange visibleTime, TimeSpan timeScale, TimeZoneInfo schedulerTimeZone = null) {
+		public TimeRulerViewModel(TimeRuler timeRuler, TimeSpanRange visibleTime, TimeSpan timeScale, TimeZoneInfo schedulerTimeZone) {
 			TimeRuler = timeRuler;
-			if(timeRuler.TimeZone != null && schedulerTimeZone != null)
+			if(timeRuler.TimeZone != null)
 				TimeZoneOffset = timeRuler.TimeZone.GetUtcOffset(DateTime.UtcNow) - schedulerTimeZone.GetUtcOffset(DateTime.UtcNow);
 			var cells = new List<TimeRulerCellViewModel>();
 			if(timeScale > TimeSpan.Zero)
