@@ -117,8 +117,8 @@ namespace DevExpress.XtraScheduler {
 			return new Reminder();
 		}
 		/// <summary>
-		/// A changed or deleted occurrence of this pattern at recurrenceIndex, registered in its
-		/// recurrence chain.
+		/// A changed or deleted occurrence of this pattern at recurrenceIndex, at that occurrence's
+		/// start, registered in its recurrence chain.
 		/// </summary>
 		public abstract Appointment CreateException(AppointmentType type, int recurrenceIndex);
 	}
@@ -133,7 +133,7 @@ namespace DevExpress.XtraScheduler {
 			Subject = subject;
 		}
 		public override Appointment CreateException(AppointmentType type, int recurrenceIndex) {
-			AppointmentInstance result = new AppointmentInstance(type, Start, Duration, Subject);
+			AppointmentInstance result = new AppointmentInstance(type, OccurrenceCalculator.CreateInstance(RecurrenceInfo).CalcOccurrenceStartTime(recurrenceIndex), Duration, Subject);
 			result.recurrenceInfoId = RecurrenceInfo.Id;
 			result.RecurrenceIndex = recurrenceIndex;
 			result.ResourceIds.AddRange(ResourceIds);

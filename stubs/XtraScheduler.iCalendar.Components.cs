@@ -1,12 +1,14 @@
 // Stand-in for an outside library (the XtraScheduler.iCalendar.Components namespace) that can't
 // be had here: only the members that the scheduler's files call, written from those calls.
 // The calendar and its events are those of the Ical.Net package.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using Ical.Net;
 using Ical.Net.CalendarComponents;
+using Ical.Net.DataTypes;
 using Ical.Net.Serialization;
 
 namespace DevExpress.XtraScheduler.iCalendar.Components {
@@ -18,6 +20,13 @@ namespace DevExpress.XtraScheduler.iCalendar.Components {
 		public IEnumerable<VEvent> Events { get { return calendar.Events.Select(x => new VEvent(x)); } }
 		internal void Add(VEvent ev) {
 			calendar.Events.Add(ev.Event);
+		}
+		/// <summary>
+		/// The VTIMEZONE of a zone that the events' times name; UTC times name none.
+		/// </summary>
+		internal void AddTimeZone(TimeZoneInfo zone) {
+			if(zone.Id != CalDateTime.UtcTzId)
+				calendar.AddTimeZone(zone);
 		}
 		internal void Load(Stream stream) {
 			using(StreamReader reader = new StreamReader(stream, Encoding.UTF8, true, 1024, true))

@@ -6,18 +6,21 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.XtraScheduler.Native;
 using Ical.Net;
-using Ical.Net.CalendarComponents;
 using Ical.Net.DataTypes;
 
 namespace DevExpress.XtraScheduler.iCalendar.Utils {
 	public static class iCalendarConvert {
 		static readonly DayOfWeek[] days = { DayOfWeek.Sunday, DayOfWeek.Monday, DayOfWeek.Tuesday, DayOfWeek.Wednesday, DayOfWeek.Thursday, DayOfWeek.Friday, DayOfWeek.Saturday };
 		/// <summary>
-		/// A time of the scheduler's zone as a UTC time of the calendar; an all-day time as a date.
+		/// A time of the scheduler's zone as a time of that zone (TZID) in the calendar, so that a
+		/// rule is expanded in the scheduler's local times; an all-day time as a date.
 		/// </summary>
 		public static CalDateTime ToCalendarTime(DateTime value, bool allDay, TimeZoneEngine engine) {
 			if(allDay)
 				return new CalDateTime(value.Year, value.Month, value.Day);
+			return new CalDateTime(DateTime.SpecifyKind(value, DateTimeKind.Unspecified), engine.OperationTimeZone.Id, true);
+		}
+		static CalDateTime ToUtcCalendarTime(DateTime value, TimeZoneEngine engine) {
 			return new CalDateTime(DateTime.SpecifyKind(TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(value, DateTimeKind.Unspecified), engine.OperationTimeZone), DateTimeKind.Utc), true);
 		}
 		public static DateTime FromCalendarTime(CalDateTime value, TimeZoneEngine engine) {
@@ -55,7 +58,7 @@ namespace DevExpress.XtraScheduler.iCalendar.Utils {
 			if(info.Range == RecurrenceRange.OccurrenceCount)
 				rule.Count = info.OccurrenceCount;
 			else if(info.Range == RecurrenceRange.EndByDate)
-				rule.Until = ToCalendarTime(info.End, info.AllDay, engine);
+				rule.Until = info.AllDay ? ToCalendarTime(info.End, true, engine) : ToUtcCalendarTime(OccurrenceCalculator.CreateInstance(info).GetActualRecurrenceEnd().AddSeconds(-1), engine);
 			bool byWeekDay = info.Type == RecurrenceType.Weekly || ((info.Type == RecurrenceType.Monthly || info.Type == RecurrenceType.Yearly) && info.WeekOfMonth != WeekOfMonth.None);
 			if(byWeekDay)
 				rule.ByDay.AddRange(ToDays(info.WeekDays).Select(x => new WeekDay(x)));
@@ -94,29 +97,29 @@ namespace DevExpress.XtraScheduler.iCalendar.Utils {
 				info.Month = rule.ByMonth[0];
 		}
 		/// <summary>
-		/// The starts of the occurrences of a series, from its first.
+		/// The start of occurrence index of a series, as the scheduler's calculator gives it, or
+		/// null past the series' end.
 		/// </summary>
-		static IEnumerable<CalDateTime> GetOccurrenceStarts(CalendarEvent series) {
-			CalendarEvent rule = new CalendarEvent { DtStart = series.DtStart, DtEnd = series.DtEnd, RecurrenceRule = series.RecurrenceRule };
-			new Calendar().Events.Add(rule);
-			return rule.GetOccurrences(series.DtStart, null).Select(x => x.Period.StartTime);
-		}
-		public static CalDateTime GetOccurrenceStart(CalendarEvent series, int index) {
-			return GetOccurrenceStarts(series).Skip(index).FirstOrDefault();
+		public static CalDateTime GetOccurrenceStart(IRecurrenceInfo info, int index, TimeZoneEngine engine) {
+			OccurrenceCalculator calculator = OccurrenceCalculator.CreateInstance(info);
+			DateTime start = calculator.CalcOccurrenceStartTime(index);
+			return IsInSeries(info, calculator, index, start) ? ToCalendarTime(start, info.AllDay, engine) : null;
 		}
 		/// <summary>
 		/// The index of the occurrence of a series that starts at start, or -1.
 		/// </summary>
-		public static int GetOccurrenceIndex(CalendarEvent series, CalDateTime start) {
-			int index = 0;
-			foreach(CalDateTime occurrence in GetOccurrenceStarts(series)) {
-				if(occurrence.AsUtc == start.AsUtc)
-					return index;
-				if(occurrence.AsUtc > start.AsUtc)
-					break;
-				index++;
-			}
-			return -1;
+		public static int GetOccurrenceIndex(IRecurrenceInfo info, CalDateTime start, TimeZoneEngine engine) {
+			OccurrenceCalculator calculator = OccurrenceCalculator.CreateInstance(info);
+			DateTime value = FromCalendarTime(start, engine);
+			int index = calculator.FindFirstOccurrenceIndex(new TimeInterval(value, value), TimeSpan.Zero);
+			return IsInSeries(info, calculator, index, value) ? index : -1;
+		}
+		static bool IsInSeries(IRecurrenceInfo info, OccurrenceCalculator calculator, int index, DateTime start) {
+			if(index < 0 || start == DateTime.MaxValue)
+				return false;
+			if(info.Range == RecurrenceRange.OccurrenceCount)
+				return index < info.OccurrenceCount;
+			return info.Range != RecurrenceRange.EndByDate || start < calculator.GetActualRecurrenceEnd();
 		}
 	}
 }

@@ -55,6 +55,7 @@ namespace DevExpress.XtraScheduler.iCalendar {
 				if(appointment.Type == AppointmentType.Pattern)
 					ExportExceptions(container, appointment, ev);
 			}
+			container.AddTimeZone(TimeZoneEngine.OperationTimeZone);
 			container.Save(stream);
 		}
 		CalendarEvent CreateEvent(Appointment appointment, string uid) {
@@ -81,7 +82,7 @@ namespace DevExpress.XtraScheduler.iCalendar {
 		/// </summary>
 		void ExportExceptions(iCalendarContainer container, Appointment pattern, CalendarEvent series) {
 			foreach(Appointment exception in ((IInternalAppointment)pattern).RecurrenceChain.Exceptions) {
-				CalDateTime start = iCalendarConvert.GetOccurrenceStart(series, exception.RecurrenceIndex);
+				CalDateTime start = iCalendarConvert.GetOccurrenceStart(pattern.RecurrenceInfo, exception.RecurrenceIndex, TimeZoneEngine);
 				if(start == null)
 					continue;
 				if(exception.Type == AppointmentType.DeletedOccurrence) {
@@ -121,27 +122,24 @@ namespace DevExpress.XtraScheduler.iCalendar {
 			exceptionCreator = CreatePatternExceptionCreator();
 			resources = GetResources().ToList();
 			List<VEvent> events = container.Events.ToList();
-			Dictionary<string, CalendarEvent> series = new Dictionary<string, CalendarEvent>();
 			foreach(VEvent ev in events.Where(x => !x.IsOccurrence)) {
 				if(IsTerminated)
 					return;
 				Appointment appointment = CreateAppointmentInstance(ev.Event.RecurrenceRule != null ? AppointmentType.Pattern : AppointmentType.Normal);
 				Fill(appointment, ev.Event);
 				CommitImport(appointment, ev);
-				if(appointment.Type == AppointmentType.Pattern) {
-					series[ev.Uid] = ev.Event;
+				if(appointment.Type == AppointmentType.Pattern)
 					ImportDeletedOccurrences(appointment, ev.Event);
-				}
 			}
 			foreach(VEvent ev in events.Where(x => x.IsOccurrence)) {
 				if(IsTerminated)
 					return;
-				ImportChangedOccurrence(ev, series);
+				ImportChangedOccurrence(ev);
 			}
 		}
 		void ImportDeletedOccurrences(Appointment pattern, CalendarEvent ev) {
 			foreach(CalDateTime date in ev.ExceptionDates.GetAllDates()) {
-				int index = iCalendarConvert.GetOccurrenceIndex(ev, date);
+				int index = iCalendarConvert.GetOccurrenceIndex(pattern.RecurrenceInfo, date, TimeZoneEngine);
 				if(index >= 0)
 					Binder.RegisterException(pattern, pattern.CreateException(AppointmentType.DeletedOccurrence, index));
 			}
@@ -149,12 +147,11 @@ namespace DevExpress.XtraScheduler.iCalendar {
 		/// <summary>
 		/// An occurrence whose series is missing keeps a series of its own, of one occurrence.
 		/// </summary>
-		void ImportChangedOccurrence(VEvent ev, Dictionary<string, CalendarEvent> series) {
+		void ImportChangedOccurrence(VEvent ev) {
 			Appointment pattern = Binder.FindPattern(ev.Uid);
-			CalendarEvent seriesEvent;
 			int index = -1;
-			if(pattern != null && series.TryGetValue(ev.Uid, out seriesEvent))
-				index = iCalendarConvert.GetOccurrenceIndex(seriesEvent, ev.Event.RecurrenceIdentifier.StartTime);
+			if(pattern != null)
+				index = iCalendarConvert.GetOccurrenceIndex(pattern.RecurrenceInfo, ev.Event.RecurrenceIdentifier.StartTime, TimeZoneEngine);
 			if(index < 0) {
 				pattern = exceptionCreator.CreatePattern();
 				Fill(pattern, ev.Event);
