@@ -36,8 +36,24 @@ namespace DevExpress.XtraScheduler.Xml {
 	}
 	public class RecurrenceInfoXmlPersistenceHelper {
 		readonly IRecurrenceInfo info;
-		public RecurrenceInfoXmlPersistenceHelper(IRecurrenceInfo info, DateTimeSavingMode dateTimeSavingMode) {
+		readonly TimeZoneEngine timeZoneEngine;
+		readonly TimeZoneInfo savingTimeZone;
+		public RecurrenceInfoXmlPersistenceHelper(IRecurrenceInfo info, TimeZoneEngine timeZoneEngine, string timeZoneId, DateTimeSavingMode dateTimeSavingMode) {
 			this.info = info;
+			this.timeZoneEngine = timeZoneEngine;
+			savingTimeZone = GetSavingTimeZone(timeZoneEngine, timeZoneId, dateTimeSavingMode);
+		}
+		/// <summary>
+		/// The zone that the rule's times are saved in, as the appointment's own: the default
+		/// appointment time zone when the engine has one, UTC in the Utc mode, else the
+		/// appointment's zone, or the scheduler's when it names none.
+		/// </summary>
+		static TimeZoneInfo GetSavingTimeZone(TimeZoneEngine timeZoneEngine, string timeZoneId, DateTimeSavingMode dateTimeSavingMode) {
+			if(timeZoneEngine.UseDefaultAppointmentTimeZone)
+				return timeZoneEngine.DefaultAppointmentTimeZone;
+			if(dateTimeSavingMode == DateTimeSavingMode.Utc)
+				return TimeZoneInfo.Utc;
+			return string.IsNullOrEmpty(timeZoneId) ? timeZoneEngine.OperationTimeZone : TimeZoneInfo.FindSystemTimeZoneById(timeZoneId);
 		}
 		public string ToXml() {
 			if(info == null)
@@ -48,8 +64,8 @@ namespace DevExpress.XtraScheduler.Xml {
 				TypedValueXml.Write(id, info.Id);
 				element.AppendChild(id);
 			}
-			element.SetAttribute("Start", XmlConvert.ToString(info.Start, XmlDateTimeSerializationMode.Unspecified));
-			element.SetAttribute("End", XmlConvert.ToString(info.End, XmlDateTimeSerializationMode.Unspecified));
+			element.SetAttribute("Start", XmlConvert.ToString(TimeZoneEngine.ConvertTime(info.Start, timeZoneEngine.OperationTimeZone, savingTimeZone), XmlDateTimeSerializationMode.Unspecified));
+			element.SetAttribute("End", XmlConvert.ToString(TimeZoneEngine.ConvertTime(info.End, timeZoneEngine.OperationTimeZone, savingTimeZone), XmlDateTimeSerializationMode.Unspecified));
 			element.SetAttribute("Duration", XmlConvert.ToString(info.Duration));
 			element.SetAttribute("AllDay", XmlConvert.ToString(info.AllDay));
 			element.SetAttribute("Type", info.Type.ToString());
@@ -64,8 +80,8 @@ namespace DevExpress.XtraScheduler.Xml {
 			return element.OuterXml;
 		}
 		/// <summary>
-		/// Reads a recurrence info; its times stay as they were written, and it takes the zone of
-		/// the appointment it belongs to.
+		/// Reads a recurrence info; its times are read in the zone that they were saved in, as the
+		/// appointment's own, and it takes the zone of the appointment it belongs to.
 		/// </summary>
 		public static IRecurrenceInfo ObjectFromXml(string xml, TimeZoneEngine timeZoneEngine, string timeZoneId, DateTimeSavingMode dateTimeSavingMode) {
 			XmlElement element = TypedValueXml.Parse(xml);
@@ -75,8 +91,9 @@ namespace DevExpress.XtraScheduler.Xml {
 			XmlElement id = element["Id"];
 			if(id != null)
 				result.Id = TypedValueXml.Read(id);
-			result.Start = XmlConvert.ToDateTime(element.GetAttribute("Start"), XmlDateTimeSerializationMode.Unspecified);
-			result.End = XmlConvert.ToDateTime(element.GetAttribute("End"), XmlDateTimeSerializationMode.Unspecified);
+			TimeZoneInfo savingTimeZone = GetSavingTimeZone(timeZoneEngine, timeZoneId, dateTimeSavingMode);
+			result.Start = TimeZoneEngine.ConvertTime(XmlConvert.ToDateTime(element.GetAttribute("Start"), XmlDateTimeSerializationMode.Unspecified), savingTimeZone, timeZoneEngine.OperationTimeZone);
+			result.End = TimeZoneEngine.ConvertTime(XmlConvert.ToDateTime(element.GetAttribute("End"), XmlDateTimeSerializationMode.Unspecified), savingTimeZone, timeZoneEngine.OperationTimeZone);
 			result.Duration = XmlConvert.ToTimeSpan(element.GetAttribute("Duration"));
 			result.AllDay = XmlConvert.ToBoolean(element.GetAttribute("AllDay"));
 			result.Type = (RecurrenceType)Enum.Parse(typeof(RecurrenceType), element.GetAttribute("Type"));

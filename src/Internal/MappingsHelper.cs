@@ -261,7 +261,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			// Normal appointments write null to the field, so a stale rule is never saved for
 			// them.
 			if(o.Type == AppointmentType.Normal) return null;
-			if(o.Type == AppointmentType.Pattern) return new RecurrenceInfoXmlPersistenceHelper(o.RecurrenceInfo, dateTimeSavingMode).ToXml();
+			if(o.Type == AppointmentType.Pattern) return new RecurrenceInfoXmlPersistenceHelper(o.RecurrenceInfo, o.timeZoneEngine, o.TimeZoneId, dateTimeSavingMode).ToXml();
 			return new PatternReferenceXmlPersistenceHelper(new PatternReference(o.RecurrenceInfoId, o.RecurrenceIndex)).ToXml();
 		}
 		static object GetRecurrenceInfo(AppointmentItem o) {
