@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.Native;
+using DevExpress.Mvvm.UI;
 using DevExpress.Mvvm.UI.Native;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
@@ -145,6 +146,7 @@ namespace DevExpress.Xpf.Scheduling {
 			WindowsBehavior = new SchedulerWindowsBehavior(this);
 			SetCurrentValue(ViewsProperty, new ViewCollection());
 			SchedulerComponentHelper.InitProperty(this, CommandsProperty, Commands, false);
+			PresentationSource.AddSourceChangedHandler(this, OnPresentationSourceChanged);
 			SchedulerComponentHelper.InitProperty(this, OptionsWindowsProperty, OptionsWindows, false);
 			reminderTimer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(15) };
 			reminderTimer.Tick += (s, e) => UpdateTriggeredReminders();
@@ -273,6 +275,22 @@ namespace DevExpress.Xpf.Scheduling {
 		public SchedulerCommands Commands {
 			get { return (SchedulerCommands)GetValue(CommandsProperty); }
 			set { SetValue(CommandsProperty, value); }
+		}
+		ClipboardChangeListener clipboardListener;
+		/// <summary>
+		/// While the scheduler is in a window, the clipboard listener of the window tells the
+		/// paste command that the clipboard changed.
+		/// </summary>
+		void OnPresentationSourceChanged(object sender, SourceChangedEventArgs e) {
+			if(clipboardListener != null) {
+				clipboardListener.FreeResources();
+				clipboardListener = null;
+			}
+			System.Windows.Interop.HwndSource source = e.NewSource as System.Windows.Interop.HwndSource;
+			if(source == null)
+				return;
+			clipboardListener = new ClipboardChangeListener(source);
+			clipboardListener.OnClipboardChanged += (s, args) => (Commands.PasteFromClipboardCommand as DelegateCommand)?.RaiseCanExecuteChanged();
 		}
 		/// <summary>
 		/// The types of the windows that the commands open.
@@ -503,8 +521,30 @@ namespace DevExpress.Xpf.Scheduling {
 		internal void ClearSelection() {
 			AppointmentSelectionController.ClearSelection();
 		}
-		internal void ShowInplaceEditor() {
-			InplaceEditorController.ShowOnNewAppointment();
+		/// <summary>
+		/// A click on a selected appointment edits its subject in place.
+		/// </summary>
+		internal void ShowInplaceEditor(AppointmentItem appointment) {
+			InplaceEditorController.ShowOnExistingAppointment(appointment);
+		}
+		/// <summary>
+		/// A character typed over the selected cells starts a new appointment with it: in the
+		/// editor of the first selected cell when the cell holds one (month and all-day cells),
+		/// else in the editor of a new appointment over the selection.
+		/// </summary>
+		protected override void OnTextInput(TextCompositionEventArgs e) {
+			base.OnTextInput(e);
+			if(e.Handled || string.IsNullOrEmpty(e.Text) || char.IsControl(e.Text[0]) || ActiveView == null || ActiveView.SchedulerViewBase == null
+				|| SelectedInterval.IsEmpty || SelectedAppointments.Count > 0 || InplaceEditorController.InplaceEditorViewModel != null)
+				return;
+			Visual.CellControl cell = LayoutTreeHelper.GetVisualChildren(this).OfType<Visual.CellControl>().FirstOrDefault(x => x.IsSelected);
+			if(cell != null && cell.ViewModel != null && cell.ViewModel.CanShowCellInplaceEditor)
+				InplaceEditorController.ShowOnCell(cell.ViewModel);
+			else
+				InplaceEditorController.ShowOnNewAppointment();
+			if(InplaceEditorController.InplaceEditorViewModel != null)
+				InplaceEditorController.InplaceEditorViewModel.Subject = e.Text;
+			e.Handled = true;
 		}
 		/// <summary>
 		/// Changes to the active view's layout are applied at once, or gathered while a batch
@@ -875,11 +915,49 @@ namespace DevExpress.Xpf.Scheduling {
 		#endregion
 		public event DependencyPropertyChangedEventHandler DependencyPropertyChanged;
 		/// <summary>
-		/// Keys go to the mouse handler: Escape cancels a drag or a resize.
+		/// Keys go to the mouse handler: Escape cancels a drag or a resize. Then a key of
+		/// KeyActions, with its modifiers, runs its action, unless the in-place editor is open.
 		/// </summary>
 		protected override void OnKeyDown(KeyEventArgs e) {
 			base.OnKeyDown(e);
 			MouseHandler.OnKeyDown(e);
+			Action action;
+			if(!e.Handled && InplaceEditorController.InplaceEditorViewModel == null && KeyActions.TryGetValue(new KeyGestureHash(e.Key, Keyboard.Modifiers), out action)) {
+				action();
+				e.Handled = true;
+			}
+		}
+		Dictionary<KeyGestureHash, Action> keyActions;
+		/// <summary>
+		/// The keys that the scheduler acts on: the arrows, Home, End, PageUp and PageDown move the
+		/// cell selection, with Shift they extend it; Delete deletes the selected appointments,
+		/// Ctrl+C and Ctrl+X copy and cut them to the clipboard, Ctrl+V pastes the clipboard's.
+		/// </summary>
+		internal Dictionary<KeyGestureHash, Action> KeyActions { get { return keyActions ?? (keyActions = CreateKeyActions()); } }
+		Dictionary<KeyGestureHash, Action> CreateKeyActions() {
+			var result = new Dictionary<KeyGestureHash, Action> {
+				{ new KeyGestureHash(Key.Delete), () => ExecuteCommand(Commands.DeleteAppointmentsCommand) },
+				{ new KeyGestureHash(Key.C, ModifierKeys.Control), () => ExecuteCommand(Commands.CopyToClipboardCommand) },
+				{ new KeyGestureHash(Key.X, ModifierKeys.Control), () => ExecuteCommand(Commands.CutToClipboardCommand) },
+				{ new KeyGestureHash(Key.V, ModifierKeys.Control), () => ExecuteCommand(Commands.PasteFromClipboardCommand) }
+			};
+			var moves = new Dictionary<Key, SelectionAction> {
+				{ Key.Left, SelectionAction.Left }, { Key.Right, SelectionAction.Right }, { Key.Up, SelectionAction.Up }, { Key.Down, SelectionAction.Down },
+				{ Key.Home, SelectionAction.Home }, { Key.End, SelectionAction.End }, { Key.PageUp, SelectionAction.PageUp }, { Key.PageDown, SelectionAction.PageDown }
+			};
+			foreach(KeyValuePair<Key, SelectionAction> move in moves) {
+				result.Add(new KeyGestureHash(move.Key), () => MoveSelection(move.Value, false));
+				result.Add(new KeyGestureHash(move.Key, ModifierKeys.Shift), () => MoveSelection(move.Value, true));
+			}
+			return result;
+		}
+		static void ExecuteCommand(ICommand command) {
+			if(command != null && command.CanExecute(null))
+				command.Execute(null);
+		}
+		void MoveSelection(SelectionAction action, bool continueSelection) {
+			if(ActiveView != null && ActiveView.SchedulerViewBase != null)
+				ActiveView.SchedulerViewBase.MoveSelection(action, continueSelection);
 		}
 		protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e) {
 			base.OnPropertyChanged(e);

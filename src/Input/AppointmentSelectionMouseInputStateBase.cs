@@ -67,7 +67,7 @@ namespace DevExpress.Xpf.Scheduling.Input {
 		}
 		protected abstract void SelectCore();
 		protected virtual void ShowInplaceEditor() {
-			Scheduler.ShowInplaceEditor();
+			Scheduler.ShowInplaceEditor(pressedAppointment);
 		}
 	}
 	class AppointmentSingleSelectionMouseInputState : AppointmentSelectionMouseInputStateBase {
@@ -90,10 +90,7 @@ namespace DevExpress.Xpf.Scheduling.Input {
 				return;
 			// Cell selection restarts when there is none yet, or when grouped views would span two
 			// resources. Otherwise it extends within the current resource.
-			if (Scheduler.SelectedInterval.IsEmpty || Scheduler.SelectedResource == null || (Scheduler.GroupType != SchedulerGroupType.None && !Scheduler.SelectedResource.Id.Equals(PressedCellSelection.Resource.Id)))
-				Scheduler.CellSelectionController.SetSelection(PressedCellSelection.Interval, PressedCellSelection.Resource);
-			else
-				Scheduler.CellSelectionController.ContinueSelection(PressedCellSelection.Interval, false);
+			Scheduler.CellSelectionController.SelectOrContinue(PressedCellSelection.Interval, PressedCellSelection.Resource, true);
 		}
 	}
 }

@@ -173,16 +173,27 @@ namespace DevExpress.Xpf.Scheduling.Input {
 		#region Event Handling
 		#region MouseEvents
 		void OnMouseUp(object sender, MouseButtonEventArgs e) {
-			HandleMouseUp(e);
+			if(!IsFromPopup(e))
+				HandleMouseUp(e);
 		}
 		void OnMouseWheel(object sender, MouseWheelEventArgs e) {
 			HandleMouseWheel(e);
 		}
 		void OnMouseDown(object sender, MouseButtonEventArgs e) {
-			HandleMouseDown(e);
+			if(!IsFromPopup(e))
+				HandleMouseDown(e);
 		}
 		void OnMouseMove(object sender, MouseEventArgs e) {
-			HandleMouseMove(e);
+			if(!IsFromPopup(e))
+				HandleMouseMove(e);
+		}
+		/// <summary>
+		/// The mouse events of the popups that the scheduler opens (a cell's in-place editor, the
+		/// menus) route through the scheduler, but they are not on its views.
+		/// </summary>
+		bool IsFromPopup(MouseEventArgs e) {
+			System.Windows.Media.Visual source = e.OriginalSource as System.Windows.Media.Visual;
+			return source != null && source != scheduler && !scheduler.IsAncestorOf(source);
 		}
 		#endregion
 		#region DragDropEvents

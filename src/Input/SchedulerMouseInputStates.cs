@@ -13,14 +13,29 @@ namespace DevExpress.Xpf.Scheduling.Input {
 		}
 	}
 	/// <summary>
-	/// A button held on the cells: moving extends the selection to the cell under the mouse,
-	/// releasing ends it.
+	/// A button held on the cells: the press selects the cell, moving extends the selection to
+	/// the cell under the mouse, releasing ends it.
 	/// </summary>
 	internal class CellSelectionMouseInputState : SchedulerMouseInputState {
 		public CellSelectionMouseInputState(SchedulerControl scheduler, MouseInputContext context, SchedulerMouseInputStateController controller)
 			: base(scheduler, context, controller) {
 		}
 		public override bool AutoScrollEnabled { get { return true; } }
+		/// <summary>
+		/// An open editor is committed and the appointments are deselected. The pressed cell is
+		/// selected; with Shift the selection grows to it from the current one. A right press on
+		/// a selected cell keeps the selection that its menu acts on.
+		/// </summary>
+		public override void Start() {
+			Scheduler.InplaceEditorController.CommitIfOpened();
+			ISchedulerHitInfo hitInfo = Context.CurrentHitInfo;
+			if(hitInfo == null || hitInfo.ViewModel == null || hitInfo.ViewModel.Interval.IsEmpty)
+				return;
+			Scheduler.ClearSelection();
+			if(!Context.IsLeftButtonPressed && hitInfo.ViewModel.IsSelected)
+				return;
+			Scheduler.CellSelectionController.SelectOrContinue(hitInfo.ViewModel.Interval, hitInfo.ViewModel.Resource, Context.IsShiftPressed);
+		}
 		public override void OnMouseMove(MouseEventArgs e) {
 			ISchedulerHitInfo hitInfo = Context.CurrentLayoutHitInfo;
 			if(hitInfo == null || hitInfo.ViewModel == null || hitInfo.ViewModel.Interval.IsEmpty)

@@ -104,6 +104,17 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				this.NotifyChanged();
 			}
 		}
+		/// <summary>
+		/// Continues the selection to the interval when asked and the selection is of the
+		/// resource (of any resource while the view doesn't group); else selects the interval of
+		/// the resource.
+		/// </summary>
+		internal void SelectOrContinue(DateTimeRange interval, ResourceItem resource, bool continueSelection) {
+			if(!continueSelection || scheduler.SelectedInterval.IsEmpty || scheduler.SelectedResource == null || (scheduler.GroupType != SchedulerGroupType.None && !scheduler.SelectedResource.Id.Equals(resource.Id)))
+				SetSelection(interval, resource);
+			else
+				ContinueSelection(interval, false);
+		}
 		public bool ChangeSelectedResource(ResourceItem resource) {
 			resource = CoerceSelectionResource(resource);
 			var actualResourceObject = resource.SourceObject;

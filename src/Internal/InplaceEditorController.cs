@@ -3,6 +3,7 @@ using DevExpress.XtraScheduler;
 using System;
 using System.Linq;
 using DevExpress.Mvvm;
+using DevExpress.Xpf.Core;
 using DevExpress.XtraScheduler.Native;
 namespace DevExpress.Xpf.Scheduling.Internal {
 	/// <summary>
@@ -96,7 +97,19 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				Scheduler.ApplyChangesCore(SchedulerChangeActions.LayoutAppointmentsChanged);
 		}
 		AppointmentInplaceEditorViewModel CreateEditorViewModel(AppointmentItem appointment) {
-			return new AppointmentInplaceEditorViewModel(appointment, Scheduler) { IsActive = true };
+			var result = new AppointmentInplaceEditorViewModel(appointment, Scheduler) { IsActive = true };
+			result.IsActiveChanged += OnEditorIsActiveChanged;
+			return result;
+		}
+		/// <summary>
+		/// A commit or a cancel of the open editor closes it, and the scheduler takes the keys
+		/// back.
+		/// </summary>
+		void OnEditorIsActiveChanged(object sender, ValueChangedEventArgs<bool> e) {
+			if(e.NewValue || sender != InplaceEditorViewModel)
+				return;
+			Close();
+			Scheduler.Focus();
 		}
 		bool IsConflictResolved(AppointmentItem appointment) {
 			return AppointmentItemOperationHelper.AreConflictsResolved(Scheduler, appointment, Scheduler.CopyAppointment(appointment));

@@ -68,8 +68,23 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 		}
 	}
 	/// <summary>
-	/// The editor that a cell shows for typing a new appointment's subject in place.
+	/// The editor that a cell or an appointment shows for typing an appointment's subject in
+	/// place; the theme's template of the editor's view model draws it.
 	/// </summary>
 	public class CellInplaceEditorControl : ContentControl {
+		/// <summary>
+		/// An editor that comes takes the keys once it is laid out, with the caret after the text
+		/// that it starts with, such as the character typed over the cells.
+		/// </summary>
+		protected override void OnContentChanged(object oldContent, object newContent) {
+			base.OnContentChanged(oldContent, newContent);
+			if(newContent == null)
+				return;
+			Dispatcher.BeginInvoke(new System.Action(() => {
+				TextBox editor = DevExpress.Xpf.Core.Native.LayoutHelper.FindElementByType<TextBox>(this);
+				if(editor != null && editor.Focus())
+					editor.CaretIndex = editor.Text.Length;
+			}), System.Windows.Threading.DispatcherPriority.Loaded);
+		}
 	}
 }

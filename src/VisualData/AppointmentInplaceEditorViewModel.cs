@@ -8,7 +8,8 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 	/// <summary>
 	/// The editor of an appointment's subject, shown in place on the appointment or on a cell.
 	/// Committing writes the subject to the appointment, adds a new appointment to the
-	/// scheduler, and closes the editor.
+	/// scheduler, and closes the editor; cancelling closes it and leaves the appointment as it
+	/// was.
 	/// </summary>
 	public class AppointmentInplaceEditorViewModel : NotifyPropertyChangedBase {
 		readonly SchedulerControl scheduler;
@@ -19,6 +20,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			Appointment = appointment;
 			subject = appointment.Subject;
 			CommitCommand = new DelegateCommand(Commit, () => IsActive, false);
+			CancelCommand = new DelegateCommand(() => IsActive = false, () => IsActive, false);
 		}
 		public AppointmentItem Appointment { get; private set; }
 		public string Subject { get { return subject; } set { SetProperty(ref subject, value, () => Subject); } }
@@ -36,6 +38,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		}
 		public event ValueChangedEventHandler<bool> IsActiveChanged;
 		public ICommand CommitCommand { get; private set; }
+		public ICommand CancelCommand { get; private set; }
 		void Commit() {
 			Appointment.Subject = Subject;
 			if(IsNewAppointment)
