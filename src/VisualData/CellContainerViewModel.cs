@@ -163,10 +163,11 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			return interval.IntersectsWithExcludingBounds(selection) || (selection.Duration == TimeSpan.Zero && interval.Contains(selection.Start));
 		}
 		/// <summary>
-		/// Selects the cells that lie in the selection when it is of this container's resource.
+		/// Selects the cells that lie in the selection when it is of this container's resource,
+		/// or of any resource when the container has none (a view that doesn't group).
 		/// </summary>
 		public void UpdateSelection(TimeInterval selection, ResourceItem resource) {
-			bool selected = selection != null && Equals(Resource, resource) && IsIntersectSelection(selection);
+			bool selected = selection != null && (Resource == ResourceItemEmpty.Resource || Equals(Resource, resource)) && IsIntersectSelection(selection);
 			CellSelection = selected ? selection : null;
 			if(Cells == null)
 				return;
