@@ -50,6 +50,9 @@ namespace DevExpress.Xpf.Scheduling {
 		class Binding {
 			public string Property;
 			public PropertyDescriptor Field;
+			public PropertyDescriptor[] Path;
+			public object[] Hops;
+			public PropertyChangedEventHandler OnHopChanged;
 			public Func<T, Type, object> ToSource;
 			public Action<T, object> ToTarget;
 			public object DefaultValue;
@@ -79,14 +82,17 @@ namespace DevExpress.Xpf.Scheduling {
 			return Bind(property, field, null, toTarget, defaultValue);
 		}
 		IDataBinder<T> Bind(string property, string field, Func<T, Type, object> toSource, Action<T, object> toTarget, object defaultValue) {
-			PropertyDescriptor descriptor = string.IsNullOrEmpty(field) ? null : fields.Find(field, false);
+			PropertyDescriptor[] path = string.IsNullOrEmpty(field) ? null : FindPath(field);
+			PropertyDescriptor descriptor = path == null ? null : path[path.Length - 1];
 			if(descriptor == null) {
 				if(throwOnMissingField)
 					throw new ArgumentException(string.Format("The source object has no field '{0}'.", field), "field");
 				return this;
 			}
-			Binding binding = new Binding { Property = property, Field = descriptor, ToSource = toSource, ToTarget = toTarget, DefaultValue = defaultValue };
+			Binding binding = new Binding { Property = property, Field = descriptor, Path = path, Hops = new object[path.Length - 1], ToSource = toSource, ToTarget = toTarget, DefaultValue = defaultValue };
+			binding.OnHopChanged = (s, e) => OnPathChanged(binding, s, e);
 			bindings.Add(binding);
+			Listen(binding);
 			if(DataBinder.IsUpdatingSource)
 				WriteToSource(binding);
 			else
@@ -101,25 +107,67 @@ namespace DevExpress.Xpf.Scheduling {
 		}
 		void OnSourcePropertyChanged(object sender, PropertyChangedEventArgs e) {
 			foreach(Binding binding in bindings.ToArray()) {
-				if(!binding.IsBusy && (string.IsNullOrEmpty(e.PropertyName) || binding.Field.Name == e.PropertyName))
-					ReadFromSource(binding);
+				OnPathChanged(binding, sender, e);
 			}
+		}
+		/// <summary>
+		/// A dotted field is read along its path: a change of any object on the way (the source or
+		/// a nested one) that names the next step listens to the new nested objects and reads the
+		/// field again.
+		/// </summary>
+		void OnPathChanged(Binding binding, object sender, PropertyChangedEventArgs e) {
+			int index = sender == source ? 0 : Array.IndexOf(binding.Hops, sender) + 1;
+			if(binding.IsBusy || index == 0 && sender != source || !string.IsNullOrEmpty(e.PropertyName) && binding.Path[index].Name != e.PropertyName)
+				return;
+			Listen(binding);
+			ReadFromSource(binding);
+		}
+		void Listen(Binding binding) {
+			for(int i = 0; i < binding.Hops.Length; i++) {
+				INotifyPropertyChanged hop = binding.Hops[i] as INotifyPropertyChanged;
+				if(hop != null)
+					hop.PropertyChanged -= binding.OnHopChanged;
+				binding.Hops[i] = GetOwner(binding, i + 1);
+				hop = binding.Hops[i] as INotifyPropertyChanged;
+				if(hop != null)
+					hop.PropertyChanged += binding.OnHopChanged;
+			}
+		}
+		object GetOwner(Binding binding, int depth) {
+			object owner = source;
+			for(int i = 0; i < depth && owner != null; i++)
+				owner = binding.Path[i].GetValue(owner);
+			return owner;
+		}
+		PropertyDescriptor[] FindPath(string field) {
+			string[] names = field.Split('.');
+			PropertyDescriptor[] path = new PropertyDescriptor[names.Length];
+			PropertyDescriptorCollection properties = fields;
+			for(int i = 0; i < names.Length; i++) {
+				path[i] = properties.Find(names[i], false);
+				if(path[i] == null)
+					return null;
+				properties = TypeDescriptor.GetProperties(path[i].PropertyType);
+			}
+			return path;
 		}
 		void ReadFromSource(Binding binding) {
 			binding.IsBusy = true;
 			try {
-				binding.ToTarget(target, binding.Field.GetValue(source) ?? binding.DefaultValue);
+				object owner = GetOwner(binding, binding.Hops.Length);
+				binding.ToTarget(target, (owner == null ? null : binding.Field.GetValue(owner)) ?? binding.DefaultValue);
 			} finally {
 				binding.IsBusy = false;
 			}
 		}
 		void WriteToSource(Binding binding) {
-			if(binding.Field.IsReadOnly || binding.ToSource == null)
+			object owner = GetOwner(binding, binding.Hops.Length);
+			if(binding.Field.IsReadOnly || binding.ToSource == null || owner == null)
 				return;
 			binding.IsBusy = true;
 			try {
 				Type fieldType = binding.Field.PropertyType;
-				binding.Field.SetValue(source, ToFieldType(binding.ToSource(target, fieldType), fieldType));
+				binding.Field.SetValue(owner, ToFieldType(binding.ToSource(target, fieldType), fieldType));
 			} finally {
 				binding.IsBusy = false;
 			}
@@ -147,6 +195,9 @@ namespace DevExpress.Xpf.Scheduling {
 			INotifyPropertyChanged notifyingSource = source as INotifyPropertyChanged;
 			if(notifyingSource != null)
 				notifyingSource.PropertyChanged -= OnSourcePropertyChanged;
+			foreach(Binding binding in bindings)
+				foreach(INotifyPropertyChanged hop in Array.FindAll(binding.Hops, x => x is INotifyPropertyChanged))
+					hop.PropertyChanged -= binding.OnHopChanged;
 			bindings.Clear();
 		}
 	}
