@@ -701,7 +701,8 @@ namespace DevExpress.Xpf.Scheduling {
 		#endregion
 		/// <summary>
 		/// Fill in default rulers and scales only when none were supplied, for example from XAML,
-		/// before initialization ended. This keeps values set by the user.
+		/// before initialization ended. This keeps values set by the user. A view already active
+		/// was built without them, so it is built again.
 		/// </summary>
 		protected override void OnInitialized(EventArgs e) {
 			base.OnInitialized(e);
@@ -709,6 +710,7 @@ namespace DevExpress.Xpf.Scheduling {
 				TimeRulers.InitializeDefault();
 			if (TimeScales.Count == 0)
 				TimeScales.InitializeDefault();
+			UpdateViewControl();
 		}
 		protected override TimeIntervalCollection CreateInnerVisibleIntervals() {
 			return new DayIntervalCollection();

@@ -95,7 +95,7 @@ namespace DevExpress.Xpf.Scheduling {
 				.Register(x => x.FirstDayOfWeek, out FirstDayOfWeekProperty, CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek)
 				.Register(x => x.WorkDays, out WorkDaysProperty, WeekDays.WorkDays, x => x.WorkDaysChanged?.Invoke(x, EventArgs.Empty))
 				.Register(x => x.WorkTime, out WorkTimeProperty, new TimeSpanRange(TimeSpan.FromHours(8), TimeSpan.FromHours(17)), x => x.WorkTimeChanged?.Invoke(x, EventArgs.Empty))
-				.Register(x => x.GroupType, out GroupTypeProperty, SchedulerGroupType.None, x => x.UpdateActualGroupTypeAndVisibleResources())
+				.Register(x => x.GroupType, out GroupTypeProperty, SchedulerGroupType.None, x => x.OnGroupingChanged())
 				.RegisterReadOnly(x => x.ActualGroupType, out ActualGroupTypePropertyKey, out ActualGroupTypeProperty, SchedulerGroupType.None)
 				.Register(x => x.SelectedInterval, out SelectedIntervalProperty, DateTimeRange.Empty, (x, oldValue, newValue) => x.CellSelectionController.OnSelectedIntervalChanged(oldValue, newValue))
 				.Register(x => x.SelectedResource, out SelectedResourceProperty, (ResourceItem)null, (x, oldValue, newValue) => x.CellSelectionController.OnSelectedResourceChanged(oldValue, newValue))
@@ -128,6 +128,7 @@ namespace DevExpress.Xpf.Scheduling {
 			TimeZoneEngine = new TimeZoneEngine();
 			AppointmentItems = new AppointmentItemCollection(this);
 			ResourceItems = new ResourceItemCollection(this);
+			((System.Collections.Specialized.INotifyCollectionChanged)ResourceItems.VisibleResources).CollectionChanged += (s, e) => OnGroupingChanged();
 			LabelItems = new AppointmentLabelItemCollection(this);
 			StatusItems = new AppointmentStatusItemCollection(this);
 			SetCurrentValue(DefaultLabelColorsProperty, CreateColors(0xFFFFFFFF, 0xFFFF7878, 0xFF7B9FE0, 0xFF8DD48A, 0xFFBFBFBF, 0xFFFFB770, 0xFF90D9E6, 0xFFC4C47A, 0xFFC393E3, 0xFF79C3BC, 0xFFFFE070));
@@ -174,9 +175,10 @@ namespace DevExpress.Xpf.Scheduling {
 		public ResourceItemCollection ResourceItems { get; private set; }
 		public AppointmentLabelItemCollection LabelItems { get; private set; }
 		/// <summary>
-		/// The resources that the views show, in their order.
+		/// The resources that the views group by, in their order: the one empty resource when
+		/// they don't group.
 		/// </summary>
-		internal IList<ResourceItem> VisibleResources { get { return ResourceItems.VisibleResources; } }
+		internal IList<ResourceItem> VisibleResources { get { return ActualGroupType == SchedulerGroupType.None ? new[] { ResourceItemEmpty.Resource } : (IList<ResourceItem>)ResourceItems.VisibleResources; } }
 		public AppointmentStatusItemCollection StatusItems { get; private set; }
 		/// <summary>
 		/// Converts times between the scheduler's time zone and those of the appointments.
@@ -261,9 +263,18 @@ namespace DevExpress.Xpf.Scheduling {
 		public event EventHandler<ItemPropertyChangedEventArgs> ItemPropertyChanged;
 		internal void RaiseItemsCollectionChanged(ItemsCollectionChangedEventArgs e) {
 			ItemsCollectionChanged?.Invoke(this, e);
+			OnItemsChanged(e.ItemType);
 		}
 		internal void RaiseItemPropertyChanged(ItemPropertyChangedEventArgs e) {
 			ItemPropertyChanged?.Invoke(this, e);
+			OnItemsChanged(e.ItemType);
+		}
+		/// <summary>
+		/// Any change of the items lays the active view's appointments out anew, from a cleared
+		/// cache, and tells that the appointments' dates changed.
+		/// </summary>
+		void OnItemsChanged(ItemType itemType) {
+			QueueOrRunApplyChanges(itemType == ItemType.ResourceItem ? SchedulerChangeActions.StorageResourcesChanged : SchedulerChangeActions.StorageAppointmentsChanged);
 		}
 		#endregion
 		#region Commands and windows
@@ -659,7 +670,19 @@ namespace DevExpress.Xpf.Scheduling {
 			private set { SetValue(ActualGroupTypePropertyKey, value); }
 		}
 		internal void UpdateActualGroupTypeAndVisibleResources() {
-			ActualGroupType = VisibleResources.Count > 0 ? GroupType : SchedulerGroupType.None;
+			ActualGroupType = ResourceItems.VisibleResources.Count > 0 ? GroupType : SchedulerGroupType.None;
+		}
+		/// <summary>
+		/// GroupType or the visible resources changed: the active view takes the resources and
+		/// lays out anew, on new visual data when the grouping itself changed.
+		/// </summary>
+		void OnGroupingChanged() {
+			SchedulerGroupType oldGroupType = ActualGroupType;
+			UpdateActualGroupTypeAndVisibleResources();
+			if(ActiveView == null)
+				return;
+			ActiveView.Update(UpdateActions.UpdateIntervals | UpdateActions.UpdateResources);
+			QueueOrRunApplyChanges(oldGroupType != ActualGroupType ? SchedulerChangeActions.ActiveViewChanged : SchedulerChangeActions.StorageResourcesChanged);
 		}
 		public DateTimeRange SelectedInterval {
 			get { return (DateTimeRange)GetValue(SelectedIntervalProperty); }

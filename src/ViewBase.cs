@@ -144,7 +144,12 @@ namespace DevExpress.Xpf.Scheduling {
 		protected virtual void OnIsActiveChangedCore() {
 			Scheduler.InnerVisibleIntervals = CreateInnerVisibleIntervals();
 			Scheduler.VisibleIntervals = CreateVisibleIntervals();
-			Scheduler.ActiveView = this;
+			// The view's days and resources are worked out from Start once it is the active one,
+			// in one batch with the change of the active view, so the layout is built once.
+			Scheduler.ActionQueue.Batch(() => {
+				Scheduler.ActiveView = this;
+				Update(UpdateActions.UpdateIntervals | UpdateActions.UpdateResources);
+			});
 		}
 	}
 }

@@ -9,7 +9,8 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 	/// <summary>
 	/// Lays the appointments of a container out over its cells. In a row of cells (month,
 	/// timeline) each appointment takes the first row free in all the cells it crosses; in a day
-	/// column the appointments that overlap share the width in columns.
+	/// column the appointments that overlap share the width in columns. Each view model's visible
+	/// interval is the part of its appointment that it shows: its cells when snapped to them.
 	/// </summary>
 	static class AppointmentViewModelsCalculator {
 		/// <summary>
@@ -44,7 +45,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				}
 				if(row >= maxRowCount)
 					continue;
-				AppointmentViewModel viewModel = createViewModel(interval, resource, appointment);
+				DateTimeRange cellsRange = new DateTimeRange(intervals[first].Start, intervals[last].End);
+				DateTimeRange shown = snapToCellsMode == SnapToCellsMode.Always ? cellsRange : cellsRange.Intersect(appointment.Interval);
+				AppointmentViewModel viewModel = createViewModel(shown, resource, appointment);
 				viewModel.FirstCellIndex = first;
 				viewModel.LastCellIndex = last;
 				viewModel.Row = row;
@@ -52,8 +55,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				viewModel.Column = first;
 				viewModel.LastColumnPosition = last;
 				viewModel.ColumnsCount = intervals.Count;
-				DateTimeRange cellsRange = new DateTimeRange(intervals[first].Start, intervals[last].End);
-				viewModel.InitSelectableInterval(snapToCellsMode == SnapToCellsMode.Always ? cellsRange : cellsRange.Intersect(appointment.Interval));
+				viewModel.InitSelectableInterval(shown);
 				result.Add(viewModel);
 			}
 			return result;
@@ -83,10 +85,11 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 					columnEnds.Add(visible.End);
 				} else
 					columnEnds[column] = visible.End;
-				AppointmentViewModel viewModel = createViewModel(interval, resource, appointment);
+				DateTimeRange shown = visible.IsEmpty ? new DateTimeRange(appointment.Start, appointment.Start) : visible;
+				AppointmentViewModel viewModel = createViewModel(shown, resource, appointment);
 				viewModel.Column = column;
 				viewModel.LastColumnPosition = column;
-				viewModel.InitSelectableInterval(visible.IsEmpty ? new DateTimeRange(appointment.Start, appointment.Start) : visible);
+				viewModel.InitSelectableInterval(shown);
 				group.Add(viewModel);
 				result.Add(viewModel);
 				groupEnd = visible.End > groupEnd || group.Count == 1 ? visible.End : groupEnd;

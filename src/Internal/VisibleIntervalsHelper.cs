@@ -73,10 +73,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		/// </summary>
 		public static void Update(SchedulerViewBase view, DateTime start, DateTimeRange selection) {
 			SchedulerControl scheduler = view.Scheduler;
-			if(scheduler.Start == start)
-				view.UpdateVisibleIntervals(start);
-			else
-				scheduler.Start = start;
+			scheduler.UpdateStart(start);
 			scheduler.UpdateCellSelection(selection);
 		}
 		public static void Update(MonthView view, DateTime start, DateTimeRange selection, int weekCount) {

@@ -10,8 +10,9 @@ using DevExpress.Xpf.Scheduling.VisualData;
 namespace DevExpress.Xpf.Scheduling.Panels {
 	/// <summary>
 	/// Lays the appointments of a cell container out over its Interval: along Orientation by
-	/// their visible times, and, where they overlap, side by side (Vertical) or in rows of
-	/// RowHeight (Horizontal). Each child's DataContext is its AppointmentViewModel.
+	/// their visible times, and, where they overlap, side by side in the columns (Vertical) or
+	/// in the rows of RowHeight (Horizontal) that the calculator gave them. Each child's
+	/// DataContext is its AppointmentViewModel.
 	/// </summary>
 	public class AppointmentsPanel : Panel {
 		public static readonly DependencyProperty IntervalProperty;
@@ -32,35 +33,19 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 			return new Size();
 		}
 		/// <summary>
-		/// Each appointment takes the first lane that is free at its start; a vertical panel
-		/// shares its width among the lanes, a horizontal one stacks them.
+		/// A vertical panel shares its width among the columns of each group of overlapping
+		/// appointments, a horizontal one stacks the rows.
 		/// </summary>
 		protected override Size ArrangeOverride(Size finalSize) {
 			DateTimeRange interval = Interval;
 			double ticks = (interval.End - interval.Start).Ticks;
 			var items = InternalChildren.OfType<FrameworkElement>()
 				.Select(x => new { Element = x, ViewModel = x.DataContext as AppointmentViewModel })
-				.OrderBy(x => x.ViewModel == null ? DateTime.MinValue : x.ViewModel.VisibleInterval.Start)
 				.ToList();
-			var laneEnds = new List<DateTime>();
-			var lanes = new Dictionary<FrameworkElement, int>();
-			foreach(var item in items) {
-				if(item.ViewModel == null || ticks <= 0)
-					continue;
-				DateTimeRange visible = item.ViewModel.VisibleInterval;
-				int lane = laneEnds.FindIndex(end => end <= visible.Start);
-				if(lane < 0) {
-					lane = laneEnds.Count;
-					laneEnds.Add(visible.End);
-				} else
-					laneEnds[lane] = visible.End;
-				lanes[item.Element] = lane;
-			}
 			bool vertical = Orientation == Orientation.Vertical;
 			double length = vertical ? finalSize.Height : finalSize.Width;
 			foreach(var item in items) {
-				int lane;
-				if(!lanes.TryGetValue(item.Element, out lane)) {
+				if(item.ViewModel == null || ticks <= 0) {
 					item.Element.Arrange(new Rect());
 					continue;
 				}
@@ -69,10 +54,10 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 				double end = Math.Min(length, (visible.End - interval.Start).Ticks / ticks * length);
 				double size = Math.Max(end - start, vertical ? RowHeight : 4);
 				if(vertical) {
-					double width = finalSize.Width / laneEnds.Count;
-					item.Element.Arrange(new Rect(lane * width, start, width, size));
+					double width = finalSize.Width / Math.Max(1, item.ViewModel.ColumnsCount);
+					item.Element.Arrange(new Rect(item.ViewModel.Column * width, start, width * item.ViewModel.ColumnSpan, size));
 				} else
-					item.Element.Arrange(new Rect(start, lane * RowHeight, size, RowHeight));
+					item.Element.Arrange(new Rect(start, item.ViewModel.Row * RowHeight, size, RowHeight));
 			}
 			return finalSize;
 		}
