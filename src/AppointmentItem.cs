@@ -86,7 +86,7 @@ namespace DevExpress.Xpf.Scheduling {
 			if(Mappings.Id != null) MappingsHelper.BindObject(this, binder, "Id", x => x.Mappings.Id, x => x.Id, (x, v) => x.Id = v);
 			if(Mappings.Type != null) MappingsHelper.BindAppointmentType(this, binder);
 			if(Mappings.TimeZoneId != null) MappingsHelper.BindTimeZoneId(this, binder, dateTimeSavingMode);
-			if(Mappings.Start != null) MappingsHelper.BindDateTime(this, binder, "Start", x => x.Mappings.Start, x => x.Start, (x, v) => x.Start = v, dateTimeSavingMode);
+			if(Mappings.Start != null) MappingsHelper.BindDateTime(this, binder, "Start", x => x.Mappings.Start, x => x.Start, (x, v) => x.SetStartOnly(v), dateTimeSavingMode);
 			if(Mappings.End != null) MappingsHelper.BindDateTime(this, binder, "End", x => x.Mappings.End, x => x.End, (x, v) => x.End = v, dateTimeSavingMode);
 			if(Mappings.AllDay != null) MappingsHelper.BindBoolean(this, binder, "AllDay", x => x.Mappings.AllDay, x => x.AllDay, (x, v) => x.AllDay = v);
 			if(Mappings.Subject != null) MappingsHelper.BindString(this, binder, "Subject", x => x.Mappings.Subject, x => x.Subject, (x, v) => x.Subject = v);
@@ -127,7 +127,15 @@ namespace DevExpress.Xpf.Scheduling {
 			else
 				RaisePropertyChanged("RecurrenceInfo", recurrenceInfo);
 		}
-		public DateTime Start { get { return start; } set { SetProperty(ref start, value, "Start", () => RaisePropertyChanged("Duration", null)); } }
+		/// <summary>
+		/// A new start keeps the length: End moves with it before the change of Start is told. A
+		/// caller that sets both sets Start first.
+		/// </summary>
+		public DateTime Start { get { return start; } set { TimeSpan duration = Duration; SetProperty(ref start, value, "Start", () => End = value + duration); } }
+		/// <summary>
+		/// The start alone, End staying: the value that the source object holds.
+		/// </summary>
+		internal void SetStartOnly(DateTime value) { SetProperty(ref start, value, "Start", () => RaisePropertyChanged("Duration", null)); }
 		public DateTime End { get { return end; } set { SetProperty(ref end, value, "End", () => RaisePropertyChanged("Duration", null)); } }
 		public TimeSpan Duration { get { return end - start; } }
 		public DateTimeRange Interval { get { return new DateTimeRange(start, end); } }
