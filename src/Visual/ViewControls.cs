@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using DevExpress.Mvvm.Native;
@@ -76,8 +77,66 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	}
 	/// <summary>
 	/// What a scroll viewer of the views scrolls: its content is dragged over near its edges.
+	/// It keeps the size of the visible area and shows its content shifted by the offsets, so
+	/// that a point over it is one of the visible area.
 	/// </summary>
-	public class ScrollPanelPresenter : ContentControl {
+	public class ScrollPanelPresenter : ContentControl, IScrollInfo {
+		const double LineStep = 16;
+		Size extent, viewport;
+		Vector offset;
+		public ScrollPanelPresenter() {
+			ClipToBounds = true;
+		}
+		public ScrollViewer ScrollOwner { get; set; }
+		public bool CanHorizontallyScroll { get; set; }
+		public bool CanVerticallyScroll { get; set; }
+		public double ExtentWidth { get { return extent.Width; } }
+		public double ExtentHeight { get { return extent.Height; } }
+		public double ViewportWidth { get { return viewport.Width; } }
+		public double ViewportHeight { get { return viewport.Height; } }
+		public double HorizontalOffset { get { return offset.X; } }
+		public double VerticalOffset { get { return offset.Y; } }
+		protected override Size MeasureOverride(Size constraint) {
+			Size desired = base.MeasureOverride(new Size(CanHorizontallyScroll ? double.PositiveInfinity : constraint.Width, CanVerticallyScroll ? double.PositiveInfinity : constraint.Height));
+			return new Size(System.Math.Min(desired.Width, constraint.Width), System.Math.Min(desired.Height, constraint.Height));
+		}
+		protected override Size ArrangeOverride(Size arrangeSize) {
+			UIElement child = VisualTreeHelper.GetChildrenCount(this) == 0 ? null : VisualTreeHelper.GetChild(this, 0) as UIElement;
+			extent = child == null ? new Size() : child.DesiredSize;
+			viewport = arrangeSize;
+			offset = new Vector(Clamp(offset.X, extent.Width - viewport.Width), Clamp(offset.Y, extent.Height - viewport.Height));
+			if(child != null)
+				child.Arrange(new Rect(new Point(-offset.X, -offset.Y), new Size(System.Math.Max(extent.Width, arrangeSize.Width), System.Math.Max(extent.Height, arrangeSize.Height))));
+			if(ScrollOwner != null)
+				ScrollOwner.InvalidateScrollInfo();
+			return arrangeSize;
+		}
+		static double Clamp(double value, double max) {
+			return System.Math.Max(0, System.Math.Min(value, max));
+		}
+		public void SetHorizontalOffset(double value) {
+			offset.X = Clamp(value, extent.Width - viewport.Width);
+			InvalidateArrange();
+		}
+		public void SetVerticalOffset(double value) {
+			offset.Y = Clamp(value, extent.Height - viewport.Height);
+			InvalidateArrange();
+		}
+		public void LineUp() { SetVerticalOffset(offset.Y - LineStep); }
+		public void LineDown() { SetVerticalOffset(offset.Y + LineStep); }
+		public void LineLeft() { SetHorizontalOffset(offset.X - LineStep); }
+		public void LineRight() { SetHorizontalOffset(offset.X + LineStep); }
+		public void PageUp() { SetVerticalOffset(offset.Y - viewport.Height); }
+		public void PageDown() { SetVerticalOffset(offset.Y + viewport.Height); }
+		public void PageLeft() { SetHorizontalOffset(offset.X - viewport.Width); }
+		public void PageRight() { SetHorizontalOffset(offset.X + viewport.Width); }
+		public void MouseWheelUp() { SetVerticalOffset(offset.Y - 3 * LineStep); }
+		public void MouseWheelDown() { SetVerticalOffset(offset.Y + 3 * LineStep); }
+		public void MouseWheelLeft() { SetHorizontalOffset(offset.X - 3 * LineStep); }
+		public void MouseWheelRight() { SetHorizontalOffset(offset.X + 3 * LineStep); }
+		public Rect MakeVisible(System.Windows.Media.Visual visual, Rect rectangle) {
+			return rectangle;
+		}
 	}
 	/// <summary>
 	/// The scroll viewer of a view's cells; a drag near its edges scrolls it.
