@@ -281,26 +281,32 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 		public static readonly DependencyProperty ImageBoxTemplateProperty = DependencyProperty.Register("ImageBoxTemplate", typeof(DataTemplate), typeof(AppointmentControl), new PropertyMetadata(null));
 		public DataTemplate ImageBoxTemplate { get { return (DataTemplate)GetValue(ImageBoxTemplateProperty); } set { SetValue(ImageBoxTemplateProperty, value); } }
 		const double ResizeAreaSize = 5;
+		/// <summary>
+		/// Whether time runs down the appointment, as in a day view's cells: its top and bottom
+		/// edges resize it; elsewhere its left and right ones.
+		/// </summary>
+		protected virtual bool IsVertical { get { return false; } }
 		bool IsMouseOverArea(System.Func<Point, bool> inArea) {
 			return IsMouseOver && inArea(Mouse.GetPosition(this));
 		}
 		public bool IsMouseOverLeftArea() {
-			return IsMouseOverArea(p => p.X < ResizeAreaSize);
+			return !IsVertical && IsMouseOverArea(p => p.X < ResizeAreaSize);
 		}
 		public bool IsMouseOverTopArea() {
-			return IsMouseOverArea(p => p.Y < ResizeAreaSize);
+			return IsVertical && IsMouseOverArea(p => p.Y < ResizeAreaSize);
 		}
 		public bool IsMouseOverRightArea() {
-			return IsMouseOverArea(p => p.X > ActualWidth - ResizeAreaSize);
+			return !IsVertical && IsMouseOverArea(p => p.X > ActualWidth - ResizeAreaSize);
 		}
 		public bool IsMouseOverBottomArea() {
-			return IsMouseOverArea(p => p.Y > ActualHeight - ResizeAreaSize);
+			return IsVertical && IsMouseOverArea(p => p.Y > ActualHeight - ResizeAreaSize);
 		}
 	}
 	public class DayAppointmentControl : AppointmentControl {
 		static DayAppointmentControl() {
 			DependencyPropertyRegistrator<DayAppointmentControl>.New().OverrideDefaultStyleKey();
 		}
+		protected override bool IsVertical { get { return true; } }
 	}
 	public class AllDayAppointmentControl : AppointmentControl {
 		static AllDayAppointmentControl() {
