@@ -491,14 +491,34 @@ namespace DevExpress.Xpf.Scheduling {
 		internal void CalculateContextMenu(SchedulerHitTestType hitTestType) {
 			ContextMenuType type = hitTestType.HasFlag(SchedulerHitTestType.Appointment) ? ContextMenuType.AppointmentContextMenu
 				: hitTestType.HasFlag(SchedulerHitTestType.Ruler) ? ContextMenuType.TimeRulerContextMenu : ContextMenuType.CellContextMenu;
-			BarPopupBase menu = type == ContextMenuType.AppointmentContextMenu ? AppointmentContextMenu : type == ContextMenuType.TimeRulerContextMenu ? TimeRulerContextMenu : CellContextMenu;
+			BarPopupBase menu = type == ContextMenuType.AppointmentContextMenu ? AppointmentContextMenu : type == ContextMenuType.TimeRulerContextMenu ? GetTimeRulerContextMenu() : CellContextMenu;
 			BarManager.SetDXContextMenu(schedulerRoot, ContextMenuLocker.CheckLockMenu(type) ? null : menu);
 		}
 		internal void ClearContextMenu() {
 			BarManager.SetDXContextMenu(schedulerRoot, null);
 		}
+		/// <summary>
+		/// The menu of a drop with the right button: move, copy or cancel.
+		/// </summary>
 		internal BarPopupBase GetDragContextMenu() {
-			return AppointmentDragDropContextMenu ?? (AppointmentDragDropContextMenu = new BarPopupBase());
+			return AppointmentDragDropContextMenu ?? (AppointmentDragDropContextMenu = new BarPopupBase { Items = {
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_MoveAppointmentsOnDrop, "MoveAppointmentsOnDropCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_CopyAppointmentsOnDrop, "CopyAppointmentsOnDropCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_CancelDropAppointments, "CancelDropAppointmentsCommand") } });
+		}
+		/// <summary>
+		/// The menu of the time ruler, which opens its window.
+		/// </summary>
+		BarPopupBase GetTimeRulerContextMenu() {
+			return TimeRulerContextMenu ?? (TimeRulerContextMenu = new BarPopupBase { Items = { CreateCommandMenuItem(SchedulerStringId.MenuCmd_CustomizeTimeRuler, "CustomizeTimeRulerCommand") } });
+		}
+		/// <summary>
+		/// An item that runs the command of Commands named by command.
+		/// </summary>
+		MenuItem CreateCommandMenuItem(SchedulerStringId caption, string command) {
+			MenuItem result = new MenuItem { Header = SchedulerLocalizer.GetString(caption) };
+			result.SetBinding(MenuItem.CommandProperty, new System.Windows.Data.Binding("Commands." + command) { Source = this });
+			return result;
 		}
 		/// <summary>
 		/// A new appointment, not yet in AppointmentItems, with the values of appointment.

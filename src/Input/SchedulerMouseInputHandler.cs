@@ -218,6 +218,12 @@ namespace DevExpress.Xpf.Scheduling.Input {
 				scheduler.Commands.ShowAppointmentWindowCommand.Execute(null);
 				return;
 			}
+			// Double-click on the time ruler opens its window.
+			if (hitInfo.HitTestType == SchedulerHitTestType.Ruler && scheduler.Commands.CustomizeTimeRulerCommand.CanExecute(null)) {
+				e.Handled = true;
+				scheduler.Commands.CustomizeTimeRulerCommand.Execute(null);
+				return;
+			}
 			// Double-click on an empty cell or all-day area opens a new-appointment editor. It is
 			// only marked handled when the command actually runs.
 			if (hitInfo.HitTestType == SchedulerHitTestType.Cell || hitInfo.HitTestType == SchedulerHitTestType.AllDayArea) {
@@ -543,7 +549,14 @@ namespace DevExpress.Xpf.Scheduling.Input {
 		}
 		#endregion
 		#region Event handlers
+		/// <summary>
+		/// A chosen item runs its command after the menu has closed; the drop is canceled after
+		/// that, if it is still pending.
+		/// </summary>
 		void OnAppointmentDropContextMenuClosed(object sender, EventArgs e) {
+			scheduler.Dispatcher.BeginInvoke(new Action(CancelDropOnContextMenuClosed), System.Windows.Threading.DispatcherPriority.Background);
+		}
+		void CancelDropOnContextMenuClosed() {
 			if (dragController.IsInitialized) {
 				dragController.OnCancelDragDropFromCommand(scheduler);
 				dragController.OnCompleteDragDrop(scheduler, DragDropEffects.None);

@@ -73,9 +73,10 @@ namespace DevExpress.Xpf.Scheduling.Internal {
         /// </summary>
         public ISchedulerHitInfo CurrentHitInfo { get { return CurrentHitInfos == null ? null : CurrentHitInfos.FirstOrDefault(); } }
         /// <summary>
-        /// The cell or all-day cell under the mouse, which a drag, a resize or a selection works on.
+        /// The cell, all-day cell or time ruler cell under the mouse, which a drag, a resize or a
+        /// selection works on; a ruler cell has no interval of its own.
         /// </summary>
-        public ISchedulerHitInfo CurrentLayoutHitInfo { get { return CurrentHitInfos == null ? null : CurrentHitInfos.FindHitInfo(SchedulerHitTestType.Cell | SchedulerHitTestType.AllDayArea); } }
+        public ISchedulerHitInfo CurrentLayoutHitInfo { get { return CurrentHitInfos == null ? null : CurrentHitInfos.FindHitInfo(SchedulerHitTestType.Cell | SchedulerHitTestType.AllDayArea | SchedulerHitTestType.Ruler); } }
         public AppointmentItem CurrentHitAppointment {
             get {
                 var info = CurrentHitInfo;

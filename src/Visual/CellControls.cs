@@ -22,7 +22,8 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	/// </summary>
 	public class TimeRulerCellControl : Control {
 		static TimeRulerCellControl() {
-			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<TimeRulerCellControl>.New().OverrideDefaultStyleKey();
+			DevExpress.Mvvm.UI.Native.DependencyPropertyRegistrator<TimeRulerCellControl>.New().OverrideDefaultStyleKey()
+				.OverrideMetadata(HitTestBehavior.HitTestTypeProperty, (SchedulerHitTestType?)SchedulerHitTestType.Ruler);
 		}
 	}
 	/// <summary>
