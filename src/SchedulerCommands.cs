@@ -279,9 +279,9 @@ namespace DevExpress.Xpf.Scheduling {
 					break;
 				default: {
 						// Other views take the date from the layout cell under the mouse. With no
-						// hit info, no window is shown.
+						// hit info, or over the time ruler, which has no date, no window is shown.
 						ISchedulerHitInfo currentInfo = Scheduler.MouseHandler.CurrentLayoutHitInfo;
-						if ((currentInfo != null))
+						if ((currentInfo != null) && currentInfo.HitTestType != SchedulerHitTestType.Ruler)
 							Scheduler.WindowsBehavior.ShowGotoDateWindow(currentInfo.ViewModel.Interval.Start.Date);
 						break;
 					}
