@@ -462,7 +462,7 @@ namespace DevExpress.Xpf.Scheduling {
 		/// <summary>
 		/// The brushes of the cells, headers and labels.
 		/// </summary>
-		internal IBrushProvider ActualBrushProvider { get; } = new BrushProviderBase();
+		internal IBrushProvider ActualBrushProvider { get; } = BrushProviderBase.CreateDefault();
 		/// <summary>
 		/// The menus shown on a right click: on a cell, on an appointment, on the time ruler, and
 		/// after a drop with the right button.

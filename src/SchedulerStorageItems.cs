@@ -84,7 +84,7 @@ namespace DevExpress.Xpf.Scheduling {
 		}
 	}
 	public class AppointmentStatusItem : SourceObjectContainer {
-		static readonly AppointmentStatusItem _default = new AppointmentStatusItem();
+		static readonly AppointmentStatusItem _default = new AppointmentStatusItem() { Brush = Brushes.White };
 		internal static AppointmentStatusItem Default { get { return _default; } }
 		IDataBinder<AppointmentStatusItem> binder;
 		IDataBinder<ExpandoDictionaryObject> customFieldsBinder;

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
+using DevExpress.Mvvm.UI.Native;
 
 namespace DevExpress.Xpf.Scheduling.Common {
 	/// <summary>
@@ -82,6 +83,40 @@ namespace DevExpress.Xpf.Scheduling.Common {
 		public IBrushTransform ResourceDarkCellDarkBorderBrush { get; set; }
 		public Brush DefaultLabelBrush { get; set; }
 		public IBrushTransform ResourceLabelBrush { get; set; }
+		/// <summary>
+		/// The provider that a scheduler draws with: plain greys for the cells (white in work
+		/// time), their borders and the headers; the parts of a resource take its colour, lighter
+		/// for work-time cells and darker for borders.
+		/// </summary>
+		internal static BrushProviderBase CreateDefault() {
+			return new BrushProviderBase() {
+				DefaultHeaderForeground = Brushes.Black,
+				DefaultHeaderBackground = Gray(0xF0),
+				ResourceHeaderBackground = new IdentityBrushTransform(),
+				DefaultHeaderBorderBrush = Gray(0xB0),
+				ResourceHeaderBorderBrush = new MultiplyBrushTransform() { Factor = 0.7f },
+				DefaultHeaderTodayForeground = Brushes.Black,
+				DefaultHeaderTodayBackground = BrushesCache.GetBrush(Color.FromRgb(0xFF, 0xE8, 0xA8)),
+				ResourceHeaderTodayBackground = new MultiplyBrushTransform() { Factor = 0.85f },
+				DefaultHeaderTodayBorderBrush = Gray(0xB0),
+				ResourceHeaderTodayBorderBrush = new MultiplyBrushTransform() { Factor = 0.7f },
+				DefaultLightCellBackground = Brushes.White,
+				ResourceLightCellBackground = new BrightnessBrushTransform() { Brightness = 0.6 },
+				DefaultLightCellLightBorderBrush = Gray(0xEB),
+				ResourceLightCellLightBorderBrush = new BrightnessBrushTransform() { Brightness = 0.3 },
+				DefaultLightCellDarkBorderBrush = Gray(0xD0),
+				ResourceLightCellDarkBorderBrush = new MultiplyBrushTransform() { Factor = 0.85f },
+				DefaultDarkCellBackground = Gray(0xF4),
+				ResourceDarkCellBackground = new IdentityBrushTransform(),
+				DefaultDarkCellLightBorderBrush = Gray(0xE0),
+				ResourceDarkCellLightBorderBrush = new MultiplyBrushTransform() { Factor = 0.92f },
+				DefaultDarkCellDarkBorderBrush = Gray(0xC8),
+				ResourceDarkCellDarkBorderBrush = new MultiplyBrushTransform() { Factor = 0.8f }
+			};
+		}
+		static Brush Gray(byte value) {
+			return BrushesCache.GetBrush(Color.FromRgb(value, value, value));
+		}
 		static Color? GetColor(ResourceItem resource) {
 			return resource == null || resource == ResourceItemEmpty.Resource ? (Color?)null : resource.Color;
 		}

@@ -34,13 +34,32 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 		public static readonly System.Windows.DependencyProperty ShowRightBorderProperty = System.Windows.DependencyProperty.Register("ShowRightBorder", typeof(bool), typeof(HeaderControl), new System.Windows.PropertyMetadata(true));
 		public static readonly System.Windows.DependencyProperty ShowTopBorderProperty = System.Windows.DependencyProperty.Register("ShowTopBorder", typeof(bool), typeof(HeaderControl), new System.Windows.PropertyMetadata(true));
 		public static readonly System.Windows.DependencyProperty ShowBottomBorderProperty = System.Windows.DependencyProperty.Register("ShowBottomBorder", typeof(bool), typeof(HeaderControl), new System.Windows.PropertyMetadata(true));
-		public static readonly System.Windows.DependencyProperty VerticalBorderSizeProperty = System.Windows.DependencyProperty.Register("VerticalBorderSize", typeof(System.Windows.GridLength), typeof(HeaderControl), new System.Windows.PropertyMetadata(new System.Windows.GridLength(1)));
+		public static readonly System.Windows.DependencyProperty VerticalBorderSizeProperty = System.Windows.DependencyProperty.Register("VerticalBorderSize", typeof(System.Windows.GridLength), typeof(HeaderControl), new System.Windows.PropertyMetadata(new System.Windows.GridLength(1, System.Windows.GridUnitType.Star)));
 		public bool ShowLeftBorder { get { return (bool)GetValue(ShowLeftBorderProperty); } set { SetValue(ShowLeftBorderProperty, value); } }
 		public bool ShowRightBorder { get { return (bool)GetValue(ShowRightBorderProperty); } set { SetValue(ShowRightBorderProperty, value); } }
 		public bool ShowTopBorder { get { return (bool)GetValue(ShowTopBorderProperty); } set { SetValue(ShowTopBorderProperty, value); } }
 		public bool ShowBottomBorder { get { return (bool)GetValue(ShowBottomBorderProperty); } set { SetValue(ShowBottomBorderProperty, value); } }
 		public System.Windows.GridLength VerticalBorderSize { get { return (System.Windows.GridLength)GetValue(VerticalBorderSizeProperty); } set { SetValue(VerticalBorderSizeProperty, value); } }
 		public event System.Windows.DependencyPropertyChangedEventHandler DependencyPropertyChanged;
+		public HeaderControl() {
+			Loaded += (s, e) => UpdateBrushes();
+			DataContextChanged += (s, e) => UpdateBrushes();
+		}
+		/// <summary>
+		/// The scheduler's brush provider gives the header its brushes: those of today for
+		/// today's date, made from the colour of the header's resource.
+		/// </summary>
+		void UpdateBrushes() {
+			IBrushProvider provider = SchedulerControl.GetScheduler(this)?.ActualBrushProvider;
+			var viewModel = DataContext as DevExpress.Xpf.Scheduling.VisualData.IntervalResourceViewModel;
+			if(provider == null || viewModel == null)
+				return;
+			bool today = (viewModel as DevExpress.Xpf.Scheduling.VisualData.DateHeaderViewModel)?.IsToday == true;
+			ResourceItem resource = viewModel.Resource;
+			SetCurrentValue(ForegroundProperty, today ? provider.GetHeaderTodayForeground(resource, this) : provider.GetHeaderForeground(resource, this));
+			SetCurrentValue(BackgroundProperty, today ? provider.GetHeaderTodayBackground(resource, this) : provider.GetHeaderBackground(resource, this));
+			SetCurrentValue(BorderBrushProperty, today ? provider.GetHeaderTodayBorderBrush(resource, this) : provider.GetHeaderBorderBrush(resource, this));
+		}
 		protected override void OnPropertyChanged(System.Windows.DependencyPropertyChangedEventArgs e) {
 			base.OnPropertyChanged(e);
 			DependencyPropertyChanged?.Invoke(this, e);
