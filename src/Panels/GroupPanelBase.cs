@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -108,9 +110,37 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 		static MonthGroupPanel() {
 			DependencyPropertyRegistrator<MonthGroupPanel>.New()
 				.OverrideDefaultStyleKey()
-				.Register(x => x.CellContainers, out CellContainersProperty, default(IEnumerable<ICellContainerViewModel>));
+				.Register(x => x.CellContainers, out CellContainersProperty, default(IEnumerable<ICellContainerViewModel>), (x, oldValue, newValue) => x.OnCellContainersChanged(oldValue, newValue));
 		}
+		double appointmentsViewport;
 		public IEnumerable<ICellContainerViewModel> CellContainers { get { return (IEnumerable<ICellContainerViewModel>)GetValue(CellContainersProperty); } set { SetValue(CellContainersProperty, value); } }
+		/// <summary>
+		/// The rows of appointments that a week has room for; each week of CellContainers, those
+		/// added later too, gets it.
+		/// </summary>
+		internal double AppointmentsViewport {
+			get { return appointmentsViewport; }
+			set {
+				appointmentsViewport = value;
+				UpdateAppointmentsViewport();
+			}
+		}
+		void OnCellContainersChanged(IEnumerable<ICellContainerViewModel> oldValue, IEnumerable<ICellContainerViewModel> newValue) {
+			if(oldValue is INotifyCollectionChanged)
+				((INotifyCollectionChanged)oldValue).CollectionChanged -= OnCellContainersCollectionChanged;
+			if(newValue is INotifyCollectionChanged)
+				((INotifyCollectionChanged)newValue).CollectionChanged += OnCellContainersCollectionChanged;
+			UpdateAppointmentsViewport();
+		}
+		void OnCellContainersCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
+			UpdateAppointmentsViewport();
+		}
+		void UpdateAppointmentsViewport() {
+			if(CellContainers == null)
+				return;
+			foreach(IAppointmentsContainer container in CellContainers.OfType<IAppointmentsContainer>())
+				container.AppointmentsViewport = appointmentsViewport;
+		}
 	}
 	/// <summary>
 	/// The headers of the resources of a view, one a resource, stacked.

@@ -91,6 +91,7 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 			child.AppointmentsDeferredRenderingRange = MonthGroupAppointmentsDeferredRenderingRange;
 			child.IsAppointmentsOpacityAnimationEnabled = MonthGroupIsAppointmentsOpacityAnimationEnabled;
 			child.AppointmentsOpacityAnimation = MonthGroupAppointmentsOpacityAnimation;
+			child.AppointmentsViewport = AppointmentsViewport;
 		}
 		/// <summary>
 		/// Moves the subscription from the old view to the new one, so a replaced view no longer
@@ -121,6 +122,7 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 			// 5. Assumes View is a MonthView; a zero divisor yields infinity or NaN under double
 			// arithmetic rather than an exception.
 			AppointmentsViewport = ActualHeight / MonthGroupCellContainersPerPage / ((MonthView)View).AppointmentMinHeight;
+			UpdateChildProperties(child => child.AppointmentsViewport = AppointmentsViewport);
 		}
 		protected override ItemContainerDataBinder CreateItemDataBinderCore(MonthGroupPanel child, IItemsContainerData data) {
 			// Binds each child's CellContainers to the item data, cast to view models of cell

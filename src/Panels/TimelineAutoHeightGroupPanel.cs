@@ -27,6 +27,19 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 				.Register(x => x.AppointmentsContainerStyle, out AppointmentsContainerStyleProperty, default(Style))
 				.Register(x => x.DragAppointmentsContainerStyle, out DragAppointmentsContainerStyleProperty, default(Style));
 		}
+		/// <summary>
+		/// The row's container gets the rows of appointments that the row has room for.
+		/// </summary>
+		public TimelineAutoHeightGroupPanel() {
+			SizeChanged += (s, e) => UpdateAppointmentsViewport();
+			DataContextChanged += (s, e) => UpdateAppointmentsViewport();
+		}
+		void UpdateAppointmentsViewport() {
+			IAppointmentsContainer container = DataContext as IAppointmentsContainer;
+			TimelineView view = View as TimelineView;
+			if(container != null && view != null)
+				container.AppointmentsViewport = ActualHeight / view.AppointmentMinHeight;
+		}
 		public ViewBase View {
 			get { return (ViewBase)GetValue(ViewProperty); }
 			set { SetValue(ViewProperty, value); }

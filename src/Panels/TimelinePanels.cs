@@ -135,6 +135,41 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 		}
 	}
 	/// <summary>
+	/// The date headers of the timeline, each in the row of its scale and over the columns of the
+	/// main scale's intervals that it spans; a row is as high as its highest header.
+	/// </summary>
+	public class TimelineHeadersPanel : System.Windows.Controls.Panel {
+		double rowHeight;
+		static TimelineDateHeaderViewModel GetHeader(UIElement child) {
+			return ((FrameworkElement)child).DataContext as TimelineDateHeaderViewModel;
+		}
+		protected override Size MeasureOverride(Size availableSize) {
+			double rows = 0;
+			rowHeight = 0;
+			foreach(UIElement child in InternalChildren) {
+				child.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+				TimelineDateHeaderViewModel header = GetHeader(child);
+				if(header == null || header.RowSpan <= 0)
+					continue;
+				rowHeight = Math.Max(rowHeight, child.DesiredSize.Height / header.RowSpan);
+				rows = Math.Max(rows, header.Row + header.RowSpan);
+			}
+			return new Size(0, rows * rowHeight);
+		}
+		protected override Size ArrangeOverride(Size finalSize) {
+			foreach(UIElement child in InternalChildren) {
+				TimelineDateHeaderViewModel header = GetHeader(child);
+				if(header == null || header.ColumnsCount <= 0 || header.RowSpan <= 0) {
+					child.Arrange(new Rect());
+					continue;
+				}
+				double columnWidth = finalSize.Width / header.ColumnsCount;
+				child.Arrange(new Rect(header.Column * columnWidth, header.Row * rowHeight, header.ColumnSpan * columnWidth, header.RowSpan * rowHeight));
+			}
+			return finalSize;
+		}
+	}
+	/// <summary>
 	/// Navigation buttons for a resource row in the auto-height timeline; they refresh whenever the
 	/// row's go-back or go-next command changes.
 	/// </summary>

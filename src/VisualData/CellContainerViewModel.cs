@@ -48,7 +48,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 	public interface IMoreButtonsControlViewModel {
 		void InvalidateMoreButtons();
 	}
-	public abstract class CellContainerViewModel<TCell> : IntervalResourceViewModel, ICellContainerViewModel, ISupportDataVirtualization where TCell : CellViewModel {
+	public abstract class CellContainerViewModel<TCell> : IntervalResourceViewModel, ICellContainerViewModel, ISupportDataVirtualization, IAppointmentsContainer where TCell : CellViewModel {
 		readonly SchedulerViewBase view;
 		readonly IList<DateTimeRange> intervals;
 		IList<TCell> cells;
