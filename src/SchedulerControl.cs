@@ -148,6 +148,8 @@ namespace DevExpress.Xpf.Scheduling {
 			SchedulerComponentHelper.InitProperty(this, OptionsWindowsProperty, OptionsWindows, false);
 			reminderTimer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(15) };
 			reminderTimer.Tick += (s, e) => UpdateTriggeredReminders();
+			// The same clock moves the line of the current time.
+			reminderTimer.Tick += (s, e) => (ActiveView?.VisualData as ViewVisualData)?.UpdateCurrentTime();
 			Loaded += (s, e) => { UpdateTriggeredReminders(); reminderTimer.Start(); };
 			Unloaded += (s, e) => reminderTimer.Stop();
 		}

@@ -23,20 +23,20 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		/// </summary>
 		LayoutAppointmentsChanged = UpdateLayoutAppointments | ClearLayoutAppointments,
 		/// <summary>
-		/// AppointmentsChanged = 12 | 32 | 512 = 556.
+		/// AppointmentsChanged = 12 | 32 | 64 | 512 = 620: the more-buttons follow the appointments.
 		/// </summary>
-		AppointmentsChanged = LayoutAppointmentsChanged | UpdateNavigationButtons | RaiseAppointmentsUpdated, 
+		AppointmentsChanged = LayoutAppointmentsChanged | UpdateNavigationButtons | UpdateMoreButtons | RaiseAppointmentsUpdated, 
 		/// <summary>
-		/// ActiveViewChanged = 556 | 1 | 2 = 559.
+		/// ActiveViewChanged = 620 | 1 | 2 = 623.
 		/// </summary>
 		ActiveViewChanged = AppointmentsChanged | RecreateVisualData | RaiseVisibleIntervalsChanged,
 		/// <summary>
-		/// VisibleIntervalsChanged = 556 | 2 | 128 = 686.
+		/// VisibleIntervalsChanged = 620 | 2 | 128 = 750.
 		/// </summary>
 		VisibleIntervalsChanged = AppointmentsChanged | RaiseVisibleIntervalsChanged | UpdateCellSelection,
 		/// <summary>
-		/// StorageAppointmentsChanged = 556 | 2 | 256 = 814; StorageResourcesChanged adds 16 to
-		/// give 830.
+		/// StorageAppointmentsChanged = 620 | 2 | 256 = 878; StorageResourcesChanged adds 16 to
+		/// give 894.
 		/// </summary>
 		StorageAppointmentsChanged = AppointmentsChanged | RaiseVisibleIntervalsChanged | RaiseAppointmentDatesChanged,
 		StorageResourcesChanged = StorageAppointmentsChanged | UpdateVisibleResources

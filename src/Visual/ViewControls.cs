@@ -23,9 +23,49 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	/// The control of a day view: its cells share the width of the scroll area.
 	/// </summary>
 	public abstract class DayViewControlBase : ViewControlBase {
+		/// <summary>
+		/// The scroll viewer of the cells and the rows of the visual data move together: a scroll
+		/// moves the top row, a new top row or a new layout scrolls the viewer, and the visual data
+		/// learns the height of a row and how many rows are in view.
+		/// </summary>
+		protected DayViewControlBase() {
+			AddHandler(System.Windows.Controls.ScrollViewer.ScrollChangedEvent, new ScrollChangedEventHandler(OnScrollChanged));
+			DataContextChanged += OnDataContextChanged;
+		}
 		protected DayViewBase View { get { return SchedulerControl.GetActiveView(this) as DayViewBase; } }
 		protected DayViewVisualDataBase VisualData { get { return View == null ? null : View.VisualData as DayViewVisualDataBase; } }
 		protected double ScrollAreaWidth { get { return ScrollViewer == null ? ActualWidth : ScrollViewer.ViewportWidth; } }
+		double RowHeight { get { return ScrollViewer == null || VisualData == null || VisualData.RowCount <= 0 ? 0 : ScrollViewer.ExtentHeight / VisualData.RowCount; } }
+		void OnScrollChanged(object sender, ScrollChangedEventArgs e) {
+			DayViewVisualDataBase visualData = VisualData;
+			double rowHeight = RowHeight;
+			if(!(e.OriginalSource is SchedulerScrollViewer) || visualData == null || rowHeight <= 0)
+				return;
+			visualData.CellHeight = rowHeight;
+			double rows = e.ViewportHeight / rowHeight;
+			if(rows != visualData.ViewportRowCount) {
+				visualData.ViewportRowCount = rows;
+				View.Scheduler.QueueOrRunApplyChanges(SchedulerChangeActions.UpdateMoreButtons);
+			}
+			if(e.ExtentHeightChange != 0 || e.ViewportHeightChange != 0)
+				ScrollToTopRow();
+			else
+				visualData.VerticalScrollOffset = e.VerticalOffset / rowHeight;
+		}
+		void ScrollToTopRow() {
+			if(ScrollViewer != null && VisualData != null)
+				ScrollViewer.ScrollToVerticalOffset(VisualData.VerticalScrollOffset * RowHeight);
+		}
+		void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {
+			if(e.OldValue is System.ComponentModel.INotifyPropertyChanged)
+				((System.ComponentModel.INotifyPropertyChanged)e.OldValue).PropertyChanged -= OnVisualDataPropertyChanged;
+			if(e.NewValue is System.ComponentModel.INotifyPropertyChanged)
+				((System.ComponentModel.INotifyPropertyChanged)e.NewValue).PropertyChanged += OnVisualDataPropertyChanged;
+		}
+		void OnVisualDataPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
+			if(e.PropertyName == "VerticalScrollOffset")
+				ScrollToTopRow();
+		}
 		protected abstract double CalculateCellWidth();
 		protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo) {
 			base.OnRenderSizeChanged(sizeInfo);

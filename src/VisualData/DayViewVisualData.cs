@@ -16,6 +16,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		IList<TimeRulerViewModel> timeRulers;
 		bool showTimeIndicator;
 		bool showTimeMarker;
+		double timeIndicatorOffset;
 		protected DayViewVisualDataBase(DayViewBase view)
 			: base(view) {
 			timeRulers = new ObservableCollection<TimeRulerViewModel>();
@@ -26,6 +27,10 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		/// Whether the line of the current time is drawn over the cells.
 		/// </summary>
 		public bool ShowTimeIndicator { get { return showTimeIndicator; } private set { SetProperty(ref showTimeIndicator, value, () => ShowTimeIndicator); } }
+		/// <summary>
+		/// How far below the top of the cells the line of the current time is drawn.
+		/// </summary>
+		public double TimeIndicatorOffset { get { return timeIndicatorOffset; } private set { SetProperty(ref timeIndicatorOffset, value, () => TimeIndicatorOffset); } }
 		/// <summary>
 		/// Whether the time rulers mark the current time.
 		/// </summary>
@@ -93,6 +98,12 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			return bottom > visibleTime.End ? visibleTime.End : bottom;
 		}
 		/// <summary>
+		/// The number of rows of the visible time.
+		/// </summary>
+		internal double RowCount {
+			get { return DayView.TimeScale <= TimeSpan.Zero ? 0 : (DayView.ActualVisibleTime.End - DayView.ActualVisibleTime.Start).Ticks / (double)DayView.TimeScale.Ticks; }
+		}
+		/// <summary>
 		/// Scrolls the rows so that the interval's start is in view.
 		/// </summary>
 		internal void EnsureIntervalVisible(DateTimeRange interval) {
@@ -103,6 +114,14 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		}
 		internal void UpdateTimeIndicators() {
 			ShowTimeIndicator = DayView.TimeIndicatorVisibility == TimeIndicatorVisibility.Always && IsTodayVisible();
+			double rows = (View.Scheduler.GetClientTime().TimeOfDay - DayView.ActualVisibleTime.Start).Ticks / (double)DayView.TimeScale.Ticks;
+			TimeIndicatorOffset = double.IsNaN(CellHeight) || DayView.TimeScale <= TimeSpan.Zero ? 0 : rows * CellHeight;
+		}
+		internal override void UpdateCurrentTime() {
+			UpdateTimeIndicators();
+		}
+		protected override void OnCellHeightChanged() {
+			UpdateTimeIndicators();
 		}
 		internal void RecalcTimeMarkerVisibility() {
 			ShowTimeMarker = DayView.TimeMarkerVisibility == TimeMarkerVisibility.Always && IsTodayVisible();
