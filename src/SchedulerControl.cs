@@ -154,6 +154,8 @@ namespace DevExpress.Xpf.Scheduling {
 			SchedulerComponentHelper.InitProperty(this, OptionsPrintingProperty, OptionsPrinting, false);
 			reminderTimer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(15) };
 			reminderTimer.Tick += (s, e) => UpdateTriggeredReminders();
+			// The same clock moves the line of the current time.
+			reminderTimer.Tick += (s, e) => (ActiveView?.VisualData as ViewVisualData)?.UpdateCurrentTime();
 			Loaded += (s, e) => { UpdateTriggeredReminders(); reminderTimer.Start(); };
 			Unloaded += (s, e) => reminderTimer.Stop();
 		}
@@ -505,7 +507,7 @@ namespace DevExpress.Xpf.Scheduling {
 		/// <summary>
 		/// The brushes of the cells, headers and labels.
 		/// </summary>
-		internal IBrushProvider ActualBrushProvider { get; } = new BrushProviderBase();
+		internal IBrushProvider ActualBrushProvider { get; } = BrushProviderBase.CreateDefault();
 		/// <summary>
 		/// The menus shown on a right click: on a cell, on an appointment, on the time ruler, and
 		/// after a drop with the right button.
