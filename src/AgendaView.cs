@@ -277,6 +277,7 @@ namespace DevExpress.Xpf.Scheduling {
     UpdateVisibleIntervals();
   }
   internal override void RecreateVisualData() {
+   UnSubscribeSelection();
    VisualData = new AgendaViewVisualData(this);
   }
   /// <summary>

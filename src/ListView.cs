@@ -153,10 +153,11 @@ namespace DevExpress.Xpf.Scheduling {
 		}
 
 		/// <summary>
-		/// Replaces the visual data each time; the casts in UpdateLayoutAppointments rely on this
-		/// type.
+		/// Replaces the visual data each time, the old one no longer following the selection; the
+		/// casts in UpdateLayoutAppointments rely on this type.
 		/// </summary>
 		internal override void RecreateVisualData() {
+			UnSubscribeSelection();
 			VisualData = new VisualData.ListViewVisualData(this);
 		}
 

@@ -480,6 +480,19 @@ namespace DevExpress.Xpf.Scheduling {
 			BarPopupBase menu = type == ContextMenuType.AppointmentContextMenu ? AppointmentContextMenu : type == ContextMenuType.TimeRulerContextMenu ? TimeRulerContextMenu : CellContextMenu;
 			BarManager.SetDXContextMenu(schedulerRoot, ContextMenuLocker.CheckLockMenu(type) ? null : menu);
 		}
+		/// <summary>
+		/// A menu opened from the keyboard has no mouse point: the active view places it on its
+		/// selected appointment or cell (in the list views, the focused row) and allows that one's
+		/// menu only; the lock is then lifted for the menus of the mouse.
+		/// </summary>
+		protected override void OnContextMenuOpening(ContextMenuEventArgs e) {
+			if(e.CursorLeft < 0 && ActiveView != null) {
+				ActiveView.SetContextMenuPlacementTarget();
+				CalculateContextMenu(SelectedAppointments.Count > 0 ? SchedulerHitTestType.Appointment : SchedulerHitTestType.Cell);
+				ContextMenuLocker.Unlock();
+			}
+			base.OnContextMenuOpening(e);
+		}
 		internal void ClearContextMenu() {
 			BarManager.SetDXContextMenu(schedulerRoot, null);
 		}

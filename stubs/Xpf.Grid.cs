@@ -23,25 +23,42 @@ namespace DevExpress.Xpf.Grid {
 		public bool IsActivationAction { get; set; }
 	}
 	/// <summary>
-	/// The view of a grid: a key pressed on it asks whether it opens the focused cell's editor;
-	/// this plain view has no editor to open, so the answer is only asked.
+	/// The view of a grid: a key pressed on its grid asks it whether the key opens the focused
+	/// cell's editor.
 	/// </summary>
 	public class DataViewBase : Control {
 		public event EventHandler<GetIsEditorActivationActionEventArgs> GetIsEditorActivationAction;
-		protected override void OnKeyDown(KeyEventArgs e) {
-			GetIsEditorActivationAction?.Invoke(this, new GetIsEditorActivationActionEventArgs(ActivationAction.KeyDown, e));
-			base.OnKeyDown(e);
+		/// <summary>
+		/// Whether the key opens an editor, as the handlers answer; a key opens one unless they say no.
+		/// </summary>
+		internal bool IsEditorActivationKey(KeyEventArgs e) {
+			var args = new GetIsEditorActivationActionEventArgs(ActivationAction.KeyDown, e);
+			GetIsEditorActivationAction?.Invoke(this, args);
+			return args.IsActivationAction;
 		}
 	}
 	/// <summary>
-	/// A grid of rows: here WPF's own data grid, with the view that finds its row elements.
+	/// A grid of rows: here WPF's own data grid, with the view that finds its row elements and
+	/// is asked about the keys pressed on it. Each row holds its cells in a CellsControl.
 	/// </summary>
 	public class GridControl : DataGrid {
 		public GridControl() {
 			View = new TableView(this);
+			var border = new FrameworkElementFactory(typeof(Border));
+			border.SetValue(Border.BackgroundProperty, new TemplateBindingExtension(BackgroundProperty));
+			border.AppendChild(new FrameworkElementFactory(typeof(CellsControl)));
+			RowStyle = new Style(typeof(DataGridRow));
+			RowStyle.Setters.Add(new Setter(TemplateProperty, new ControlTemplate(typeof(DataGridRow)) { VisualTree = border }));
 		}
 		public TableView View { get; private set; }
 		public int VisibleRowCount { get { return Items.Count; } }
+		/// <summary>
+		/// A key that the view says opens no editor is left to the elements around the grid.
+		/// </summary>
+		protected override void OnKeyDown(KeyEventArgs e) {
+			if(View.IsEditorActivationKey(e))
+				base.OnKeyDown(e);
+		}
 	}
 	/// <summary>
 	/// The rows of a grid as elements.
@@ -85,15 +102,56 @@ namespace DevExpress.Xpf.Grid {
 			RowData = rowData;
 		}
 		public RowData RowData { get; private set; }
+		public object Value { get; set; }
 	}
 	/// <summary>
-	/// A tree of rows: here WPF's own tree view, which shows the nodes of its view.
+	/// A tree of rows: here WPF's own tree view, which shows the nodes of its view, each in a
+	/// TreeListRow with the node's value of the unbound column that UnboundColumnFieldName names.
 	/// </summary>
 	public class TreeListControl : TreeView {
 		public TreeListControl() {
 			View = new TreeListView(this);
 		}
 		public TreeListView View { get; private set; }
+		public string UnboundColumnFieldName { get; set; }
+		protected override DependencyObject GetContainerForItemOverride() {
+			return new TreeListRow(this);
+		}
+		protected override bool IsItemItsOwnContainerOverride(object item) {
+			return item is TreeListRow;
+		}
+		protected override void PrepareContainerForItemOverride(DependencyObject element, object item) {
+			base.PrepareContainerForItemOverride(element, item);
+			((TreeListRow)element).Show(item);
+		}
+	}
+	/// <summary>
+	/// A row of a tree list: its cell holds the node's value of the tree's unbound column, asked
+	/// of the view; the rows under it are rows of the same tree. It is expanded when the view
+	/// expands all its nodes.
+	/// </summary>
+	public class TreeListRow : TreeViewItem {
+		public static readonly DependencyProperty CellDataProperty = DependencyProperty.Register("CellData", typeof(GridCellData), typeof(TreeListRow), new PropertyMetadata(null));
+		readonly TreeListControl tree;
+		internal TreeListRow(TreeListControl tree) {
+			this.tree = tree;
+		}
+		public GridCellData CellData { get { return (GridCellData)GetValue(CellDataProperty); } }
+		internal void Show(object node) {
+			SetValue(CellDataProperty, new GridCellData(new RowData(node)) { Value = tree.View.GetUnboundColumnValue(tree.UnboundColumnFieldName, node, null, false) });
+			if(tree.View.AutoExpandAllNodes)
+				IsExpanded = true;
+		}
+		protected override DependencyObject GetContainerForItemOverride() {
+			return new TreeListRow(tree);
+		}
+		protected override bool IsItemItsOwnContainerOverride(object item) {
+			return item is TreeListRow;
+		}
+		protected override void PrepareContainerForItemOverride(DependencyObject element, object item) {
+			base.PrepareContainerForItemOverride(element, item);
+			((TreeListRow)element).Show(item);
+		}
 	}
 	public enum TreeListViewHitTest {
 		None,
@@ -111,7 +169,8 @@ namespace DevExpress.Xpf.Grid {
 	}
 	/// <summary>
 	/// The view of a tree list: its nodes, the node focused, the parent value that marks the top
-	/// nodes, and the values of its unbound column, asked of a handler.
+	/// nodes, whether all nodes are expanded, and the values of its unbound column, asked of a
+	/// handler.
 	/// </summary>
 	public class TreeListView : DataViewBase {
 		readonly TreeListControl tree;
@@ -119,6 +178,7 @@ namespace DevExpress.Xpf.Grid {
 			this.tree = tree;
 		}
 		public object RootValue { get; set; }
+		public bool AutoExpandAllNodes { get; set; }
 		public IEnumerable ItemsSource {
 			get { return tree.ItemsSource; }
 			set { tree.ItemsSource = value; }

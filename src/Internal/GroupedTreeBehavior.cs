@@ -6,7 +6,8 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 	/// <summary>
 	/// Shows the resources in a tree list under their groups: the tree is made from the items and
 	/// the groups, by the fields that name a node's group, check box and caption, and follows
-	/// them while attached. The top nodes are those whose parent is the view's RootValue.
+	/// them while attached. The top nodes are those whose parent is the view's RootValue; all
+	/// nodes are expanded when AutoExpandAllNodes is set.
 	/// </summary>
 	public class GroupedTreeBehavior : Behavior<TreeListView> {
 		readonly TreeManager manager = new TreeManager();
@@ -25,6 +26,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			base.OnAttached();
 			manager.Bind(ItemsSource, GroupsSource, AssociatedObject.RootValue, ItemGroupFieldName, ItemCheckBoxFieldName, ItemCaptionFieldName,
 				GroupKeyFieldName, GroupParentFieldName, GroupCheckBoxFieldName, GroupCaptionFieldName);
+			AssociatedObject.AutoExpandAllNodes = AutoExpandAllNodes;
 			AssociatedObject.ItemsSource = manager.Root.Nodes;
 		}
 		protected override void OnDetaching() {

@@ -119,9 +119,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 	}
 	/// <summary>
 	/// A node of the tree that reads its fields from a source object, and tells the change of
-	/// one of them.
+	/// one of them, to the tree and to what shows the node.
 	/// </summary>
-	public abstract class TreeNode : ITreeNode {
+	public abstract class TreeNode : ITreeNode, INotifyPropertyChanged {
 		readonly PropertyDescriptorCollection properties;
 		protected TreeNode(object sourceObject) {
 			SourceObject = sourceObject;
@@ -148,6 +148,10 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				property.SetValue(SourceObject, value);
 		}
 		protected abstract void OnSourcePropertyChanged(string propertyName);
+		public event PropertyChangedEventHandler PropertyChanged;
+		protected void RaisePropertyChanged(string propertyName) {
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+		}
 		protected static void SetValue(ref object field, object value, ValueChangedEventHandler<object> changed, object sender) {
 			if(Equals(field, value))
 				return;
@@ -217,7 +221,13 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			return new TreeItem(item, groupIdFieldName, checkBoxFieldName, captionFieldName);
 		}
 		public object GroupId { get { return groupId; } set { SetValue(ref groupId, value, GroupIdChanged, this); } }
-		public object IsChecked { get { return GetField(checkBoxFieldName); } }
+		/// <summary>
+		/// The item's check box: its field, written back when the box is checked or cleared.
+		/// </summary>
+		public object IsChecked {
+			get { return GetField(checkBoxFieldName); }
+			set { SetField(checkBoxFieldName, value); }
+		}
 		public object Caption {
 			get { return GetField(captionFieldName); }
 			set { SetField(captionFieldName, value); }
@@ -226,6 +236,8 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		protected override void OnSourcePropertyChanged(string propertyName) {
 			if(propertyName == groupIdFieldName)
 				GroupId = GetField(groupIdFieldName);
+			else if(propertyName == checkBoxFieldName)
+				RaisePropertyChanged("IsChecked");
 		}
 	}
 }

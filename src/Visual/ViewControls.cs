@@ -6,7 +6,10 @@ using System.Windows.Input;
 using System.Windows.Media;
 using DevExpress.Mvvm.Native;
 using DevExpress.Mvvm.UI;
+using DevExpress.Mvvm.UI.Interactivity;
 using DevExpress.Mvvm.UI.Native;
+using DevExpress.Xpf.Grid;
+using DevExpress.Xpf.Scheduling.Common;
 using DevExpress.Xpf.Scheduling.Input;
 using DevExpress.Xpf.Scheduling.Internal;
 using DevExpress.Xpf.Scheduling.VisualData;
@@ -55,6 +58,15 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	public class ListViewControl : ViewControlBase {
 		static ListViewControl() {
 			DependencyPropertyRegistrator<ListViewControl>.New().OverrideDefaultStyleKey();
+		}
+		/// <summary>
+		/// The view of the template's grid keeps the clipboard keys from its cell editors.
+		/// </summary>
+		public override void OnApplyTemplate() {
+			base.OnApplyTemplate();
+			GridControl grid = LayoutTreeHelper.GetVisualChildren(this).OfType<GridControl>().FirstOrDefault();
+			if(grid != null)
+				Interaction.GetBehaviors(grid.View).Add(new ListViewGridClipboardBehavior());
 		}
 	}
 	/// <summary>

@@ -17,7 +17,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 	public class ListViewVisualData : ListViewVisualDataBase {
 		AppointmentViewModel focusedAppointment;
 		public ListViewVisualData(ListView view) : base(view) { }
-		public override AppointmentViewModel FocusedAppointment { get { return focusedAppointment; } set { SetProperty(ref focusedAppointment, value, "FocusedAppointment"); } }
+		public override AppointmentViewModel FocusedAppointment { get { return focusedAppointment; } set { SetProperty(ref focusedAppointment, value, "FocusedAppointment", OnFocusedAppointmentChanged); } }
 		/// <summary>
 		/// Returns the grid row bound to the appointment in the grid's current item, or null when
 		/// there is no grid, no current appointment or no visible row shows it.
@@ -82,11 +82,9 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			if(gridRowElement == null)
 				return false;
 			var dataContext = gridRowElement.DataContext;
-			if(!(dataContext is RowData))
-				return false;
-			var rowData = ((RowData)dataContext).Row;
-			// Grid rows wrap their items in RowData, so the item is taken from Row rather than
-			// from the element's DataContext directly.
+			// A grid row that wraps its item in RowData gives it through Row; one that shows its
+			// item directly has it as its DataContext.
+			var rowData = dataContext is RowData ? ((RowData)dataContext).Row : dataContext;
 			return rowData != null && (rowData is AppointmentViewModel) && predicator((AppointmentViewModel)rowData);
 		}
 	}

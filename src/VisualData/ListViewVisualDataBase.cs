@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows;
 using DevExpress.Mvvm;
 using DevExpress.Mvvm.UI;
+using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Scheduling.Internal;
 
@@ -19,10 +20,13 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		readonly ListViewBase view;
 		IEnumerable<AppointmentViewModel> allAppointments;
 		readonly ObservableCollection<AppointmentViewModel> selectedAppointments = new ObservableCollection<AppointmentViewModel>();
+		readonly Locker selectionLocker = new Locker();
 		bool isSubscribed;
 		protected ListViewVisualDataBase(ListViewBase view) {
 			this.view = view;
 			selectedAppointments.CollectionChanged += OnSelectedAppointmentsChanged;
+			if(Scheduler != null)
+				Scheduler.SelectedAppointments.CollectionChanged += OnSchedulerSelectedAppointmentsChanged;
 			isSubscribed = true;
 			InvalidateAppointments();
 		}
@@ -37,13 +41,33 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		/// </summary>
 		public ObservableCollection<AppointmentViewModel> SelectedAppointments { get { return selectedAppointments; } }
 		public abstract AppointmentViewModel FocusedAppointment { get; set; }
+		/// <summary>
+		/// The focused row's appointment is the one selected in the grid, and so the scheduler's.
+		/// </summary>
+		protected void OnFocusedAppointmentChanged() {
+			selectionLocker.DoLockedActionIfNotLocked(() => {
+				selectedAppointments.Clear();
+				if(FocusedAppointment != null)
+					selectedAppointments.Add(FocusedAppointment);
+			});
+		}
+		/// <summary>
+		/// The scheduler's first selected appointment is focused in the grid.
+		/// </summary>
+		void OnSchedulerSelectedAppointmentsChanged(object sender, NotifyCollectionChangedEventArgs e) {
+			selectionLocker.DoLockedActionIfNotLocked(() => {
+				AppointmentItem appointment = Scheduler.SelectedAppointments.FirstOrDefault();
+				FocusedAppointment = appointment == null || AllAppointments == null ? null : AllAppointments.FirstOrDefault(x => x.Appointment == appointment);
+			});
+		}
 		protected abstract void AddSelection(IEnumerable<AppointmentViewModel> newItems);
 		protected abstract void RemoveSelection(IEnumerable<AppointmentViewModel> oldItems);
 		protected abstract void ResetSelection();
 		internal abstract UIElement TryGetContextMenuAppointmentElement();
 		protected abstract DependencyObject GetParentElement();
 		/// <summary>
-		/// The view models of the appointments of each of the view's intervals, in order.
+		/// The view models of the appointments of each of the view's intervals, in order; the
+		/// grid, losing its row, keeps the scheduler's selection, whose new row it focuses.
 		/// </summary>
 		internal void InvalidateAppointments() {
 			if(Scheduler == null)
@@ -52,7 +76,8 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			foreach(DateTimeRange interval in view.GetIntervals())
 				foreach(AppointmentItem appointment in view.GetLayoutAppointments(interval).OrderBy(x => x.Start))
 					result.Add(AppointmentViewModelCalculator.CreateViewModel(Scheduler, interval, appointment));
-			AllAppointments = result;
+			selectionLocker.DoLockedAction(() => AllAppointments = result);
+			OnSchedulerSelectedAppointmentsChanged(null, null);
 		}
 		/// <summary>
 		/// Focuses the first view model of the appointment.
@@ -78,6 +103,8 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			if(!isSubscribed)
 				return;
 			selectedAppointments.CollectionChanged -= OnSelectedAppointmentsChanged;
+			if(Scheduler != null)
+				Scheduler.SelectedAppointments.CollectionChanged -= OnSchedulerSelectedAppointmentsChanged;
 			isSubscribed = false;
 		}
 		void OnSelectedAppointmentsChanged(object sender, NotifyCollectionChangedEventArgs e) {
@@ -109,7 +136,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		public AgendaViewVisualData(AgendaView view)
 			: base(view) {
 		}
-		public override AppointmentViewModel FocusedAppointment { get { return focusedAppointment; } set { SetProperty(ref focusedAppointment, value, "FocusedAppointment"); } }
+		public override AppointmentViewModel FocusedAppointment { get { return focusedAppointment; } set { SetProperty(ref focusedAppointment, value, "FocusedAppointment", OnFocusedAppointmentChanged); } }
 		protected override void AddSelection(IEnumerable<AppointmentViewModel> newItems) {
 			foreach(AppointmentViewModel viewModel in newItems)
 				if(!Scheduler.SelectedAppointments.Contains(viewModel.Appointment))
