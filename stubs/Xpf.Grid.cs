@@ -117,13 +117,6 @@ namespace DevExpress.Xpf.Grid {
 		protected override DependencyObject GetContainerForItemOverride() {
 			return new TreeListRow(this);
 		}
-		protected override bool IsItemItsOwnContainerOverride(object item) {
-			return item is TreeListRow;
-		}
-		protected override void PrepareContainerForItemOverride(DependencyObject element, object item) {
-			base.PrepareContainerForItemOverride(element, item);
-			((TreeListRow)element).Show(item);
-		}
 	}
 	/// <summary>
 	/// A row of a tree list: its cell holds the node's value of the tree's unbound column, asked
@@ -137,20 +130,17 @@ namespace DevExpress.Xpf.Grid {
 			this.tree = tree;
 		}
 		public GridCellData CellData { get { return (GridCellData)GetValue(CellDataProperty); } }
-		internal void Show(object node) {
-			SetValue(CellDataProperty, new GridCellData(new RowData(node)) { Value = tree.View.GetUnboundColumnValue(tree.UnboundColumnFieldName, node, null, false) });
+		/// <summary>
+		/// The node that the row shows is its header.
+		/// </summary>
+		protected override void OnHeaderChanged(object oldHeader, object newHeader) {
+			base.OnHeaderChanged(oldHeader, newHeader);
+			SetValue(CellDataProperty, new GridCellData(new RowData(newHeader)) { Value = tree.View.GetUnboundColumnValue(tree.UnboundColumnFieldName, newHeader, null, false) });
 			if(tree.View.AutoExpandAllNodes)
 				IsExpanded = true;
 		}
 		protected override DependencyObject GetContainerForItemOverride() {
 			return new TreeListRow(tree);
-		}
-		protected override bool IsItemItsOwnContainerOverride(object item) {
-			return item is TreeListRow;
-		}
-		protected override void PrepareContainerForItemOverride(DependencyObject element, object item) {
-			base.PrepareContainerForItemOverride(element, item);
-			((TreeListRow)element).Show(item);
 		}
 	}
 	public enum TreeListViewHitTest {
