@@ -59,6 +59,18 @@ namespace DevExpress.Xpf.Grid {
 			if(View.IsEditorActivationKey(e))
 				base.OnKeyDown(e);
 		}
+		/// <summary>
+		/// A copy or a delete that the grid does not do itself (it copies no cells, or is read
+		/// only) leaves its key to the elements around the grid.
+		/// </summary>
+		protected override void OnCanExecuteCopy(CanExecuteRoutedEventArgs args) {
+			base.OnCanExecuteCopy(args);
+			args.ContinueRouting = !args.CanExecute;
+		}
+		protected override void OnCanExecuteDelete(CanExecuteRoutedEventArgs e) {
+			base.OnCanExecuteDelete(e);
+			e.ContinueRouting = !e.CanExecute;
+		}
 	}
 	/// <summary>
 	/// The rows of a grid as elements.
