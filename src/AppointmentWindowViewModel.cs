@@ -247,8 +247,13 @@ namespace DevExpress.Xpf.Scheduling
             if (appointment.Type != AppointmentType.ChangedOccurrence)
                 appointment.Type = AppointmentType;
 
+            // The rule starts where the pattern does: the start typed here, even after the
+            // recurrence window gave the rule its own.
             if (AppointmentType == AppointmentType.Pattern)
+            {
                 appointment.AssignRecurrenceInfo(RecurrenceInfo);
+                appointment.RecurrenceInfo.Start = appointment.Start;
+            }
 
             // An occurrence whose reminder differs from the edited one becomes a changed
             // occurrence; otherwise the new reminder would not be stored for this single instance.
