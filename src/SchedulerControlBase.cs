@@ -16,7 +16,13 @@ namespace DevExpress.Xpf.Scheduling {
 		protected override IEnumerator LogicalChildren {
 			get { return new MergedEnumerator(new IEnumerator[] { base.LogicalChildren ?? Enumerable.Empty<object>().GetEnumerator(), logicalChildren.GetEnumerator() }); }
 		}
+		/// <summary>
+		/// A WPF context menu stays out: it opens in a popup, which can't take a child that has a
+		/// logical parent.
+		/// </summary>
 		protected void AddLogicalChildCore(DependencyObject child) {
+			if(child is ContextMenu)
+				return;
 			logicalChildren.Add(child);
 			AddLogicalChild(child);
 		}
