@@ -39,6 +39,14 @@ namespace DevExpress.Xpf.Scheduling {
 				((ListViewVisualDataBase)VisualData).UnSubscribeAppointmentsSelection();
 		}
 		/// <summary>
+		/// The visual data stops following the selection of the scheduler that the view leaves,
+		/// while it still knows that scheduler.
+		/// </summary>
+		protected override void OnDetaching() {
+			UnSubscribeSelection();
+			base.OnDetaching();
+		}
+		/// <summary>
 		/// Menu placement is reset on every call. Only the appointment menu is allowed when an
 		/// appointment element is found; otherwise the locker is locked.
 		/// </summary>
