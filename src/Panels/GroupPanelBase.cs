@@ -138,8 +138,10 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 		void UpdateAppointmentsViewport() {
 			if(CellContainers == null)
 				return;
+			// The first row of a week shows its cells' dates (the theme's week template), so the
+			// appointments have the rows below it.
 			foreach(IAppointmentsContainer container in CellContainers.OfType<IAppointmentsContainer>())
-				container.AppointmentsViewport = appointmentsViewport;
+				container.AppointmentsViewport = Math.Max(0, appointmentsViewport - 1);
 		}
 	}
 	/// <summary>

@@ -41,20 +41,29 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 		protected double ScrollAreaWidth { get { return ScrollViewer == null ? ActualWidth : ScrollViewer.ViewportWidth; } }
 		double RowHeight { get { return ScrollViewer == null || VisualData == null || VisualData.RowCount <= 0 ? 0 : ScrollViewer.ExtentHeight / VisualData.RowCount; } }
 		void OnScrollChanged(object sender, ScrollChangedEventArgs e) {
+			if(!(e.OriginalSource is SchedulerScrollViewer) || !UpdateRows())
+				return;
+			if(e.ExtentHeightChange != 0 || e.ViewportHeightChange != 0)
+				ScrollToTopRow();
+			else
+				VisualData.VerticalScrollOffset = e.VerticalOffset / RowHeight;
+		}
+		/// <summary>
+		/// The visual data learns the height of a row and how many rows are in view; false while
+		/// the scroll viewer has no rows.
+		/// </summary>
+		bool UpdateRows() {
 			DayViewVisualDataBase visualData = VisualData;
 			double rowHeight = RowHeight;
-			if(!(e.OriginalSource is SchedulerScrollViewer) || visualData == null || rowHeight <= 0)
-				return;
+			if(visualData == null || rowHeight <= 0)
+				return false;
 			visualData.CellHeight = rowHeight;
-			double rows = e.ViewportHeight / rowHeight;
+			double rows = ScrollViewer.ViewportHeight / rowHeight;
 			if(rows != visualData.ViewportRowCount) {
 				visualData.ViewportRowCount = rows;
 				View.Scheduler.QueueOrRunApplyChanges(SchedulerChangeActions.UpdateMoreButtons);
 			}
-			if(e.ExtentHeightChange != 0 || e.ViewportHeightChange != 0)
-				ScrollToTopRow();
-			else
-				visualData.VerticalScrollOffset = e.VerticalOffset / rowHeight;
+			return true;
 		}
 		void ScrollToTopRow() {
 			if(ScrollViewer != null && VisualData != null)
@@ -65,6 +74,10 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 				((System.ComponentModel.INotifyPropertyChanged)e.OldValue).PropertyChanged -= OnVisualDataPropertyChanged;
 			if(e.NewValue is System.ComponentModel.INotifyPropertyChanged)
 				((System.ComponentModel.INotifyPropertyChanged)e.NewValue).PropertyChanged += OnVisualDataPropertyChanged;
+			// New visual data of a view that keeps this control (the same kind of view made
+			// anew) gets the rows of the scroll viewer, whose extent may not change.
+			if(UpdateRows())
+				ScrollToTopRow();
 		}
 		void OnVisualDataPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
 			if(e.PropertyName == "VerticalScrollOffset")
