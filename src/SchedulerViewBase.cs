@@ -460,6 +460,10 @@ namespace DevExpress.Xpf.Scheduling {
 			if (actions.Contains(SchedulerChangeActions.ClearLayoutAppointments)) {
 				((ViewVisualData)VisualData).ClearCells();
 				layoutAppointmentsCache.Clear();
+				// The new appointment of the open in-place editor stays in the layout.
+				AppointmentItem inplaceAppointment = Scheduler.InplaceEditorController.LayoutContextAppointment;
+				if (inplaceAppointment != null && !Scheduler.AppointmentItems.Contains(inplaceAppointment))
+					layoutAppointmentsCache.AddTemporaryItem(inplaceAppointment);
 				navigationButtonsCalculator.Clear();
 			}
 			if (actions.Contains(SchedulerChangeActions.UpdateLayoutAppointments)) {

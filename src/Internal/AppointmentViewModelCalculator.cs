@@ -21,7 +21,13 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		static AppointmentViewModel CreateViewModelCore(SchedulerControl scheduler, DateTimeRange visibleInterval, ResourceItem visibleResource, ObservableCollection<ResourceItem> resources, AppointmentItem appointment) {
 			// The resources are rebuilt from the appointment here, so the resources parameter does
 			// not affect the result.
-			return new AppointmentViewModel(appointment, visibleResource, CreateResources(scheduler, appointment), GetLabelById(scheduler, appointment.LabelId), GetStatusById(scheduler, appointment.StatusId), IsAppointmentSelected(scheduler, appointment), visibleInterval);
+			AppointmentViewModel result = new AppointmentViewModel(appointment, visibleResource, CreateResources(scheduler, appointment), GetLabelById(scheduler, appointment.LabelId), GetStatusById(scheduler, appointment.StatusId), IsAppointmentSelected(scheduler, appointment), visibleInterval);
+			// The in-place editor open on the appointment stays on it when the view is laid out
+			// anew, such as after a change of the data.
+			AppointmentInplaceEditorViewModel editor = scheduler?.InplaceEditorController.InplaceEditorViewModel;
+			if (editor != null && editor.Appointment == appointment)
+				result.EditorViewModel = editor;
+			return result;
 		}
 		public static bool IsAppointmentSelected(SchedulerControl scheduler, AppointmentItem appointment) {
 			if (scheduler == null)

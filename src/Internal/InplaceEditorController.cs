@@ -15,7 +15,10 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		}
 		public AppointmentInplaceEditorViewModel InplaceEditorViewModel { get; private set; }
 		SchedulerControl Scheduler { get; set; }
-		AppointmentItem LayoutContextAppointment { get; set; }
+		/// <summary>
+		/// The new appointment that the open editor shows in the layout, until it closes.
+		/// </summary>
+		internal AppointmentItem LayoutContextAppointment { get; private set; }
 		SchedulerViewBase View { get { return (SchedulerViewBase)Scheduler.ActiveView; } }
 		public void ShowOnExistingAppointment(AppointmentItem appointment) {
 			CancelIfOpen();

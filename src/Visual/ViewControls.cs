@@ -22,6 +22,11 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	/// </summary>
 	public class ViewControlBase : Control {
 		internal SchedulerScrollViewer ScrollViewer { get { return LayoutTreeHelper.GetVisualChildren(this).OfType<SchedulerScrollViewer>().FirstOrDefault(); } }
+		/// <summary>
+		/// The arrows, Home, End, PageUp and PageDown pressed on a focused cell move the
+		/// selection (SchedulerControl.OnKeyDown): the scroll viewer of the template leaves them.
+		/// </summary>
+		protected override bool HandlesScrolling { get { return true; } }
 	}
 	/// <summary>
 	/// The control of a day view: its cells share the width of the scroll area.
