@@ -176,7 +176,7 @@ namespace DevExpress.Xpf.Scheduling {
 			// empty and does not fall back to VisibleResources.
 			if(PrintResourcesSource != null && PrintResourcesSource.Any())
 				return PrintResourcesSource.Select(x => Owner.ResourceItems.GetBySourceObject(x)).Where(x => x != null);
-			return Owner.VisibleResources;
+			return Owner.ResourceItems.VisibleResources;
 		}
 		/// <summary>
 		/// What prints: the appointments of the print interval, the scheduler's visible one while
