@@ -541,6 +541,8 @@ namespace DevExpress.Xpf.Scheduling
 				TimeScales.LoadDefaults();
 		}
 		protected override void OnIsActiveChangedCore() {
+			// The scales take the start first: the base works the visible intervals out from them.
+			ScaleController.Update(Scheduler.Start, IntervalCount);
 			base.OnIsActiveChangedCore();
 			// Visible intervals are not recalculated here, because the queued change applies them.
 			UpdateScaleController(false, true);
