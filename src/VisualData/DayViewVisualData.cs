@@ -173,7 +173,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 				ContainerByIntervalResourceBuilder.BuildIncrementally(items,
 					group.CellContainers, x => new DayCellContainerViewModel(this, CreateIntervals(x.Interval), x.Interval, x.Resource, x.Interval.Start - dayView.ActualVisibleTime.Start),
 					group.DateHeaders, x => new DateHeaderViewModel(View.Scheduler, x.Interval, x.Resource, GetDateHeaderDisplayTexts(x.Interval.Start)));
-				var allDay = new List<DateTimeRangeResource> { new DateTimeRangeResource(range, group.Resource) };
+				var allDay = new List<DateTimeRangeResource> { new DateTimeRangeResource(new DateTimeRange(range.Start.Date, days.Last().Start.Date.AddDays(1)), group.Resource) };
 				ContainerByIntervalResourceBuilder.BuildIncrementally(allDay,
 					group.AllDayCellContainers, x => new AllDayCellContainerViewModel(dayView, CreateIntervals(x.Interval), x.Interval, x.Resource),
 					group.ResourceHeaders, x => new ResourceHeaderViewModel(x.Interval, x.Resource));
