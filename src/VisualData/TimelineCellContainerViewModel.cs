@@ -31,9 +31,13 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			set { this.SetProperty(ref cellWidth, value, () => CellWidth, OnCellWidthChanged); }
 		}
 		internal override IEnumerable<AppointmentViewModel> CreateDragResizeAppointments(AppointmentsCache cache) {
-			return CreateAppointmentsCore(
+			// The positions that the more buttons read stay those of the container's own appointments.
+			double[] positions = maxIndexPositionByCells;
+			IEnumerable<AppointmentViewModel> result = CreateAppointmentsCore(
 				(i, r, apt) => AppointmentViewModelCalculator.CreateDragResizeViewModel(View.Scheduler, i, r, apt),
 				(i, r) => cache.GetAppointments(i, r.Id));
+			maxIndexPositionByCells = positions;
+			return result;
 		}
 		protected override void CreateAppointments() {
 			// Either prerequisite missing means there is nothing to lay out, so the old
