@@ -51,7 +51,6 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				AppointmentItem appointment = scheduler.CreateAppointmentItem();
 				SerializableItemDataHelper.CopyPropertiesWithoutType(itemData, appointment);
 				appointment.Start += offset;
-				appointment.End += offset;
 				if(scheduler.ActualGroupType != XtraScheduler.SchedulerGroupType.None && resource != null && resource != ResourceItemEmpty.Resource)
 					appointment.ResourceId = resource.Id;
 				scheduler.AppointmentItems.Add(appointment);
