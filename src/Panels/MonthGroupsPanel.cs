@@ -114,14 +114,15 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 		/// Recomputes how many appointment rows of minimum height fit in one cell container.
 		/// </summary>
 		void UpdateAppointmentsViewport() {
-			// Without a view there is no AppointmentMinHeight to divide by, so the previous value
-			// is kept.
-			if(View == null)
+			// Without a month view there is no AppointmentMinHeight to divide by, so the previous
+			// value is kept: the view bound is already another one while a switch leaves the month.
+			MonthView view = View as MonthView;
+			if(view == null)
 				return;
 			// Example: height 600, 6 containers per page and minimum height 20 give 600 / 6 / 20 =
-			// 5. Assumes View is a MonthView; a zero divisor yields infinity or NaN under double
-			// arithmetic rather than an exception.
-			AppointmentsViewport = ActualHeight / MonthGroupCellContainersPerPage / ((MonthView)View).AppointmentMinHeight;
+			// 5. A zero divisor yields infinity or NaN under double arithmetic rather than an
+			// exception.
+			AppointmentsViewport = ActualHeight / MonthGroupCellContainersPerPage / view.AppointmentMinHeight;
 			UpdateChildProperties(child => child.AppointmentsViewport = AppointmentsViewport);
 		}
 		protected override ItemContainerDataBinder CreateItemDataBinderCore(MonthGroupPanel child, IItemsContainerData data) {
