@@ -214,14 +214,15 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			// A hidden resource is replaced by the nearest visible one: first it and the items
 			// after it in ResourceItems, then the items before it, nearest first. For example, if
 			// item 2 is hidden, items 3, 4 and so on are tried, then 1 and 0. An unknown resource
-			// searches from index 0.
+			// searches from index 0. Only the views' resources count: the empty one alone while
+			// they don't group.
 			if(visibleResources.Count > 0) {
 				int resourceIndex = scheduler.ResourceItems.IndexOf(resource);
 				if(resourceIndex < 0)
 					resourceIndex = 0;
-				ResourceItem result = scheduler.ResourceItems.Skip(resourceIndex).FirstOrDefault(x => x.Visible);
+				ResourceItem result = scheduler.ResourceItems.Skip(resourceIndex).FirstOrDefault(visibleResources.Contains);
 				if(result == null)
-					result = scheduler.ResourceItems.Take(resourceIndex).Reverse().FirstOrDefault(x => x.Visible) ?? ResourceItemEmpty.Resource;
+					result = scheduler.ResourceItems.Take(resourceIndex).Reverse().FirstOrDefault(visibleResources.Contains) ?? ResourceItemEmpty.Resource;
 				return result;
 			}
 			return ResourceItemEmpty.Resource;
