@@ -269,6 +269,8 @@ namespace DevExpress.Xpf.Scheduling {
 		public event EventHandler<ItemsCollectionChangedEventArgs> ItemsCollectionChanged;
 		public event EventHandler<ItemPropertyChangedEventArgs> ItemPropertyChanged;
 		internal void RaiseItemsCollectionChanged(ItemsCollectionChangedEventArgs e) {
+			if(e.ItemType == ItemType.AppointmentItem && e.Args.OldItems != null)
+				AppointmentSelectionController.RemoveAppointmentsFromSelection(e.Args.OldItems.Cast<AppointmentItem>());
 			ItemsCollectionChanged?.Invoke(this, e);
 			OnItemsChanged(e.ItemType);
 		}

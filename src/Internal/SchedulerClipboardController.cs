@@ -7,10 +7,13 @@ using DevExpress.Mvvm;
 namespace DevExpress.Xpf.Scheduling.Internal {
 	/// <summary>
 	/// Copies the selected appointments to the clipboard as appointment data, the way a drag
-	/// carries them, and pastes such data as new appointments at the selected cell.
+	/// carries them, and pastes such data as new appointments at the selected cell. The data
+	/// object copied is kept and read back while the clipboard holds data of its format: the
+	/// clipboard itself could hand it back only through a binary formatter, which .NET no longer has.
 	/// </summary>
 	static class SchedulerClipboardController {
 		static readonly Type Format = typeof(IEnumerable<AppointmentItemData>);
+		static DataObject copied;
 		public static bool CanCopyToClipboard(SchedulerControl scheduler) {
 			return AppointmentItemOperationHelper.CanCopyAppointments(scheduler, scheduler.SelectedAppointments);
 		}
@@ -18,7 +21,8 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			if(!CanCopyToClipboard(scheduler))
 				return;
 			List<AppointmentItemData> data = scheduler.SelectedAppointments.Select(SerializableItemDataHelper.CreateAppointmentData).ToList();
-			Clipboard.SetDataObject(new DataObject(Format, data));
+			copied = new DataObject(Format, data);
+			Clipboard.SetDataObject(copied);
 		}
 		public static bool CanCutToClipboard(SchedulerControl scheduler) {
 			return CanCopyToClipboard(scheduler) && AppointmentItemOperationHelper.CanDeleteAppointments(scheduler, scheduler.SelectedAppointments);
@@ -31,7 +35,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				scheduler.RemoveAppointment(appointment);
 		}
 		public static bool CanPasteFromClipboard(SchedulerControl scheduler) {
-			return Clipboard.ContainsData(Format.FullName) && AppointmentItemOperationHelper.CanCreateAppointment(scheduler, false, false);
+			return copied != null && Clipboard.ContainsData(Format.FullName) && AppointmentItemOperationHelper.CanCreateAppointment(scheduler, false, false);
 		}
 		/// <summary>
 		/// The appointments of the clipboard, moved together so that the first starts at the
@@ -40,7 +44,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		public static void PasteFromClipboard(SchedulerControl scheduler) {
 			if(!CanPasteFromClipboard(scheduler))
 				return;
-			var data = Clipboard.GetDataObject().GetData(Format) as IEnumerable<AppointmentItemData>;
+			var data = copied.GetData(Format) as IEnumerable<AppointmentItemData>;
 			if(data == null || !data.Any())
 				return;
 			DateTimeRange selection = scheduler.SelectedInterval;
