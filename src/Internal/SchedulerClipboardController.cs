@@ -7,13 +7,13 @@ using DevExpress.Mvvm;
 namespace DevExpress.Xpf.Scheduling.Internal {
 	/// <summary>
 	/// Copies the selected appointments to the clipboard as appointment data, the way a drag
-	/// carries them, and pastes such data as new appointments at the selected cell. The data
-	/// object copied is kept and read back while the clipboard holds data of its format: the
-	/// clipboard itself could hand it back only through a binary formatter, which .NET no longer has.
+	/// carries them, and pastes such data as new appointments at the selected cell.
 	/// </summary>
 	static class SchedulerClipboardController {
 		static readonly Type Format = typeof(IEnumerable<AppointmentItemData>);
-		static DataObject copied;
+		// The data this process put on the clipboard: the system clipboard hands none back, as it
+		// would have to serialize it with the binary formatter, which .NET no longer allows.
+		static List<AppointmentItemData> copied;
 		public static bool CanCopyToClipboard(SchedulerControl scheduler) {
 			return AppointmentItemOperationHelper.CanCopyAppointments(scheduler, scheduler.SelectedAppointments);
 		}
@@ -21,8 +21,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			if(!CanCopyToClipboard(scheduler))
 				return;
 			List<AppointmentItemData> data = scheduler.SelectedAppointments.Select(SerializableItemDataHelper.CreateAppointmentData).ToList();
-			copied = new DataObject(Format, data);
-			Clipboard.SetDataObject(copied);
+			Clipboard.SetDataObject(new DataObject(Format, copied = data));
 		}
 		public static bool CanCutToClipboard(SchedulerControl scheduler) {
 			return CanCopyToClipboard(scheduler) && AppointmentItemOperationHelper.CanDeleteAppointments(scheduler, scheduler.SelectedAppointments);
@@ -35,7 +34,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				scheduler.RemoveAppointment(appointment);
 		}
 		public static bool CanPasteFromClipboard(SchedulerControl scheduler) {
-			return copied != null && Clipboard.ContainsData(Format.FullName) && AppointmentItemOperationHelper.CanCreateAppointment(scheduler, false, false);
+			return Clipboard.ContainsData(Format.FullName) && AppointmentItemOperationHelper.CanCreateAppointment(scheduler, false, false);
 		}
 		/// <summary>
 		/// The appointments of the clipboard, moved together so that the first starts at the
@@ -44,7 +43,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		public static void PasteFromClipboard(SchedulerControl scheduler) {
 			if(!CanPasteFromClipboard(scheduler))
 				return;
-			var data = copied.GetData(Format) as IEnumerable<AppointmentItemData>;
+			var data = Clipboard.GetDataObject().GetData(Format) as IEnumerable<AppointmentItemData> ?? copied;
 			if(data == null || !data.Any())
 				return;
 			DateTimeRange selection = scheduler.SelectedInterval;

@@ -78,7 +78,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 				// A cell touching the selection only at a boundary counts as unselected. For
 				// example, a week ending at the selected start gets no selection.
 				if(!containerInterval.IntersectsWithExcludingBounds(selectedInterval)) {
-					monthContainer.CellSelection = null;
+					monthContainer.UpdateSelection(null, View.SelectedResource);
 					return;
 				}
 			}
