@@ -813,13 +813,14 @@ namespace DevExpress.Xpf.Scheduling {
 			return AppointmentItems.PatternController.GetAppointments(pattern.RecurrenceInfoId, interval) ?? Enumerable.Empty<AppointmentItem>();
 		}
 		/// <summary>
-		/// Whether the views show the appointment: any appointment when they don't group, else one
-		/// of no resource or of a visible resource.
+		/// Whether the views show the appointment: one of no resource, any while the scheduler has
+		/// no resources, else one of a visible resource, grouped or not, so that a hidden
+		/// resource's appointments leave the views.
 		/// </summary>
 		internal bool CheckValidAppointmentVisibleResources(AppointmentItem appointment) {
-			if(ActualGroupType == SchedulerGroupType.None || appointment.HasEmptyResource())
+			if(ResourceItems.Count == 0 || appointment.HasEmptyResource())
 				return true;
-			return appointment.HasAtLeastOneResource(VisibleResources.Select(x => x.Id), true);
+			return appointment.HasAtLeastOneResource(ResourceItems.VisibleResources.Select(x => x.Id), true);
 		}
 		/// <summary>
 		/// The time zone that the scheduler shows times in.
