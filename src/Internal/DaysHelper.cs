@@ -136,13 +136,14 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			return result;
 		}
 		/// <summary>
-		/// Whether the interval meets one of the work times of its day.
+		/// Whether the interval meets one of the work times of its day; an empty work time (that of a
+		/// day off) meets none.
 		/// </summary>
 		public static bool IsWorkTime(IEnumerable<TimeSpanRange> workTimes, TimeInterval interval) {
 			if(workTimes == null)
 				return false;
 			DateTime day = interval.Start.Date;
-			return workTimes.Any(x => TimeInterval.IntersectsWithExcludingBoundsEx(day + x.Start, day + x.End, interval.Start, interval.End));
+			return workTimes.Any(x => x.End > x.Start && TimeInterval.IntersectsWithExcludingBoundsEx(day + x.Start, day + x.End, interval.Start, interval.End));
 		}
 	}
 }

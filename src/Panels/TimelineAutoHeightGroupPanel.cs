@@ -22,7 +22,7 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 			DependencyPropertyRegistrator<TimelineAutoHeightGroupPanel>.New()
 				.OverrideDefaultStyleKey()
 				.OverrideMetadata(FocusableProperty, false)
-				.Register(x => x.View, out ViewProperty, default(ViewBase))
+				.Register(x => x.View, out ViewProperty, default(ViewBase), x => x.UpdateAppointmentsViewport())
 				.Register(x => x.VisualData, out VisualDataProperty, default(TimelineViewVisualData))
 				.Register(x => x.AppointmentsContainerStyle, out AppointmentsContainerStyleProperty, default(Style))
 				.Register(x => x.DragAppointmentsContainerStyle, out DragAppointmentsContainerStyleProperty, default(Style));

@@ -147,8 +147,8 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 			double rows = 0;
 			rowHeight = 0;
 			foreach(UIElement child in InternalChildren) {
-				child.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 				TimelineDateHeaderViewModel header = GetHeader(child);
+				child.Measure(new Size(header == null || header.ColumnsCount <= 0 ? double.PositiveInfinity : availableSize.Width * header.ColumnSpan / header.ColumnsCount, double.PositiveInfinity));
 				if(header == null || header.RowSpan <= 0)
 					continue;
 				rowHeight = Math.Max(rowHeight, child.DesiredSize.Height / header.RowSpan);

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media;
@@ -14,25 +16,33 @@ namespace DevExpress.Xpf.Scheduling.Visual {
 	}
 	/// <summary>
 	/// A light text element: one line of text drawn in the inherited font and foreground, trimmed
-	/// to its width.
+	/// to its width. Given Texts, widest first, it shows the first that fits its width.
 	/// </summary>
 	public class FastTextBlock : FrameworkElement {
 		public static readonly DependencyProperty TextProperty;
 		public static readonly DependencyProperty TrimmingModeProperty;
+		public static readonly DependencyProperty TextsProperty;
 		static FastTextBlock() {
 			DependencyPropertyRegistrator<FastTextBlock>.New()
 				.Register(x => x.Text, out TextProperty, (string)null, (x, oldValue, newValue) => x.OnTextChanged(), FrameworkPropertyMetadataOptions.AffectsMeasure | FrameworkPropertyMetadataOptions.AffectsRender)
-				.Register(x => x.TrimmingMode, out TrimmingModeProperty, TrimmingMode.CharacterEllipsis, FrameworkPropertyMetadataOptions.AffectsRender);
+				.Register(x => x.TrimmingMode, out TrimmingModeProperty, TrimmingMode.CharacterEllipsis, FrameworkPropertyMetadataOptions.AffectsRender)
+				.Register(x => x.Texts, out TextsProperty, (IList<string>)null, FrameworkPropertyMetadataOptions.AffectsMeasure);
 		}
 		public string Text { get { return (string)GetValue(TextProperty); } set { SetValue(TextProperty, value); } }
 		public TrimmingMode TrimmingMode { get { return (TrimmingMode)GetValue(TrimmingModeProperty); } set { SetValue(TrimmingModeProperty, value); } }
+		public IList<string> Texts { get { return (IList<string>)GetValue(TextsProperty); } set { SetValue(TextsProperty, value); } }
 		protected virtual void OnTextChanged() {
 		}
 		FormattedText CreateFormattedText() {
+			return CreateFormattedText(Text);
+		}
+		FormattedText CreateFormattedText(string text) {
 			Typeface typeface = new Typeface(TextElement.GetFontFamily(this), TextElement.GetFontStyle(this), TextElement.GetFontWeight(this), TextElement.GetFontStretch(this));
-			return new FormattedText(Text ?? string.Empty, CultureInfo.CurrentUICulture, FlowDirection, typeface, TextElement.GetFontSize(this), TextElement.GetForeground(this), VisualTreeHelper.GetDpi(this).PixelsPerDip) { MaxLineCount = 1 };
+			return new FormattedText(text ?? string.Empty, CultureInfo.CurrentUICulture, FlowDirection, typeface, TextElement.GetFontSize(this), TextElement.GetForeground(this), VisualTreeHelper.GetDpi(this).PixelsPerDip) { MaxLineCount = 1 };
 		}
 		protected override Size MeasureOverride(Size availableSize) {
+			if(Texts != null && Texts.Count > 0)
+				SetCurrentValue(TextProperty, Texts.FirstOrDefault(x => CreateFormattedText(x).WidthIncludingTrailingWhitespace <= availableSize.Width) ?? Texts.Last());
 			FormattedText text = CreateFormattedText();
 			return new Size(System.Math.Min(text.WidthIncludingTrailingWhitespace, availableSize.Width), text.Height);
 		}
