@@ -12,7 +12,8 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 		public DateHeaderViewModel(SchedulerControl scheduler, DateTimeRange interval, ResourceItem resource, IEnumerable<string> displayTexts)
 			: base(interval, resource) {
 			DisplayTexts = displayTexts == null ? new List<string>() : displayTexts.ToList();
-			IsToday = scheduler != null && interval.Contains(scheduler.GetClientTime().Date);
+			DateTime today = scheduler == null ? DateTime.MinValue : scheduler.GetClientTime().Date;
+			IsToday = scheduler != null && interval.Start <= today && today < interval.End;
 		}
 		public IList<string> DisplayTexts { get; private set; }
 		public bool IsToday { get; private set; }
