@@ -226,6 +226,9 @@ namespace DevExpress.Xpf.Scheduling.Input {
 			// not run.
 			if (hitInfo.HitTestType == SchedulerHitTestType.Appointment && scheduler.CheckValidRange(hitInfo.ViewModel.Interval) && scheduler.Commands.ShowAppointmentWindowCommand.CanExecute(null)) {
 				e.Handled = true;
+				// The first click of the two opened the in-place editor on a selected appointment;
+				// left open, it would write its old text over what the window saves.
+				scheduler.InplaceEditorController.Cancel();
 				scheduler.Commands.ShowAppointmentWindowCommand.Execute(null);
 				return;
 			}

@@ -60,12 +60,12 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			this.view = view;
 		}
 		public void MoveSelection(SelectionAction direction, bool continueSelection) {
-			DateTimeRange selection = scheduler.CellSelectionController.SelectedInterval;
+			DateTimeRange selection = scheduler.SelectedInterval;
 			if(selection.IsEmpty)
 				selection = view.CreateDefaultSelectedInterval();
 			TimeSpan scale = view.TimeScale;
 			TimeSpanRange visibleTime = view.ActualVisibleTime;
-			DateTime current = continueSelection && scheduler.CellSelectionController.SelectedInterval.Start < selection.Start ? selection.Start : selection.End - scale;
+			DateTime current = continueSelection && selection.Start < scheduler.CellSelectionController.SelectedInterval.Start ? selection.Start : selection.End - scale;
 			DateTime day = current.Date;
 			DateTime target;
 			switch(direction) {

@@ -1264,14 +1264,14 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			// Adding a tick backwards before rounding up means a limit that already lies on a
 			// scale boundary stays where it is. Limits between boundaries are widened up to the
 			// next boundary.
-			if(dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End))
+			if(scheduler.IsCustomLimitInterval && (dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End)))
 				return false;
 			return AppointmentItemOperationHelper.CanCreateAppointment(scheduler, dragRange, false);
 		}
 		bool IsValidCopySourceAppointment(SchedulerControl scheduler, AppointmentItem sourceAppointment, DateTimeRange dragRange) {
 			DateTimeRange range = scheduler.LimitInterval;
 			ITimeScale timeScale = ((SchedulerViewBase)scheduler.ActiveView).GetBaseTimeScale();
-			if(dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End))
+			if(scheduler.IsCustomLimitInterval && (dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End)))
 				return false;
 			if(!AppointmentItemOperationHelper.CanCopyAppointment(scheduler, sourceAppointment))
 				return false;
@@ -1280,7 +1280,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		bool IsValidMoveDragAppointment(SchedulerControl scheduler, AppointmentItem sourceAppointment, bool hasResourcesDifferences, DateTimeRange dragRange) {
 			DateTimeRange range = scheduler.LimitInterval;
 			ITimeScale timeScale = ((SchedulerViewBase)scheduler.ActiveView).GetBaseTimeScale();
-			if(dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End))
+			if(scheduler.IsCustomLimitInterval && (dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End)))
 				return false;
 			// Moving an occurrence to another resource turns it into a new normal appointment and
 			// deletes the occurrence. Both the create and the delete permissions are therefore

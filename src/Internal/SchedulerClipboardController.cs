@@ -11,6 +11,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 	/// </summary>
 	static class SchedulerClipboardController {
 		static readonly Type Format = typeof(IEnumerable<AppointmentItemData>);
+		// The data this process put on the clipboard: the system clipboard hands none back, as it
+		// would have to serialize it with the binary formatter, which .NET no longer allows.
+		static List<AppointmentItemData> copied;
 		public static bool CanCopyToClipboard(SchedulerControl scheduler) {
 			return AppointmentItemOperationHelper.CanCopyAppointments(scheduler, scheduler.SelectedAppointments);
 		}
@@ -18,7 +21,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			if(!CanCopyToClipboard(scheduler))
 				return;
 			List<AppointmentItemData> data = scheduler.SelectedAppointments.Select(SerializableItemDataHelper.CreateAppointmentData).ToList();
-			Clipboard.SetDataObject(new DataObject(Format, data));
+			Clipboard.SetDataObject(new DataObject(Format, copied = data));
 		}
 		public static bool CanCutToClipboard(SchedulerControl scheduler) {
 			return CanCopyToClipboard(scheduler) && AppointmentItemOperationHelper.CanDeleteAppointments(scheduler, scheduler.SelectedAppointments);
@@ -40,7 +43,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		public static void PasteFromClipboard(SchedulerControl scheduler) {
 			if(!CanPasteFromClipboard(scheduler))
 				return;
-			var data = Clipboard.GetDataObject().GetData(Format) as IEnumerable<AppointmentItemData>;
+			var data = Clipboard.GetDataObject().GetData(Format) as IEnumerable<AppointmentItemData> ?? copied;
 			if(data == null || !data.Any())
 				return;
 			DateTimeRange selection = scheduler.SelectedInterval;
