@@ -252,10 +252,11 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		}
 		/// <summary>
 		/// The drag starts only once the pointer moves beyond the system minimum drag distance on
-		/// either axis.
+		/// either axis, and not again while it runs: the mouse moves that layout raises under a
+		/// scrolled pointer would start a drag inside the drag, and each one drops a copy.
 		/// </summary>
 		public bool CanInternalStartDrag(ISchedulerHitInfo layoutHitInfo) {
-			if(startInfo != null && startInfo.Appointment != null && startInfo.CellHitInfo != null && layoutHitInfo != null) {
+			if(state == DragAppointmentsState.MouseMove && startInfo != null && startInfo.Appointment != null && startInfo.CellHitInfo != null && layoutHitInfo != null) {
 				if(Math.Abs(layoutHitInfo.HitPoint.X - startInfo.CellHitInfo.HitPoint.X) > minHorizontalDrag)
 					return true;
 				return Math.Abs(layoutHitInfo.HitPoint.Y - startInfo.CellHitInfo.HitPoint.Y) > minVerticalDrag;
@@ -298,6 +299,8 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			}
 		}
 		public void OnMouseMove(SchedulerControl scheduler, MouseInputContext context) {
+			if(state != DragAppointmentsState.MouseMove)
+				return;
 			ISchedulerHitInfo layoutHitInfo = context.CurrentLayoutHitInfo;
 			DateTime? mouseHitTime = CalculateMouseHitTime(scheduler, context);
 			InitHitInfo(layoutHitInfo, mouseHitTime);
