@@ -32,6 +32,9 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 				child.Measure(availableSize);
 			return new Size();
 		}
+		// the panel's size does not follow its children's: one measured again in its room while arranged does not measure the panel anew, over and over
+		protected override void OnChildDesiredSizeChanged(UIElement child) {
+		}
 		/// <summary>
 		/// A vertical panel shares its width among the columns of each group of overlapping
 		/// appointments, a horizontal one stacks the rows.
@@ -53,11 +56,11 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 				double start = Math.Max(0, (visible.Start - interval.Start).Ticks / ticks * length);
 				double end = Math.Min(length, (visible.End - interval.Start).Ticks / ticks * length);
 				double size = Math.Max(end - start, vertical ? RowHeight : 4);
-				if(vertical) {
-					double width = finalSize.Width / Math.Max(1, item.ViewModel.ColumnsCount);
-					item.Element.Arrange(new Rect(item.ViewModel.Column * width, start, width * item.ViewModel.ColumnSpan, size));
-				} else
-					item.Element.Arrange(new Rect(start, item.ViewModel.Row * RowHeight, size, RowHeight));
+				double width = finalSize.Width / Math.Max(1, item.ViewModel.ColumnsCount);
+				Rect rect = vertical ? new Rect(item.ViewModel.Column * width, start, width * item.ViewModel.ColumnSpan, size) : new Rect(start, item.ViewModel.Row * RowHeight, size, RowHeight);
+				// measured in its own room, so that its texts wrap there and it is not clipped at its far edge, where it resizes
+				item.Element.Measure(rect.Size);
+				item.Element.Arrange(rect);
 			}
 			return finalSize;
 		}
