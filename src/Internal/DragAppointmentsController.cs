@@ -1261,29 +1261,34 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		IEnumerable<ResourceItem> GetResources(ResourceItemCollection resources, AppointmentItem appointment) {
 			return appointment.ResourceIds.Select(id => resources.GetById(id)).Where(r => r != null);
 		}
-		bool IsValidDragAppointmentFromOutside(SchedulerControl scheduler, DateTimeRange dragRange) {
+		/// <summary>
+		/// Whether the dragged range leaves a limit interval that the scheduler was given; the
+		/// default one, from the first date on, limits nothing and has no tick before its start.
+		/// </summary>
+		bool IsOutOfLimitInterval(SchedulerControl scheduler, DateTimeRange dragRange) {
+			if(!scheduler.IsCustomLimitInterval)
+				return false;
 			DateTimeRange range = scheduler.LimitInterval;
 			ITimeScale timeScale = ((SchedulerViewBase)scheduler.ActiveView).GetBaseTimeScale();
 			// Adding a tick backwards before rounding up means a limit that already lies on a
 			// scale boundary stays where it is. Limits between boundaries are widened up to the
 			// next boundary.
-			if(scheduler.IsCustomLimitInterval && (dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End)))
+			return dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End);
+		}
+		bool IsValidDragAppointmentFromOutside(SchedulerControl scheduler, DateTimeRange dragRange) {
+			if(IsOutOfLimitInterval(scheduler, dragRange))
 				return false;
 			return AppointmentItemOperationHelper.CanCreateAppointment(scheduler, dragRange, false);
 		}
 		bool IsValidCopySourceAppointment(SchedulerControl scheduler, AppointmentItem sourceAppointment, DateTimeRange dragRange) {
-			DateTimeRange range = scheduler.LimitInterval;
-			ITimeScale timeScale = ((SchedulerViewBase)scheduler.ActiveView).GetBaseTimeScale();
-			if(scheduler.IsCustomLimitInterval && (dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End)))
+			if(IsOutOfLimitInterval(scheduler, dragRange))
 				return false;
 			if(!AppointmentItemOperationHelper.CanCopyAppointment(scheduler, sourceAppointment))
 				return false;
 			return AppointmentItemOperationHelper.CanCreateAppointment(scheduler, dragRange, sourceAppointment.Type != AppointmentType.Normal);
 		}
 		bool IsValidMoveDragAppointment(SchedulerControl scheduler, AppointmentItem sourceAppointment, bool hasResourcesDifferences, DateTimeRange dragRange) {
-			DateTimeRange range = scheduler.LimitInterval;
-			ITimeScale timeScale = ((SchedulerViewBase)scheduler.ActiveView).GetBaseTimeScale();
-			if(scheduler.IsCustomLimitInterval && (dragRange.Start < timeScale.Ceil(range.Start.AddTicks(-1)) || dragRange.End > timeScale.Ceil(range.End)))
+			if(IsOutOfLimitInterval(scheduler, dragRange))
 				return false;
 			// Moving an occurrence to another resource turns it into a new normal appointment and
 			// deletes the occurrence. Both the create and the delete permissions are therefore
