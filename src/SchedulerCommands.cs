@@ -302,15 +302,14 @@ namespace DevExpress.Xpf.Scheduling {
 			return AppointmentItemOperationHelper.CanEditAppointment(Scheduler, selectedAppointments[0]);
 		}
 		void ShowEditRecurrencePatternWindow() {
-			// This opens the pattern rather than the selected occurrence. The can-execute check
-			// does not confirm that a pattern exists.
+			// This opens the pattern rather than the selected occurrence.
 			Scheduler.WindowsBehavior.ShowAppointmentWindow(Scheduler.GetPattern(Scheduler.SelectedAppointments[0]), false);
 		}
 		bool CanShowEditRecurrencePatternWindow() {
 			ObservableCollection<AppointmentItem> selectedAppointments = Scheduler.SelectedAppointments;
-			// It is disabled when recurrence is unsupported or when the selection is not exactly
-			// one item.
-			if(selectedAppointments.Count != 1 || !AppointmentItemOperationHelper.IsRecurrenceSupported(Scheduler))
+			// It is disabled when recurrence is unsupported, when the selection is not exactly
+			// one item, or when that item has no pattern to open.
+			if(selectedAppointments.Count != 1 || !AppointmentItemOperationHelper.IsRecurrenceSupported(Scheduler) || Scheduler.GetPattern(selectedAppointments[0]) == null)
 				return false;
 			return AppointmentItemOperationHelper.CanEditAppointment(Scheduler, selectedAppointments[0]);
 		}

@@ -524,7 +524,7 @@ namespace DevExpress.Xpf.Scheduling {
 		internal void CalculateContextMenu(SchedulerHitTestType hitTestType) {
 			ContextMenuType type = hitTestType.HasFlag(SchedulerHitTestType.Appointment) ? ContextMenuType.AppointmentContextMenu
 				: hitTestType.HasFlag(SchedulerHitTestType.Ruler) ? ContextMenuType.TimeRulerContextMenu : ContextMenuType.CellContextMenu;
-			BarPopupBase menu = type == ContextMenuType.AppointmentContextMenu ? AppointmentContextMenu : type == ContextMenuType.TimeRulerContextMenu ? GetTimeRulerContextMenu() : CellContextMenu;
+			BarPopupBase menu = type == ContextMenuType.AppointmentContextMenu ? GetAppointmentContextMenu() : type == ContextMenuType.TimeRulerContextMenu ? GetTimeRulerContextMenu() : GetCellContextMenu();
 			BarManager.SetDXContextMenu(schedulerRoot, ContextMenuLocker.CheckLockMenu(type) ? null : menu);
 		}
 		/// <summary>
@@ -559,11 +559,64 @@ namespace DevExpress.Xpf.Scheduling {
 			return TimeRulerContextMenu ?? (TimeRulerContextMenu = new BarPopupBase { Items = { CreateCommandMenuItem(SchedulerStringId.MenuCmd_CustomizeTimeRuler, "CustomizeTimeRulerCommand") } });
 		}
 		/// <summary>
+		/// The menu of a cell: new appointments, paste, go to today or to the cell's date, and
+		/// a view to switch to.
+		/// </summary>
+		BarPopupBase GetCellContextMenu() {
+			if(CellContextMenu != null)
+				return CellContextMenu;
+			CellContextMenu = new BarPopupBase { Items = {
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_NewAppointment, "ShowNewAppointmentWindowCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_NewAllDayEvent, "ShowNewAllDayAppointmentWindowCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_NewRecurringAppointment, "ShowNewRecurringAppointmentWindowCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_NewRecurringEvent, "ShowNewRecurringAllDayAppointmentWindowCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_PasteAppointment, "PasteFromClipboardCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_GotoToday, "GoToTodayCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_GotoDate, "GoToDateCommand") } };
+			CellContextMenu.Items.Add(CreateCommandSubmenu(CellContextMenu, SchedulerStringId.MenuCmd_SwitchViewMenu, () => Views,
+				x => x.Caption ?? SchedulerLocalizer.GetString((SchedulerStringId)Enum.Parse(typeof(SchedulerStringId), "Caption_" + x.Type)), "SwitchViewCommand", x => x.GetType()));
+			return CellContextMenu;
+		}
+		/// <summary>
+		/// The menu of an appointment: open it or its series, restore it, its status and label,
+		/// and the clipboard and delete commands.
+		/// </summary>
+		BarPopupBase GetAppointmentContextMenu() {
+			if(AppointmentContextMenu != null)
+				return AppointmentContextMenu;
+			AppointmentContextMenu = new BarPopupBase { Items = {
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_OpenAppointment, "ShowAppointmentWindowCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_EditSeries, "ShowEditRecurrencePatternWindowCommand"),
+				CreateCommandMenuItem(SchedulerStringId.MenuCmd_RestoreOccurrence, "RestoreOccurrenceCommand") } };
+			AppointmentContextMenu.Items.Add(CreateCommandSubmenu(AppointmentContextMenu, SchedulerStringId.MenuCmd_ShowTimeAs, () => StatusItems, x => x.Caption, "ChangeStatusCommand", x => x.Id));
+			AppointmentContextMenu.Items.Add(CreateCommandSubmenu(AppointmentContextMenu, SchedulerStringId.MenuCmd_LabelAs, () => LabelItems, x => x.Caption, "ChangeLabelCommand", x => x.Id));
+			AppointmentContextMenu.Items.Add(CreateCommandMenuItem(SchedulerStringId.MenuCmd_CutAppointment, "CutToClipboardCommand"));
+			AppointmentContextMenu.Items.Add(CreateCommandMenuItem(SchedulerStringId.MenuCmd_CopyAppointment, "CopyToClipboardCommand"));
+			AppointmentContextMenu.Items.Add(CreateCommandMenuItem(SchedulerStringId.MenuCmd_DeleteAppointment, "DeleteAppointmentsCommand"));
+			return AppointmentContextMenu;
+		}
+		/// <summary>
 		/// An item that runs the command of Commands named by command.
 		/// </summary>
 		MenuItem CreateCommandMenuItem(SchedulerStringId caption, string command) {
 			MenuItem result = new MenuItem { Header = SchedulerLocalizer.GetString(caption) };
 			result.SetBinding(MenuItem.CommandProperty, new System.Windows.Data.Binding("Commands." + command) { Source = this });
+			return result;
+		}
+		/// <summary>
+		/// An item whose submenu has an item for each of items, made anew each time menu opens:
+		/// each runs the command of Commands named by command with its parameter.
+		/// </summary>
+		MenuItem CreateCommandSubmenu<T>(BarPopupBase menu, SchedulerStringId caption, Func<IEnumerable<T>> items, Func<T, string> header, string command, Func<T, object> parameter) {
+			MenuItem result = new MenuItem { Header = SchedulerLocalizer.GetString(caption) };
+			menu.Opened += (sender, e) => {
+				result.Items.Clear();
+				foreach(T item in items()) {
+					MenuItem subItem = new MenuItem { Header = header(item), CommandParameter = parameter(item) };
+					subItem.SetBinding(MenuItem.CommandProperty, new System.Windows.Data.Binding("Commands." + command) { Source = this });
+					result.Items.Add(subItem);
+				}
+			};
 			return result;
 		}
 		/// <summary>

@@ -54,16 +54,31 @@ namespace DevExpress.Xpf.Bars {
 		}
 		static void OnDXContextMenuChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
 			FrameworkElement element = d as FrameworkElement;
-			if(element != null)
-				element.ContextMenu = (ContextMenu)e.NewValue;
-			OnPlacementChanged(d, e);
-		}
-		static void OnPlacementChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
-			BarPopupBase menu = GetDXContextMenu(d);
-			if(menu == null)
+			if(element == null)
 				return;
-			menu.Placement = (PlacementMode)d.GetValue(DXContextMenuPlacementProperty);
-			menu.PlacementTarget = (UIElement)d.GetValue(DXContextMenuPlacementTargetProperty);
+			element.ContextMenu = (ContextMenu)e.NewValue;
+			element.ContextMenuOpening -= OnContextMenuOpening;
+			element.ContextMenuOpening += OnContextMenuOpening;
+		}
+		/// <summary>
+		/// WPF places an element's menu by the element's ContextMenuService values, not by the
+		/// menu's own: the placement set here goes there. A menu opened from the keyboard opens
+		/// against its placement target (centred on it unless a placement is set); one opened by
+		/// the mouse opens at the mouse.
+		/// </summary>
+		static void OnPlacementChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
+			DependencyProperty property = e.Property == DXContextMenuPlacementProperty ? ContextMenuService.PlacementProperty : ContextMenuService.PlacementTargetProperty;
+			if(d.ReadLocalValue(e.Property) == DependencyProperty.UnsetValue)
+				d.ClearValue(property);
+			else
+				d.SetValue(property, e.NewValue);
+		}
+		static void OnContextMenuOpening(object sender, ContextMenuEventArgs e) {
+			if(e.CursorLeft < 0)
+				return;
+			DependencyObject d = (DependencyObject)sender;
+			d.ClearValue(ContextMenuService.PlacementProperty);
+			d.ClearValue(ContextMenuService.PlacementTargetProperty);
 		}
 	}
 	/// <summary>

@@ -24,7 +24,15 @@ namespace DevExpress.Xpf.Scheduling.Common {
 			{ SchedulerStringId.Msg_SaveBeforeClose, "Do you want to save the changes?" },
 			{ SchedulerStringId.Msg_InvalidEndDate, "The end is before the start." },
 			{ SchedulerStringId.Msg_InvalidDayOfWeek, "Choose at least one day of the week." },
-			{ SchedulerStringId.Msg_RecurrenceExceptionsWillBeLost, "The changed and deleted occurrences of the series will be lost. Go on?" }
+			{ SchedulerStringId.Msg_RecurrenceExceptionsWillBeLost, "The changed and deleted occurrences of the series will be lost. Go on?" },
+			{ SchedulerStringId.MenuCmd_GotoToday, "Go to Today" },
+			{ SchedulerStringId.MenuCmd_GotoDate, "Go to Date" },
+			{ SchedulerStringId.MenuCmd_SwitchViewMenu, "Switch View" },
+			{ SchedulerStringId.MenuCmd_OpenAppointment, "Open" },
+			{ SchedulerStringId.MenuCmd_CutAppointment, "Cut" },
+			{ SchedulerStringId.MenuCmd_CopyAppointment, "Copy" },
+			{ SchedulerStringId.MenuCmd_PasteAppointment, "Paste" },
+			{ SchedulerStringId.MenuCmd_DeleteAppointment, "Delete" }
 		};
 		public static string GetString(SchedulerStringId id) {
 			string caption;
