@@ -125,6 +125,13 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 			AppointmentsViewport = ActualHeight / MonthGroupCellContainersPerPage / view.AppointmentMinHeight;
 			UpdateChildProperties(child => child.AppointmentsViewport = AppointmentsViewport);
 		}
+		/// <summary>
+		/// The groups share the width evenly, whatever their week days' captions would need: in
+		/// a narrow group the captions take a shorter form, or are clipped.
+		/// </summary>
+		protected internal override double GetDesiredItemMinSize(MonthGroupPanel child) {
+			return ItemMinSize;
+		}
 		protected override ItemContainerDataBinder CreateItemDataBinderCore(MonthGroupPanel child, IItemsContainerData data) {
 			// Binds each child's CellContainers to the item data, cast to view models of cell
 			// containers.
