@@ -599,7 +599,10 @@ namespace DevExpress.Xpf.Scheduling {
 		/// An item that runs the command of Commands named by command.
 		/// </summary>
 		MenuItem CreateCommandMenuItem(SchedulerStringId caption, string command) {
-			MenuItem result = new MenuItem { Header = SchedulerLocalizer.GetString(caption) };
+			return CreateCommandMenuItem(SchedulerLocalizer.GetString(caption), command);
+		}
+		MenuItem CreateCommandMenuItem(string header, string command) {
+			MenuItem result = new MenuItem { Header = header };
 			result.SetBinding(MenuItem.CommandProperty, new System.Windows.Data.Binding("Commands." + command) { Source = this });
 			return result;
 		}
@@ -612,8 +615,8 @@ namespace DevExpress.Xpf.Scheduling {
 			menu.Opened += (sender, e) => {
 				result.Items.Clear();
 				foreach(T item in items()) {
-					MenuItem subItem = new MenuItem { Header = header(item), CommandParameter = parameter(item) };
-					subItem.SetBinding(MenuItem.CommandProperty, new System.Windows.Data.Binding("Commands." + command) { Source = this });
+					MenuItem subItem = CreateCommandMenuItem(header(item), command);
+					subItem.CommandParameter = parameter(item);
 					result.Items.Add(subItem);
 				}
 			};
