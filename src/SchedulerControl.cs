@@ -574,7 +574,7 @@ namespace DevExpress.Xpf.Scheduling {
 				CreateCommandMenuItem(SchedulerStringId.MenuCmd_GotoToday, "GoToTodayCommand"),
 				CreateCommandMenuItem(SchedulerStringId.MenuCmd_GotoDate, "GoToDateCommand") } };
 			CellContextMenu.Items.Add(CreateCommandSubmenu(CellContextMenu, SchedulerStringId.MenuCmd_SwitchViewMenu, () => Views,
-				x => x.Caption ?? SchedulerLocalizer.GetString((SchedulerStringId)Enum.Parse(typeof(SchedulerStringId), "Caption_" + x.Type)), "SwitchViewCommand", x => x.GetType()));
+				x => x.ToString(), "SwitchViewCommand", x => x.GetType()));
 			return CellContextMenu;
 		}
 		/// <summary>

@@ -81,6 +81,13 @@ namespace DevExpress.Xpf.Scheduling {
 		public AgendaView AgendaView { get { return this as AgendaView; } }
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public ListView ListView { get { return this as ListView; } }
+		/// <summary>
+		/// The view's name as menus and lists show it: its Caption, else the Caption_* string of
+		/// its type.
+		/// </summary>
+		public override string ToString() {
+			return Caption ?? Res.GetString((Common.SchedulerStringId)Enum.Parse(typeof(Common.SchedulerStringId), "Caption_" + Type));
+		}
 		internal abstract HitInfoBuilderBase HitInfoBuilder { get; }
 		internal abstract DateTimeRange VisibleInterval { get; }
 		public abstract void NavigateForward();

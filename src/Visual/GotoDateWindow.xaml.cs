@@ -23,7 +23,8 @@ namespace DevExpress.Xpf.Scheduling.Visual {
             Title = SchedulerLocalizer.GetString(SchedulerStringId.Caption_GotoDate);
             editorDate.SelectedDate = (DateTime)DataContext;
             editorView.ItemsSource = Scheduler.Views;
-            editorView.DisplayMemberPath = "Caption";
+            // Each view by its name, ViewBase.ToString; without a format the box would show a view, a content element, empty.
+            editorView.ItemStringFormat = "{0}";
             editorView.SelectedItem = Scheduler.ActiveView;
             editorDate.SelectedDateChanged += (s, args) => GoToDate();
             editorView.SelectionChanged += (s, args) => GoToDate();
