@@ -324,8 +324,10 @@ namespace DevExpress.Xpf.Scheduling
 
         void SaveAndCloseAppointment()
         {
+            bool conflictResolved = IsConflictResolved();
             SaveAppointment();
-            CloseWindow();
+            if (conflictResolved)
+                CloseWindow();
         }
         void RemoveAppointment()
         {
@@ -380,7 +382,7 @@ namespace DevExpress.Xpf.Scheduling
         void Closing(System.ComponentModel.CancelEventArgs cancelEventArgs)
         {
             // The save prompt appears only for real edits and never after RemoveAppointment. Yes
-            // with a validation error, or Cancel, keeps the window open.
+            // with a validation error or a conflict, or Cancel, keeps the window open.
             if (!ForceCloseWindow && ArePropertiesChanged)
             {
                 string message = SchedulerLocalizer.GetString(SchedulerStringId.Msg_SaveBeforeClose);
@@ -398,6 +400,7 @@ namespace DevExpress.Xpf.Scheduling
                             cancelEventArgs.Cancel = true;
                             break;
                         }
+                        cancelEventArgs.Cancel = !IsConflictResolved();
                         SaveAppointment();
                         break;
                     case MessageResult.No:
