@@ -93,8 +93,8 @@ namespace DevExpress.Xpf.Scheduling.Common
             if (c.LessThan(0)) c += 1;
             if (c.GreaterThan(1)) c -= 1;
             if (c.LessThan(1.0 / 6.0)) return p + ((q - p) * 6 * c);
-            if (c.LessThan(0.5) && c.GreaterThan(1.0 / 6.0)) return q;
-            if (c.GreaterThan(0.5) && c.LessThan(2.0 / 3.0)) return p + ((q - p) * ((2.0 / 3.0) - c) * 6);
+            if (c.LessThan(0.5)) return q;
+            if (c.GreaterThanOrClose(0.5) && c.LessThan(2.0 / 3.0)) return p + ((q - p) * ((2.0 / 3.0) - c) * 6);
             return p;
         }
     }
