@@ -36,9 +36,9 @@ namespace DevExpress.Xpf.Scheduling {
 			return TimeScaleImplementor.Fixed_GetTimeRange(date, out visible, Scale);
 		}
 		void OnScaleChanged() {
-			// The caption follows Scale only while it is null or empty. A caption set by the user
-			// stays; the 15-minute default caption is not empty, so it is not replaced either.
-			if(string.IsNullOrEmpty(Caption))
+			// The caption follows Scale only while it is null, empty or still the default value.
+			// A caption set by the user stays.
+			if(string.IsNullOrEmpty(Caption) || DependencyPropertyHelper.GetValueSource(this, CaptionProperty).BaseValueSource == BaseValueSource.Default)
 				SetCurrentValue(CaptionProperty, GetCaption(Scale));
 		}
 		static string GetCaption(TimeSpan scale) {
