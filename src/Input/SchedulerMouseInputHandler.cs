@@ -151,9 +151,9 @@ namespace DevExpress.Xpf.Scheduling.Input {
 			// Reached only when the drag controller is not initialized; DragResizeViewModels must
 			// then be non-null or Where throws.
 			AppointmentDragResizeViewModel vm = DragResizeViewModels.Where(delegate(AppointmentDragResizeViewModel x) { return x.EditedAppointment == appointment; }).FirstOrDefault();
-			// Move is returned only when the matching view model reports conflicts; no match gives
+			// Move is returned only when the matching view model reports no conflicts; no match gives
 			// None.
-			return vm != null && vm.HasConflicts ? DragDropEffects.Move : DragDropEffects.None;
+			return vm != null && !vm.HasConflicts ? DragDropEffects.Move : DragDropEffects.None;
 		}
 		public bool CanMoveAppointmentsOnDrop(SchedulerControl scheduler) {
 			return dragController.IsInitialized || HasDragResizeViewModels;
