@@ -292,15 +292,15 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				}
 			}
 			// With one or two hits, the first may be the source occurrence itself, regenerated as
-			// a new item, so it is compared by pattern and recurrence index, and the whole result
-			// is cleared when it matches.
+			// a new item, so it is compared by pattern and recurrence index, and only that item
+			// is removed when it matches.
 			bool isMoreThanTwo = result.Count > 2;
 			bool isEmpty = result.Count == 0;
 			if (isMoreThanTwo || isEmpty)
 				return result;
 			bool shouldClearResult = AreTheSameAppointments(patternController, result[0], sourceItem);
 			if (shouldClearResult)
-				result.Clear();
+				result.RemoveAt(0);
 			return result;
 		}
 		static List<AppointmentItem> CreateDragIntersectedAppointments(SchedulerControl scheduler, AppointmentItem sourceItem, AppointmentItem dragItem, IEnumerable<AppointmentItem> dragAppointments, bool copy) {
