@@ -93,7 +93,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			selectedAppointments.Add(appointment);
 		}
 		internal void RemoveAppointmentSelection(AppointmentItem appointment) {
-			selectedAppointments.Remove(appointment);
+			int index = IndexOfSelectedAppointment(appointment);
+			if (index != -1)
+				selectedAppointments.RemoveAt(index);
 		}
 		internal bool IsAppointmentSelected(AppointmentItem appointment) {
 			return IndexOfSelectedAppointment(appointment) >= 0;
@@ -224,10 +226,11 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		#endregion
 		#region Write
 		void RemoveAppointmentFromSelection(AppointmentItem appointment) {
-			if (IndexOfSelectedAppointment(appointment) != -1) {
-				// Remove uses equality, so an occurrence found through the pattern and index may
-				// not be removed if the selected instance is a different object.
-				selectedAppointments.Remove(appointment);
+			int index = IndexOfSelectedAppointment(appointment);
+			if (index != -1) {
+				// Removes the matched item by its index, so an occurrence found through the pattern
+				// and index is removed even if the selected instance is a different object.
+				selectedAppointments.RemoveAt(index);
 			}
 			if (appointment.Type == AppointmentType.Pattern) {
 				RemovePatternOccurrences(appointment);
