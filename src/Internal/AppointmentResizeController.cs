@@ -113,7 +113,8 @@ namespace DevExpress.Xpf.Scheduling.Internal
             ClearResizeAppointment();
 
             if (LayoutHitInfo == null || layoutHitInfo == null) {
-                UpdateAppointmentResizeEffects(DragDropEffects.None);
+                SelectAppointment(viewModel.Appointment);
+                Clear();
                 return;
             }
             // The changed appointment is selected only if the interval is valid, there are no
