@@ -10,9 +10,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		}
 		internal override void ChangeViewModelTime() {
 			ChangeTimeCellViewModel();
-			// All-day stays set only if it was already set, the range is not empty and the start
-			// still falls on midnight; a snap off midnight clears it.
-			ViewModel.AllDay = ViewModel.Appointment.AllDay && ViewModel.End > ViewModel.Start && ViewModel.Start.TimeOfDay.Ticks == 0;
+			// All-day stays set only if it was already set, the range is not empty and both the start
+			// and the end still fall on midnight; a snap off midnight clears it.
+			ViewModel.AllDay = ViewModel.Appointment.AllDay && ViewModel.End > ViewModel.Start && ViewModel.Start.TimeOfDay.Ticks == 0 && ViewModel.End.TimeOfDay.Ticks == 0;
 		}
 		void ChangeTimeCellViewModel() {
 			if (ResizedSide == ResizedSide.AtStartTime) {
