@@ -134,7 +134,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
             if(node == null || interval.Start > node.MaxEnd || interval.End < node.MinStart)
                 return;
             // Right before left, so the matches come out in descending start order.
-            if(node.Start < interval.End)
+            if(interval.End >= node.Start)
                 GetOverlappingNodes_Reversed(node.Right, interval, res);
             if(DateTimeRangeHelper.IntersectsWithExcludingBoundsEx(node.Interval, interval))
                 res.Add(node);
