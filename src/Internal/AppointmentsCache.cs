@@ -55,7 +55,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			}
 			public List<AppointmentItem> GetAppointments(object resourceId) {
 				if (IsResourceIdEmpty(resourceId))
-					return all;
+					return new List<AppointmentItem>(all);
 				SortIfNeeded();
 				// Shared items belong to every resource, so each query merges them with that
 				// resource's list and sorts by start.
@@ -82,9 +82,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			public bool HasAppointments(object resourceId) {
 				if (IsResourceIdEmpty(resourceId))
 					return all.Count > 0;
+				SortIfNeeded();
 				if (shared.Count > 0)
 					return true;
-				SortIfNeeded();
 				return GetCache(resourceId).Count > 0;
 			}
 			bool IsResourceIdEmpty(object resourceId) {
@@ -166,9 +166,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		}
 		public List<AppointmentItem> GetAppointments(DateTimeRange interval) {
 			ByResourcesCache byResourcesCache = GetCache(interval);
-			// This is the cached list itself, so temporary items added below also stay in the
+			// This is a copy of the cached list, so temporary items added below stay out of the
 			// cache.
-			var resultCollection = byResourcesCache.GetAppointments();
+			var resultCollection = new List<AppointmentItem>(byResourcesCache.GetAppointments());
 			AddTemporaryItemsIfNeeded(resultCollection, interval, null);
 			return resultCollection;
 		}
@@ -192,10 +192,10 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			// Collected items are filtered again by resource, because the overload for one
 			// interval and a resource also returns shared items.
 			var resultCollection = new List<AppointmentItem>(appointmentItemsSet.Where((x) => x.HasResource(resourceId)));
-			// Temporary items are added again after the filter, so one that passes is listed twice
-			// unless it was filtered out.
+			// Temporary items are added after the filter only when not already collected, so none
+			// is listed twice.
 			foreach (AppointmentItem item in temporaryItems) {
-				if (!item.HasResource(resourceId)) continue;
+				if (!item.HasResource(resourceId) || appointmentItemsSet.Contains(item)) continue;
 				if (intervals.Any((x) => DateTimeRangeHelper.HasAppointment(x, item)))
 					resultCollection.Add(item);
 			}
@@ -209,7 +209,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			}
 			var resultCollection = new List<AppointmentItem>(appointmentItemsSet.Where((x) => x.HasAtLeastOneResource(resourceIds, true)));
 			foreach (AppointmentItem item in temporaryItems) {
-				if (!item.HasAtLeastOneResource(resourceIds, true)) continue;
+				if (!item.HasAtLeastOneResource(resourceIds, true) || appointmentItemsSet.Contains(item)) continue;
 				if (intervals.Any((x) => DateTimeRangeHelper.HasAppointment(x, item)))
 					resultCollection.Add(item);
 			}
