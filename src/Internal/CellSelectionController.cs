@@ -124,6 +124,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			this.lockSelectedResourceSource = true;
 			this.scheduler.SetCurrentValue(SchedulerControl.SelectedResourceProperty, resource);
 			this.scheduler.SetCurrentValue(SchedulerControl.SelectedResourceSourceProperty, resource.SourceObject);
+			SelectedResource = resource;
 			this.lockSelectedResource = false;
 			this.lockSelectedResourceSource = false;
 			NotifyChanged();
