@@ -382,9 +382,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			int ind = dragAppointments.IndexOf(appointment);
 			if(ind < 0)
 				return DragDropEffects.None;
-			// Returns Move when the dragged appointment has conflicts, and None otherwise.
+			// Returns None when the dragged appointment has conflicts, and the current effect otherwise.
 			bool hasConfilicts = conflictedAppointments[ind].Count != 0;
-			return hasConfilicts ? DragDropEffects.Move : DragDropEffects.None;
+			return hasConfilicts ? DragDropEffects.None : overEffects;
 		}
 #endregion
 		internal void OnDragEnter(SchedulerControl scheduler, MouseInputContext context, IDataObject data, DragDropEffects allowedEffects, DragDropEffects effects, DragDropKeyStates keyStates) {
@@ -1388,17 +1388,15 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			DateTimeRange dateTimeRange = changed.Interval;
 			if(dateTimeRange != DateTimeRange.Empty)
 				cellController.SetSelection(dateTimeRange, resources.GetById(changed.ResourceId));
-			int count = dragAppointments.Count;
+			int count = changedAppointments.Count;
 			for(int i = 1; i < count; i++) {
-				// The changed list holds only appointments that were applied, so its indexes match
-				// the drag indexes only while the earlier items had no conflicts.
-				if(conflictedAppointments[i].Count == 0) {
-					AppointmentItem changedApt = changedAppointments[i];
-					appointmentController.ContinueSelectionAppointment(changedApt);
-					DateTimeRange changedAptRange = changedApt.Interval;
-					if(changedAptRange != DateTimeRange.Empty)
-						cellController.ContinueSelection(changedAptRange, false);
-				}
+				// The changed list holds only appointments that were applied, so it is walked
+				// directly rather than by drag index.
+				AppointmentItem changedApt = changedAppointments[i];
+				appointmentController.ContinueSelectionAppointment(changedApt);
+				DateTimeRange changedAptRange = changedApt.Interval;
+				if(changedAptRange != DateTimeRange.Empty)
+					cellController.ContinueSelection(changedAptRange, false);
 			}
 		}
 		private void SelectChangedAppointmentsAndCellsFromCellSelection(IList<AppointmentItem> selectedAppointments, CellSelectionController cellController) {
@@ -1413,12 +1411,10 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			ResourceItem resource = model.Resource;
 			selectedAppointments.Add(changedAppointments[0]);
 			cellController.SetSelection(range, resource);
-			int count = dragAppointments.Count;
+			int count = changedAppointments.Count;
 			for(int i = 1; i < count; i++) {
-				if(conflictedAppointments[i].Count == 0) {
-					selectedAppointments.Add(changedAppointments[i]);
-					cellController.ContinueSelection(range, false);
-				}
+				selectedAppointments.Add(changedAppointments[i]);
+				cellController.ContinueSelection(range, false);
 			}
 		}
 		/// <summary>
