@@ -56,7 +56,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
             return (scheduler.GetStatusItemById(statusId) ?? AppointmentStatusItem.Default).Type;
         }
         protected internal override IAppointmentLabel GetLabelByIndex(int index) {
-            return XtraItemConverter.CreateXtraLabel(scheduler.LabelItems[0]);
+            return XtraItemConverter.CreateXtraLabel(scheduler.LabelItems[index]);
         }
         protected internal override iCalendarContainer CreateCalendarContainer() {
             return new ICalendarContainer();
