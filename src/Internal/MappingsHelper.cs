@@ -242,13 +242,13 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 					},
 					(x, v) => {
 						object info = m.ActualConverter.Convert(v, GetRecurrenceInfoType(x), x.SourceObject, CultureInfo.InvariantCulture);
-						o.SetRecurrenceInfoCore(info);
+						x.SetRecurrenceInfoCore(info);
 					});
 				return;
 			}
 			binder.BindTwoWay("RecurrenceInfo", m.FieldName, 
-				(x, t) => ConvertBackCore(x, x.RecurrenceInfo, m, vv => RecurrenceInfoToXml(o, dateTimeSavingMode)),
-				(x, v) => o.SetRecurrenceInfoCore(ConvertCore(x, v, m, vv => RecurrenceInfoFromXml(x, vv, dateTimeSavingMode))));
+				(x, t) => ConvertBackCore(x, x.RecurrenceInfo, m, vv => RecurrenceInfoToXml(x, dateTimeSavingMode)),
+				(x, v) => x.SetRecurrenceInfoCore(ConvertCore(x, v, m, vv => RecurrenceInfoFromXml(x, vv, dateTimeSavingMode))));
 		}
 		static object RecurrenceInfoFromXml(AppointmentItem o, object xmlData, DateTimeSavingMode dateTimeSavingMode) {
 			string data = ToString(xmlData);
