@@ -178,7 +178,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			int weekNumber = days / 7;
 			// Integer division truncates toward zero, so dates before the first visible day would
 			// land in week 0 without this decrement: -3 days gives week -1.
-			if (days < 0)
+			if (days < 0 && days % 7 != 0)
 				weekNumber--;
 			return weekNumber;
 		}
