@@ -191,8 +191,10 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			while(true) {
 				occStartLessThanIntervalEnd = true;
 				var occurrence = GetOccurrenceCore(approximatedIndex);
-				if(occurrence != null)
+				if(occurrence != null) {
 					occurrenceStart = occurrence.Start;
+					occStartLessThanIntervalEnd = occurrenceStart < intervalEnd;
+				}
 				else {
 					occurrenceStart = calculator.CalcOccurrenceStartTime(approximatedIndex);
 					// A start whose duration would overflow DateTime.MaxValue counts as past the
