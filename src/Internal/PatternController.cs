@@ -319,8 +319,10 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			void ClearOccurrences() {
 				if(occurrences == null) return;
 				foreach(var occurrence in occurrences.GetOccurrences())
-					if(occurrence.AppointmentItem2 != null)
+					if(occurrence.AppointmentItem2 != null) {
 						owner.disposeOccurrence(occurrence.AppointmentItem2);
+						occurrence.AppointmentItem2 = null;
+					}
 			}
 			AppointmentItem GetAppointmentItem(OccurrenceInfo occurrence) {
 				if(occurrence == null) return null;
