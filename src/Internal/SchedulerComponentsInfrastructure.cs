@@ -67,6 +67,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 	/// </summary>
 	public abstract class SchedulerFreezableComponentCollection<T> : FreezableCollection<T>, ISchedulerComponent
 		where T : SchedulerFreezableComponent {
+		List<T> knownItems = new List<T>();
 		protected SchedulerFreezableComponentCollection() {
 			((INotifyCollectionChanged)this).CollectionChanged += new NotifyCollectionChangedEventHandler(OnCollectionChanged);
 		}
@@ -77,12 +78,16 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		protected virtual void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
 			// Removed items are detached whether or not the collection is attached, so an item is
 			// never left pointing at the old owner.
+			if(e.Action == NotifyCollectionChangedAction.Reset)
+				foreach(ISchedulerComponent component in knownItems.Except(this).ToList())
+					component.Detach();
 			if(e.OldItems != null)
 				foreach(ISchedulerComponent component in e.OldItems)
 					component.Detach();
 			if(Owner != null && e.NewItems != null)
 				foreach(ISchedulerComponent component in e.NewItems)
 					component.Attach(Owner);
+			knownItems = this.ToList();
 		}
 		protected sealed override bool FreezeCore(bool isChecking) {
 			return false;
@@ -106,6 +111,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			// owner.
 			foreach(ISchedulerComponent component in this)
 				component.Attach(Owner);
+			knownItems = this.ToList();
 		}
 		void ISchedulerComponent.Detach() {
 			// Detach runs in the reverse order of Attach: the items go first, then the
@@ -195,6 +201,8 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			else Owner.Initialized += new EventHandler(OnOwnerInitializer);
 		}
 		void ISchedulerComponent.Detach() {
+			if(Owner == null)
+				return;
 			OnDetaching();
 			// Unsubscribing covers a detach that happens before the owner finished initializing.
 			Owner.Initialized -= new EventHandler(OnOwnerInitializer);
@@ -220,6 +228,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 	}
 	public abstract class SchedulerFrameworkComponentCollection<T> : DXObservableCollection<T>, ISchedulerComponent
 		where T : SchedulerFrameworkComponent {
+		List<T> knownItems = new List<T>();
 		protected SchedulerFrameworkComponentCollection() {
 			((INotifyCollectionChanged)this).CollectionChanged += new NotifyCollectionChangedEventHandler(OnCollectionChanged);
 		}
@@ -232,12 +241,16 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		/// this collection has an owner.
 		/// </summary>
 		protected virtual void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
+			if(e.Action == NotifyCollectionChangedAction.Reset)
+				foreach(ISchedulerComponent component in knownItems.Except(this).ToList())
+					component.Detach();
 			if(e.OldItems != null)
 				foreach(ISchedulerComponent component in e.OldItems)
 					component.Detach();
 			if(Owner != null && e.NewItems != null)
 				foreach(ISchedulerComponent component in e.NewItems)
 					component.Attach(Owner);
+			knownItems = this.ToList();
 		}
 		#region ISchedulerComponent Members
 		bool ISchedulerComponent.IsAttached { get { return Owner != null; } }
