@@ -277,14 +277,14 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 							if (canEditAppointments)
 								allowedEffects = allowedEffects | DragDropEffects.Move;
 							SwitchToInternalAppointmentDragMouseInputState(scheduler, context, state.PressedHitPoint, pressedAppointment,
-								allowedEffects, DragDropKeyStates.LeftMouseButton | DragDropKeyStates.ControlKey, true);
+								allowedEffects, DragDropKeyStates.RightMouseButton | DragDropKeyStates.ControlKey, true);
 						}
 					} else if (canEditAppointments) {
 						DragDropEffects allowedEffects = DragDropEffects.Move;
 						if (canCopyAppointments)
 							allowedEffects = allowedEffects | DragDropEffects.Copy;
 						SwitchToInternalAppointmentDragMouseInputState(scheduler, context, state.PressedHitPoint, pressedAppointment,
-							allowedEffects, DragDropKeyStates.LeftMouseButton, true);
+							allowedEffects, DragDropKeyStates.RightMouseButton, true);
 					}
 					return;
 				}
