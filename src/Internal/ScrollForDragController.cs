@@ -135,10 +135,12 @@ namespace DevExpress.Xpf.Scheduling.Internal {
             if(viewers == null || viewers.Count == 0)
                 return;
             PrimaryScrollViewer = viewers[0];
-            // The secondary viewer is only set when both are found, and an earlier value is not
+            // The secondary viewer is only set when both are found, and an earlier value is
             // cleared otherwise.
             if(viewers.Count == 2)
                 SecondaryScrollViewer = viewers[1];
+            else
+                SecondaryScrollViewer = null;
             ScrollViewerHotZoneInfos = PrimaryScrollViewer == null ? null : PrimaryScrollViewer.CreateHotZoneInfos(scheduler.ActiveView.Type, scheduler.GroupType);
         }
         protected virtual bool TryGetRelativeScrollMousePosition(SchedulerControl scheduler, Point currentMousePosition, FrameworkElement presenter, out Point relativePosition) {
