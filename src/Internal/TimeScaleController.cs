@@ -213,9 +213,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
                     }
                     else
                     {
-                        // The bounds are inclusive, so a boundary equal to a main interval's end
-                        // counts as inside it.
-                        if(MainScaleInfo.IntervalInfos.Any(x => intervalInfo.Start >= x.Start && intervalInfo.Start <= x.End))
+                        // The end bound is exclusive, so a boundary equal to a main interval's end
+                        // does not count as inside it.
+                        if(MainScaleInfo.IntervalInfos.Any(x => intervalInfo.Start >= x.Start && intervalInfo.Start < x.End))
                         {
                             intervalInfo.SetBalancedStart(intervalInfo.Start);
                         }
