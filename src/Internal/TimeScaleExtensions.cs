@@ -35,6 +35,8 @@ namespace DevExpress.Xpf.Scheduling.Internal
             while (!IsExactMatch && prevDate > DateTime.MinValue)
             {
                 timeRange = scale.GetTimeRange(prevDate, out IsExactMatch);
+                if (timeRange.Start <= DateTime.MinValue)
+                    break;
                 prevDate = timeRange.Start.AddTicks(-1);
             }
 
@@ -136,6 +138,8 @@ namespace DevExpress.Xpf.Scheduling.Internal
                 result = range.Start;
                 if (range.Start > DateTime.MinValue)
                     prevDate = range.Start.AddTicks(-1);
+                else
+                    break;
             }
             return result;
         }
