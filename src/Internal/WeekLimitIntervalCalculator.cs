@@ -20,7 +20,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			// With work time only, the selection is moved onto the start of the work day of the
 			// target week.
 			if(view.ShowWorkTimeOnly) 
-				weekOffset += view.ActualWorkTime.Start;
+				weekOffset += view.ActualWorkTime.Start - scheduler.SelectedInterval.Start.TimeOfDay;
 			DateTimeRange selectedInterval = scheduler.SelectedInterval;
 			DateTime actualStart = selectedInterval.Start + weekOffset;
 			DateTime actualEnd = selectedInterval.End + weekOffset;
