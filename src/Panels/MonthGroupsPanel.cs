@@ -103,6 +103,7 @@ namespace DevExpress.Xpf.Scheduling.Panels {
 				oldValue.DependencyPropertyChanged -= OnViewDependencyPropertyChanged;
 			if(newValue != null)
 				newValue.DependencyPropertyChanged += OnViewDependencyPropertyChanged;
+			UpdateAppointmentsViewport();
 		}
 		void OnViewDependencyPropertyChanged(object sender, DependencyPropertyChangedEventArgs e) {
 			// Only AppointmentMinHeight matters here, because it is the divisor in the viewport
