@@ -354,9 +354,10 @@ namespace DevExpress.Xpf.Scheduling {
 				DateTime coercedStart = LimitIntervalCalculator.CoerceStart(currentStart);
 				if (currentStart != coercedStart) {
 					Scheduler.Start = coercedStart;
+					currentStart = coercedStart;
 				}
 			}
-			// This gets the start read before coercion, not the coerced value. The calculator is
+			// This gets the coerced start when coercion ran. The calculator is
 			// then cleared, so every later start change builds a new one from the current limit.
 			OnStartChangedCore(currentStart);
 			LimitIntervalCalculator = null;
