@@ -134,10 +134,11 @@ namespace DevExpress.Xpf.Scheduling {
 		/// </summary>
 		protected override void OnDetaching() {
 			Scheduler.DependencyPropertyChanged -= OnSchedulerDependencyPropertyChanged;
-			// These intervals are cleared on the scheduler whether or not this view was the active
-			// one.
-			Scheduler.InnerVisibleIntervals = null;
-			Scheduler.VisibleIntervals = null;
+			// These intervals are cleared on the scheduler only when this view is the active one.
+			if(Scheduler.ActiveView == this) {
+				Scheduler.InnerVisibleIntervals = null;
+				Scheduler.VisibleIntervals = null;
+			}
 			Scheduler = null;
 			base.OnDetaching();
 		}
