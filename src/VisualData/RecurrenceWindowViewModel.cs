@@ -114,7 +114,7 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 			AppointmentItem appointmentItem = appointmentWindowViewModel.Scheduler.CopyAppointment(apt);
 			appointmentItem.Type = AppointmentType.Pattern;
 			appointmentItem.RecurrenceInfo.OccurrenceCount = 10;
-			appointmentItem.RecurrenceInfo.FirstDayOfWeek = FirstDayOfWeek;
+			appointmentItem.RecurrenceInfo.FirstDayOfWeek = appointmentWindowViewModel.Scheduler.FirstDayOfWeek;
 			return appointmentItem;
 		}
 		void Save(System.ComponentModel.CancelEventArgs args) {
