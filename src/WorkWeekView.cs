@@ -42,9 +42,9 @@ namespace DevExpress.Xpf.Scheduling {
 			NavigateBackward();
 		}
 		internal override TimeIntervalCollection CalculateVisibleIntervals(DateTime date) {
-			// Before a scheduler is attached, the WorkDays property default stands in for its work
-			// days.
-			return VisibleIntervalsHelper.CreateWorkWeekIntervals(date, Scheduler.FirstDayOfWeek, Scheduler == null ? (WeekDays)SchedulerControl.WorkDaysProperty.DefaultMetadata.DefaultValue : Scheduler.WorkDays);
+			// Before a scheduler is attached, the FirstDayOfWeek and WorkDays property defaults
+			// stand in for its first day of the week and work days.
+			return VisibleIntervalsHelper.CreateWorkWeekIntervals(date, Scheduler == null ? (DayOfWeek)SchedulerControl.FirstDayOfWeekProperty.DefaultMetadata.DefaultValue : Scheduler.FirstDayOfWeek, Scheduler == null ? (WeekDays)SchedulerControl.WorkDaysProperty.DefaultMetadata.DefaultValue : Scheduler.WorkDays);
 		}
 		protected override void OnStartChangedCore(DateTime newValue) {
 		}
