@@ -38,6 +38,8 @@ namespace Scheduling.Tests {
 				Assert.Same(pattern.RecurrenceInfo, x.RecurrenceInfo);
 			});
 			Assert.Equal(new DateTimeRange(pattern.Start, DateTime.MaxValue), pattern.QueryInterval);
+			// The occurrences of the month are known now; the last one of a shorter interval is still the one before its end.
+			Assert.Equal(new DateTime(2026, 1, 8, 9, 0, 0), controller.FindLastOccurrence(pattern.RecurrenceInfoId, new DateTimeRange(new DateTime(2026, 1, 1), new DateTime(2026, 1, 12))).Start);
 		}
 
 		[Fact]
@@ -109,6 +111,13 @@ namespace Scheduling.Tests {
 			Assert.Equal(new[] { a9, a10 }, cache.GetAppointments(interval, "A"));
 			Assert.Equal(new[] { new DateTime(2026, 1, 5, 9, 0, 0), new DateTime(2026, 1, 5, 9, 0, 0) }, Starts(cache.GetAppointments(interval, "B")));
 			Assert.Contains(b930, cache.GetAppointments(interval, "B"));
+
+			// A dragged copy is a temporary item: every answer lists it once, however often it is asked.
+			var dragged = new AppointmentItem { Start = new DateTime(2026, 1, 5, 9, 30, 0), End = new DateTime(2026, 1, 5, 10, 30, 0), ResourceId = "A" };
+			cache.AddTemporaryItem(dragged);
+			cache.GetAppointments(interval);
+			Assert.Equal(5, cache.GetAppointments(interval).Count);
+			Assert.Equal(new[] { a9, dragged, a10 }, cache.GetAppointments(new[] { interval }, "A"));
 		}
 	}
 }
