@@ -274,7 +274,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		/// Null until the occurrence is first requested, and reset when an exception takes the
 		/// index.
 		/// </summary>
-		public AppointmentItem AppointmentItem2 { get; set; }
+		public AppointmentItem AppointmentItem { get; set; }
 		public OccurrenceInfo(int index, DateTime start) {
 			this.Start = start;
 			this.Index = index;

@@ -158,9 +158,9 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 					// exception.
 					var occInfo = occurrences.GetOccurrence(occIndex);
 					if(occInfo != null) {
-						if(occInfo.AppointmentItem2 != null && !ReferenceEquals(occInfo.AppointmentItem2, exception))
-							owner.disposeOccurrence(occInfo.AppointmentItem2);
-						occInfo.AppointmentItem2 = null;
+						if(occInfo.AppointmentItem != null && !ReferenceEquals(occInfo.AppointmentItem, exception))
+							owner.disposeOccurrence(occInfo.AppointmentItem);
+						occInfo.AppointmentItem = null;
 					}
 				}
 				// Dictionary.Add throws if this index already has an exception. Without a pattern
@@ -190,8 +190,8 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				// Requires a pattern and an in-range index, and that index must not already have
 				// an item.
 				var info = occurrences.GetOccurrence(occIndex);
-				if(info.AppointmentItem2 != null) throw new InvalidOperationException();
-				info.AppointmentItem2 = item;
+				if(info.AppointmentItem != null) throw new InvalidOperationException();
+				info.AppointmentItem = item;
 			}
 			public void Reload() {
 				if(Pattern == null) return;
@@ -319,16 +319,16 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			void ClearOccurrences() {
 				if(occurrences == null) return;
 				foreach(var occurrence in occurrences.GetOccurrences())
-					if(occurrence.AppointmentItem2 != null) {
-						owner.disposeOccurrence(occurrence.AppointmentItem2);
-						occurrence.AppointmentItem2 = null;
+					if(occurrence.AppointmentItem != null) {
+						owner.disposeOccurrence(occurrence.AppointmentItem);
+						occurrence.AppointmentItem = null;
 					}
 			}
 			AppointmentItem GetAppointmentItem(OccurrenceInfo occurrence) {
 				if(occurrence == null) return null;
 				// Each occurrence gets one item, created on first request and reused until it is
 				// disposed.
-				return occurrence.AppointmentItem2 = (occurrence.AppointmentItem2) ?? owner.createOccurrence(Pattern, occurrence.Index, occurrence.Start);
+				return occurrence.AppointmentItem = occurrence.AppointmentItem ?? owner.createOccurrence(Pattern, occurrence.Index, occurrence.Start);
 			}
 			AppointmentItem GetException(int index) {
 				AppointmentItem exception;
