@@ -219,7 +219,7 @@ namespace DevExpress.Xpf.Scheduling
             RemoveAppointmentCommand = new DelegateCommand(RemoveAppointment, CanRemoveAppointment);
             NextCommand = new DelegateCommand(Next, CanNext);
             PreviousCommand = new DelegateCommand(Previous, CanPrevious);
-            EditRecurrenceCommand = new DelegateCommand(EditRecurrence, CanEdiRecurrence);
+            EditRecurrenceCommand = new DelegateCommand(EditRecurrence, CanEditRecurrence);
             WindowClosingCommand = new DelegateCommand<System.ComponentModel.CancelEventArgs>(Closing);
 
             UpdateTitle();
@@ -291,7 +291,7 @@ namespace DevExpress.Xpf.Scheduling
 
             CalculateAdditionalPropertiesChanges(propertyName);
         }
-        internal virtual bool CanEdiRecurrence()
+        internal virtual bool CanEditRecurrence()
         {
             return ShouldShowRecurrenceButton() && !IsReadOnly;
         }

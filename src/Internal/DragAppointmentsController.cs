@@ -383,8 +383,8 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			if(ind < 0)
 				return DragDropEffects.None;
 			// Returns None when the dragged appointment has conflicts, and the current effect otherwise.
-			bool hasConfilicts = conflictedAppointments[ind].Count != 0;
-			return hasConfilicts ? DragDropEffects.None : overEffects;
+			bool hasConflicts = conflictedAppointments[ind].Count != 0;
+			return hasConflicts ? DragDropEffects.None : overEffects;
 		}
 #endregion
 		internal void OnDragEnter(SchedulerControl scheduler, MouseInputContext context, IDataObject data, DragDropEffects allowedEffects, DragDropEffects effects, DragDropKeyStates keyStates) {

@@ -212,15 +212,15 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			AppointmentItem appointment2 = secondaryViewModel.Appointment;
 			// Secondary items keep their start distance from the primary one. An item that started
 			// two hours after the primary still starts two hours after it once moved.
-			TimeSpan timeBetweenApppointmentStarts = appointment2.Start - appointment.Start;
+			TimeSpan timeBetweenAppointmentStarts = appointment2.Start - appointment.Start;
 			if(viewType == ViewType.MonthView) {
-				DateTime start = primaryViewModel.Start + timeBetweenApppointmentStarts;
+				DateTime start = primaryViewModel.Start + timeBetweenAppointmentStarts;
 				secondaryViewModel.Start = start;
 				secondaryViewModel.End = start + appointment2.Duration;
 				return;
 			}
 			if(viewType == ViewType.TimelineView) {
-				DateTime newStart = primaryViewModel.Start + timeBetweenApppointmentStarts;
+				DateTime newStart = primaryViewModel.Start + timeBetweenAppointmentStarts;
 				DateTime newEnd = newStart + appointment2.Duration;
 				secondaryViewModel.Start = newStart;
 				secondaryViewModel.End = newEnd;
@@ -242,7 +242,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 						secondaryViewModel.AllDay = false;
 					}
 					else {
-						secondaryViewModel.Start = primaryViewModel.Start + timeBetweenApppointmentStarts;
+						secondaryViewModel.Start = primaryViewModel.Start + timeBetweenAppointmentStarts;
 						secondaryViewModel.End = secondaryViewModel.Start + appointment2.Duration;
 						secondaryViewModel.AllDay = true;
 					}
@@ -257,7 +257,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 							secondaryViewModel.AllDay = true;
 						}
 						else {
-							secondaryViewModel.Start = primaryViewModel.Start + timeBetweenApppointmentStarts;
+							secondaryViewModel.Start = primaryViewModel.Start + timeBetweenAppointmentStarts;
 							// Once moved, a long secondary item in time cells takes the hovered
 							// cell's duration, not its own.
 							secondaryViewModel.End = secondaryViewModel.Start + activeViewTimeRange.Duration;
@@ -265,21 +265,21 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 						}
 					}
 					else if(isPrimaryLongAppointment && isSecondaryLongAppointment) {
-						secondaryViewModel.Start = primaryViewModel.Start + timeBetweenApppointmentStarts;
+						secondaryViewModel.Start = primaryViewModel.Start + timeBetweenAppointmentStarts;
 						// Two long items share the primary's new span, which is the cell duration
 						// set for long items in time cells.
 						secondaryViewModel.End = secondaryViewModel.Start + (primaryViewModel.End - primaryViewModel.Start);
 						secondaryViewModel.AllDay = false;
 					}
 					else {
-						secondaryViewModel.Start = primaryViewModel.Start + timeBetweenApppointmentStarts;
+						secondaryViewModel.Start = primaryViewModel.Start + timeBetweenAppointmentStarts;
 						secondaryViewModel.End = secondaryViewModel.Start + appointment2.Duration;
 						secondaryViewModel.AllDay = false;
 					}
 				}
 				return;
 			}
-			secondaryViewModel.Start = primaryViewModel.Start + timeBetweenApppointmentStarts;
+			secondaryViewModel.Start = primaryViewModel.Start + timeBetweenAppointmentStarts;
 			secondaryViewModel.End = secondaryViewModel.Start + appointment2.Duration;
 		}
 		internal void InternalInit(SchedulerControl scheduler, MouseInputContext context, SchedulerMouseInputStateController controller, AppointmentItem pressedAppointment, ISchedulerHitInfo layoutHitInfo, DragDropEffects startEffects, DragDropEffects allowedEffects) {
