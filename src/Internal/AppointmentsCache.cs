@@ -192,13 +192,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			// Collected items are filtered again by resource, because the overload for one
 			// interval and a resource also returns shared items.
 			var resultCollection = new List<AppointmentItem>(appointmentItemsSet.Where((x) => x.HasResource(resourceId)));
-			// Temporary items are added after the filter only when not already collected, so none
-			// is listed twice.
-			foreach (AppointmentItem item in temporaryItems) {
-				if (!item.HasResource(resourceId) || appointmentItemsSet.Contains(item)) continue;
-				if (intervals.Any((x) => DateTimeRangeHelper.HasAppointment(x, item)))
-					resultCollection.Add(item);
-			}
+			// Temporary items came with each interval's answer, so they are not added again.
 			resultCollection.Sort(delegate(AppointmentItem x, AppointmentItem y) { return DateTime.Compare(x.Start, y.Start); });
 			return resultCollection;
 		}
@@ -208,11 +202,6 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 				GetAppointments(interval).ForEach((x) => appointmentItemsSet.Add(x));
 			}
 			var resultCollection = new List<AppointmentItem>(appointmentItemsSet.Where((x) => x.HasAtLeastOneResource(resourceIds, true)));
-			foreach (AppointmentItem item in temporaryItems) {
-				if (!item.HasAtLeastOneResource(resourceIds, true) || appointmentItemsSet.Contains(item)) continue;
-				if (intervals.Any((x) => DateTimeRangeHelper.HasAppointment(x, item)))
-					resultCollection.Add(item);
-			}
 			resultCollection.Sort(delegate(AppointmentItem x, AppointmentItem y) { return DateTime.Compare(x.Start, y.Start); });
 			return resultCollection;
 		}
