@@ -94,6 +94,8 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		}
 		internal void RemoveAppointmentSelection(AppointmentItem appointment) {
 			int index = IndexOfSelectedAppointment(appointment);
+			// Removes the matched item by its index, so an occurrence found through the pattern
+			// and index is removed even if the selected instance is a different object.
 			if (index != -1)
 				selectedAppointments.RemoveAt(index);
 		}
@@ -226,12 +228,7 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 		#endregion
 		#region Write
 		void RemoveAppointmentFromSelection(AppointmentItem appointment) {
-			int index = IndexOfSelectedAppointment(appointment);
-			if (index != -1) {
-				// Removes the matched item by its index, so an occurrence found through the pattern
-				// and index is removed even if the selected instance is a different object.
-				selectedAppointments.RemoveAt(index);
-			}
+			RemoveAppointmentSelection(appointment);
 			if (appointment.Type == AppointmentType.Pattern) {
 				RemovePatternOccurrences(appointment);
 			}
