@@ -396,11 +396,12 @@ namespace DevExpress.Xpf.Scheduling {
         /// <summary>
         /// With work days only, the visible range is first cut to its first and last work day; this
         /// is kept only when start is still before end, which keeps an empty range from forming.
+        /// With no work day set, no work day is searched for.
         /// </summary>
         internal override DevExpress.Mvvm.DateTimeRange IntersectWithVisibleIntervals(DevExpress.Mvvm.DateTimeRange selection) {
             DevExpress.Mvvm.DateTimeRange range = GetVisibleRange();
             DevExpress.XtraScheduler.WeekDays workDays = Scheduler.WorkDays;
-            if (ShowWorkDaysOnly && !range.IsEmpty) {
+            if (ShowWorkDaysOnly && !range.IsEmpty && (workDays & DevExpress.XtraScheduler.WeekDays.EveryDay) != 0) {
                 ITimeScale calculator = GetBaseTimeScale();
                 DateTime start = range.Start;
                 if (!Internal.DaysHelper.IsWorkDay(start.DayOfWeek, workDays))
@@ -410,7 +411,7 @@ namespace DevExpress.Xpf.Scheduling {
                     range = new DevExpress.Mvvm.DateTimeRange(start, end);
             }
             DevExpress.Mvvm.DateTimeRange result = range.Intersect(selection);
-            if (ShowWorkDaysOnly && !result.IsEmpty) {
+            if (ShowWorkDaysOnly && !result.IsEmpty && (workDays & DevExpress.XtraScheduler.WeekDays.EveryDay) != 0) {
                 ITimeScale calculator = GetBaseTimeScale();
                 DateTime start = result.Start;
                 if (!Internal.DaysHelper.IsWorkDay(start.DayOfWeek, workDays))

@@ -39,11 +39,11 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			AppointmentItem appointment = Scheduler.WindowsBehavior.CreateNewAppointmentItem(false, false);
 			if (!CanShow(appointment))
 				return;
+			// The new appointment takes the clicked cell's resource, so conflicts are checked
+			// against that resource.
+			appointment.ResourceId = cellViewModel.Resource.Id;
 			if (!IsConflictResolved(appointment))
 				return;
-			// The new appointment takes the clicked cell's resource, so conflicts are checked
-			// before the resource is assigned.
-			appointment.ResourceId = cellViewModel.Resource.Id;
 			InplaceEditorViewModel = CreateEditorViewModel(appointment);
 			cellViewModel.EditorViewModel = InplaceEditorViewModel;
 		}

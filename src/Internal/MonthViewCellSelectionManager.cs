@@ -162,14 +162,13 @@ namespace DevExpress.Xpf.Scheduling.Internal {
 			return date.Date >= limitedRange.Start.Date && date.Date < limitedRange.End.Date;
 		}
 		/// <summary>
-		/// step is +1 or -1 and gives the search direction. This loops forever if WorkDays contains
-		/// no work day.
+		/// step is +1 or -1 and gives the search direction. With no work day set, the date stays.
 		/// </summary>
 		protected DateTime GetValidDate(DateTime date, int step) {
 			if (!View.ShowWorkDaysOnly)
 				return date;
 			var workDays = Scheduler.WorkDays;
-			while (!DaysHelper.IsWorkDay(date.DayOfWeek, workDays))
+			while ((workDays & WeekDays.EveryDay) != 0 && !DaysHelper.IsWorkDay(date.DayOfWeek, workDays))
 				date = date.AddDays(step);
 			return date;
 		}

@@ -240,8 +240,9 @@ namespace DevExpress.Xpf.Scheduling.VisualData {
 				if(monthView.ShowWorkDaysOnly) {
 					WeekDays workDays = monthView.WorkDays;
 					// With only work days shown the start day may have no cell, so it moves
-					// forward to the next work day. If no work day is set, this loop never ends.
-					while(!DaysHelper.IsWorkDay(date.DayOfWeek, workDays))
+					// forward to the next work day. With no work day set, no day is shown and the
+					// date stays.
+					while((workDays & WeekDays.EveryDay) != 0 && !DaysHelper.IsWorkDay(date.DayOfWeek, workDays))
 						date = date.AddDays(1);
 				}
 				DayGroupViewModel dayGroup = DayGroups.FirstOrDefault();
